@@ -1,0 +1,15 @@
+using UnityEngine;
+
+
+public class IAPMethods : MonoBehaviour
+{
+
+    void Awake()
+    {
+        Debug.Log("Init Called");
+        if (!AndroidIAP.isInited)
+        {
+            AndroidIAP.init();
+        }
+    }
+}

@@ -1,0 +1,108 @@
+using UnityEngine;
+using PlayerIOClient;
+using UnityEngine.UI;
+using System;
+using System.Threading.Tasks;
+
+public class JoinPartiesDialog : MonoBehaviour
+{
+    public InputField partyId, PartyPassword;
+    string partyName;
+    int TicketCost;
+
+    public void Cancel()
+    {
+		StartCoroutine(MainCanvas._Instance.moveJoinpanel(true));
+		if (Serversidecoding.pioconnection!=null && Serversidecoding.pioconnection.Connected)
+        {
+            Serversidecoding.pioconnection.Disconnect();
+            Serversidecoding._Instance.self_left = true;
+            PlayerResultData.PlayerDataList.Clear();
+            Serversidecoding._Instance.joiningParty.Clear();
+            CreatePartyOption.AllJoiningPlayerIdAndName.Clear();
+        }
+        Destroy(this.gameObject);
+    }
+    public void Join()
+    {
+        Task taskA = JoinAsync();
+    }
+    public async Task JoinAsync()
+    {
+        
+            if (SoundManager._Instance)
+            {
+                SoundManager._Instance.buttonTapMusic();
+            }
+            if (!(string.IsNullOrEmpty(partyId.text.Trim()) || string.IsNullOrEmpty(PartyPassword.text.Trim())))
+            {
+                DialogLoader._Instance.LoadFetchingDataDialog("Please Wait");
+                bool checkInternet = LoadingScript.checkInternetConnection();
+                if (checkInternet)
+                {
+                    FetchIdPassword();
+                }
+                else
+                {
+                    DialogLoader._Instance.CloseFetchingDataDialog();
+                    DialogLoader._Instance.LoadInformationDialog("No internet connetction.");
+                }
+                
+            }
+            else
+            {
+                DialogLoader._Instance.LoadInformationDialog("Invalid Id OR Password.");
+            }
+        
+       
+    }
+    public void FetchIdPassword()
+    {
+        bool isAuthorized = false;
+        LoadingScript.player.BigDB.LoadRange("PartyPlayer", "ByPartyOwner", new object[] { "PartyCreator" }, null, null, 250, delegate (DatabaseObject[] result)
+        {
+            if (result.Length > 0)
+            {
+                DialogLoader._Instance.CloseFetchingDataDialog();
+                foreach (var obj in result)
+                {
+                    if (obj != null && obj.Contains("Id") && obj.Contains("Password") && obj.Contains("IsPartyStarted") && obj.Contains("PartyName") && obj.Contains("TicketCost"))
+                    {
+                        if (partyId.text == obj.GetString("Id") && PartyPassword.text == obj.GetString("Password"))
+                        {
+                            isAuthorized = true;
+                            if (!obj.GetBool("IsPartyStarted"))
+                            {
+                                CreatePartyOption._Instance.PartyId = int.Parse(obj.GetString("Id"));
+                                CreatePartyOption._Instance.Password = obj.GetString("Password");
+                                partyName = obj.GetString("PartyName");
+                                TicketCost = obj.GetInt("TicketCost");
+                            }
+                            break;
+                        }
+                    }
+                    else
+                    {
+                        Debug.Log("ERROR obj is NULL");
+                    }
+                    
+                }
+                if(isAuthorized)
+                {
+                    CreatePartyOption._Instance.JoiningRoom(TicketCost, partyName, "EnterCode");
+                }
+                else
+                {
+                    DialogLoader._Instance.LoadInformationDialog("Invalid Id OR Password.");
+                }
+            }
+            else
+            {
+                DialogLoader._Instance.LoadInformationDialog("Party not created on this id.\nPlease create new party \nOR Join other party.");
+                DialogLoader._Instance.CloseFetchingDataDialog();
+                StartCoroutine(MainCanvas._Instance.movepartySelection(true));
+                Destroy(this.gameObject);
+            }
+        });
+    }
+}

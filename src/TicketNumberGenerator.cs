@@ -1,0 +1,794 @@
+using System.Collections.Generic;
+using DG.Tweening;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Networking;
+using System;
+
+/// <summary>
+/// Each ticket object runs this in Start. The static fields below are shared by every ticket in the
+/// party, so that patterns and numbers stay unique across tickets.
+/// </summary>
+public class TicketNumberGenerator : MonoBehaviour
+{
+    int no;
+    /// <summary>
+    /// Pattern numbers (1 to 10) already used by earlier tickets. LoadPattern keeps drawing until
+    /// it finds one not in this list.
+    /// </summary>
+    public static List<int> pattrn = new List<int>();
+    /// <summary>
+    /// Ticket counter shared by all tickets. Each Start increments it, so the first ticket sees 1,
+    /// the second 2, and so on. Only values 1 to 4 have stored old-ticket slots.
+    /// </summary>
+    public static int Tic = 0;
+
+    private System.Random selectno = new System.Random();
+
+    /// <summary>
+    /// Sorted numbers for each column, in order. Column 1 holds 1-9, column 2 holds 10-19, and so
+    /// on up to column 9, which holds 80-90.
+    /// </summary>
+    public List<int> number1 = new List<int>();
+    public List<int> number2 = new List<int>();
+    public List<int> number3 = new List<int>();
+    public List<int> number4 = new List<int>();
+    public List<int> number5 = new List<int>();
+    public List<int> number6 = new List<int>();
+    public List<int> number7 = new List<int>();
+    public List<int> number8 = new List<int>();
+    public List<int> number9 = new List<int>();
+
+    public List<GameObject> TopNumber = new List<GameObject>();
+    public List<GameObject> MiddleLine = new List<GameObject>();
+    public List<GameObject> BottomLine = new List<GameObject>();
+    public List<GameObject> FourCorner = new List<GameObject>();
+
+    /// <summary>
+    /// Read positions into number1..number9, so each column hands out its sorted numbers one cell
+    /// at a time.
+    /// </summary>
+    int a1 = 0, a2 = 0, a3 = 0, a4 = 0, a5 = 0, a6 = 0, a7 = 0, a8 = 0, a9 = 0;
+
+    /// <summary>
+    /// Cells marked '*' in the pattern file, added row by row and left to right within a row.
+    /// </summary>
+    public List<GameObject> Boardobj = new List<GameObject>();
+    /// <summary>
+    /// Every number placed on any ticket so far. GenerateCard redraws while a number is in this
+    /// list, which keeps numbers unique across tickets.
+    /// </summary>
+    public static List<int> TotalBoardNo = new List<int>();
+    // Start is called before the first frame update
+    void Start()
+    {
+        // Increment before anything else, because every branch below and every helper reads Tic as
+        // this ticket's index.
+        Tic++;
+        // An old ticket is restored only when old-ticket generation is allowed, the player is
+        // live, and the party name matches the stored event. Otherwise a fresh pattern is drawn
+        // and saved.
+        if (CreatePartyOption.AllowOldTicketGeneration && CreatePartyOption._Instance.LivePlayer && CreatePartyOption._Instance.partyname == GiveOldTicketData.EventName)
+        {
+            if (Tic == 1)
+            {
+                // A non-empty stored dictionary means the cells were saved earlier, so the saved
+                // pattern is reused. With no saved cells, a stored ticket number of "0" draws a
+                // pattern without recording it.
+                if (GiveOldTicketData.ticket_1.Count > 0)
+                    LoadOldPattern(GiveOldTicketData.Ticket1Pattern);
+                else
+                {
+                    if (GiveOldTicketData.Ticket1Number == "0")
+                        LoadPattern(false);
+                    else
+                        LoadPattern(true);
+                }
+            }
+            else if (Tic == 2)
+            {
+                if (GiveOldTicketData.ticket_2.Count > 0)
+                    LoadOldPattern(GiveOldTicketData.Ticket2Pattern);
+                else
+                {
+                    if (GiveOldTicketData.Ticket2Number == "0")
+                        LoadPattern(false);
+                    else
+                        LoadPattern(true);
+                }
+            }
+            else if (Tic == 3)
+            {
+                if (GiveOldTicketData.ticket_3.Count > 0)
+                    LoadOldPattern(GiveOldTicketData.Ticket3Pattern);
+                else
+                {
+                    if (GiveOldTicketData.Ticket3Number == "0")
+                        LoadPattern(false);
+                    else
+                        LoadPattern(true);
+                }
+            }
+            else if (Tic == 4)
+            {
+                if (GiveOldTicketData.ticket_4.Count > 0)
+                    LoadOldPattern(GiveOldTicketData.Ticket4Pattern);
+                else
+                {
+                    if (GiveOldTicketData.Ticket4Number == "0")
+                        LoadPattern(false);
+                    else
+                        LoadPattern(true);
+                }
+            }
+        }
+        else
+            LoadPattern(true);
+
+        // The steps run in this order: pick the pattern cells, label the ticket, generate numbers
+        // per marked cell, write them into the cells, and then build the claim lines. The
+        // four-corner search reads cell text, so it must come last.
+        printTicket();
+
+        PatternNumberGenerate();
+        // Same condition as above. A restored ticket overwrites the cell text with the stored
+        // numbers and marks the ones already called.
+        if (CreatePartyOption.AllowOldTicketGeneration && CreatePartyOption._Instance.LivePlayer && CreatePartyOption._Instance.partyname == GiveOldTicketData.EventName)
+        {
+            setPlayerOldNumber();
+        }
+        else
+            AddNumberToBoard(true);
+
+        TicketClaimGenerated();
+    }
+
+    /// <summary>
+    /// Records one cell (keyed by the cell object's name) for this ticket's stored data, but only
+    /// for a live player. Dictionary.Add throws if the key is already present, which is why
+    /// LoadPattern clears the dictionary first.
+    /// </summary>
+    void addTicNUM(string card_key, string value_number)
+    {
+        if (CreatePartyOption._Instance.LivePlayer)
+        {
+            if (Tic == 1)
+            {
+                GiveOldTicketData.ticket_1.Add(card_key, value_number);
+            }
+            else if (Tic == 2)
+            {
+                GiveOldTicketData.ticket_2.Add(card_key, value_number);
+            }
+            else if (Tic == 3)
+            {
+                GiveOldTicketData.ticket_3.Add(card_key, value_number);
+            }
+            else if (Tic == 4)
+            {
+                GiveOldTicketData.ticket_4.Add(card_key, value_number);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Restores this ticket's cells from the stored dictionary. If nothing is stored, it writes the
+    /// freshly generated numbers instead. With a stored ticket number of "0", those numbers are not
+    /// saved and the delete panel is shown.
+    /// </summary>
+    private void setPlayerOldNumber()
+    {
+        // Starts empty, so the restore loop below changes nothing when no stored cells exist.
+        Dictionary<string, string> tempTicketString = new Dictionary<string, string>();
+        if (Tic == 1)
+        {
+            if (GiveOldTicketData.ticket_1.Count > 0)
+                tempTicketString = GiveOldTicketData.ticket_1;
+            else
+            {
+                if (GiveOldTicketData.Ticket1Number == "0")
+                {
+                    AddNumberToBoard(false);
+                    DeleteOldTicket(true);
+                }
+                else
+                    AddNumberToBoard(true);
+            }
+        }
+        else if (Tic == 2)
+        {
+            if (GiveOldTicketData.ticket_2.Count > 0)
+                tempTicketString = GiveOldTicketData.ticket_2;
+            else
+            {
+                if (GiveOldTicketData.Ticket2Number == "0")
+                {
+                    AddNumberToBoard(false);
+                    DeleteOldTicket(true);
+                }
+                else
+                    AddNumberToBoard(true);
+            }
+        }
+        else if (Tic == 3)
+        {
+            if (GiveOldTicketData.ticket_3.Count > 0)
+                tempTicketString = GiveOldTicketData.ticket_3;
+            else
+            {
+                if (GiveOldTicketData.Ticket3Number == "0")
+                {
+                    AddNumberToBoard(false);
+                    DeleteOldTicket(true);
+                }
+                else
+                    AddNumberToBoard(true);
+            }
+        }
+        else if (Tic == 4)
+        {
+            if (GiveOldTicketData.ticket_4.Count > 0)
+                tempTicketString = GiveOldTicketData.ticket_4;
+            else
+            {
+                if (GiveOldTicketData.Ticket4Number == "0")
+                {
+                    AddNumberToBoard(false);
+                    DeleteOldTicket(true);
+                }
+                else
+                    AddNumberToBoard(true);
+            }
+        }
+
+        // Walks all 27 cells (9 columns of 3). Only cells whose names are keys in the stored data
+        // are rewritten.
+        for (int i = 0; i < 9; i++)
+        {
+            for (int j = 0; j < 3; j++)
+            {
+                string str_key = this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name;
+
+                if (tempTicketString.ContainsKey(str_key))
+                {
+                    this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = tempTicketString[str_key].ToString();
+                    // Numbers already called in this party are shown as selected: red text, a
+                    // shrunk label, the marker image enabled, and a punch animation.
+                    if (GiveOldTicketData.selectedNumberList.Contains(int.Parse(tempTicketString[str_key])))
+                    {
+                        this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).GetChild(1).GetComponent<TextMeshProUGUI>().color = new Color(0.99f, 0.24f, 0.24f);
+                        this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).GetChild(1).transform.DOScale(Vector3.one * 0.75f, .1f);
+                        this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).GetChild(0).GetComponent<Image>().enabled = true;
+                        this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).GetChild(0).transform.DOScale(Vector3.one * 0.95f, 0.1f);
+                        this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).GetChild(0).transform.DOPunchScale(Vector3.one * 0.1f, 0.4f, 6, 1);
+                        // The value is also added to BallSelected. The counter stops rising once
+                        // it reaches 5.
+                        this.gameObject.GetComponent<CardNumberSelected>().BallSelected.Add(int.Parse(tempTicketString[str_key]));
+                        if (this.gameObject.GetComponent<CardNumberSelected>().counts < 5)
+                            this.gameObject.GetComponent<CardNumberSelected>().counts++;
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Picks an unused pattern from 1 to 10 (Next excludes 11) and collects its '*' cells. The draw
+    /// loop needs at least one pattern still unused in pattrn.
+    /// </summary>
+    private void LoadPattern(bool addInTicketPattern)
+    {
+
+        no = selectno.Next(1, 11);
+
+
+        while (pattrn.Contains(no))
+            no = selectno.Next(1, 11);
+        pattrn.Add(no);
+        int j = 0;
+
+        //Save no of Pattern to give old ticket!
+        if (CreatePartyOption._Instance.LivePlayer && addInTicketPattern)
+        {
+            if (Tic == 1)
+            {
+                GiveOldTicketData.ticket_1.Clear();
+                // TicketsPattern gathers every ticket's pattern as a comma-terminated list. For
+                // example, patterns 3 and 7 give "3,7,".
+                GiveOldTicketData.TicketsPattern.Append(no + ",");
+                GiveOldTicketData.Ticket1Pattern = no;
+            }
+            else if (Tic == 2)
+            {
+                GiveOldTicketData.ticket_2.Clear();
+                GiveOldTicketData.TicketsPattern.Append(no + ",");
+                GiveOldTicketData.Ticket2Pattern = no;
+            }
+            else if (Tic == 3)
+            {
+                GiveOldTicketData.ticket_3.Clear();
+                GiveOldTicketData.TicketsPattern.Append(no + ",");
+                GiveOldTicketData.Ticket3Pattern = no;
+            }
+            else if (Tic == 4)
+            {
+                GiveOldTicketData.ticket_4.Clear();
+                GiveOldTicketData.TicketsPattern.Append(no + ",");
+                GiveOldTicketData.Ticket4Pattern = no;
+            }
+        }
+
+        // A pattern file has one line per row (top to bottom). The character index in a line
+        // selects the column, so "*" at index 2 on line 1 marks Column3's second cell.
+        TextAsset data1 = Resources.Load("Patterns/Pattern" + no) as TextAsset;
+
+        string[] tempList = data1.text.Split('\n');
+
+        foreach (var item in tempList)
+        {
+            for (int count = 0; count < item.Length; count++)
+            {
+                if (item[count] == '*')
+                {
+                    Boardobj.Add(this.gameObject.transform.Find("NumbersPanel/Column" + (count + 1)).gameObject.transform.GetChild(j).gameObject);
+                }
+            }
+            // The row index advances per line, so the file must hold no more than three lines, one
+            // for each child row in a column.
+            j++;
+        }
+    }
+
+    /// <summary>
+    /// Rebuilds the cells from a stored pattern number. A value of 0 or less falls back to drawing
+    /// and saving a new pattern.
+    /// </summary>
+    private void LoadOldPattern(int patternNo)
+    {
+        if (patternNo > 0)
+        {
+            int j = 0;
+            TextAsset data1 = Resources.Load("Patterns/Pattern" + patternNo) as TextAsset;
+
+            string[] tempList = data1.text.Split('\n');
+
+            foreach (var item in tempList)
+            {
+                for (int count = 0; count < item.Length; count++)
+                {
+                    if (item[count] == '*')
+                    {
+                        Boardobj.Add(this.gameObject.transform.Find("NumbersPanel/Column" + (count + 1)).gameObject.transform.GetChild(j).gameObject);
+                    }
+                }
+                j++;
+            }
+        }
+        else
+            LoadPattern(true);
+    }
+
+    private void printTicket()
+    {
+        // The label is written only while this ticket's index is within the player's ticket count.
+        if (Tic <= CreatePartyOption._Instance.myTotalTicket)
+        {
+
+
+            this.gameObject.transform.Find("NumbersPanel/Ticket").GetComponentInChildren<TextMeshProUGUI>().text = "Ticket " + Tic + " Claim";
+
+        }
+    }
+
+    /// <summary>
+    /// Draws one number for every marked cell in each column. Column i receives as many numbers as
+    /// it has marked cells.
+    /// </summary>
+    private void PatternNumberGenerate()
+    {
+        for (int i = 0; i < 9; i++) //Max 9
+        {
+            for (int j = 0; j < 3; j++) //Max 3
+            {
+
+                for (int count = 0; count < Boardobj.Count; count++)
+                {
+                    if (this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject == Boardobj[count])
+                        GenerateCard(i);
+
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Fills marked cells column by column, top to bottom, from the sorted lists, so numbers rise
+    /// down each column. When the flag is true, each cell is also recorded in the stored data.
+    /// </summary>
+    private void AddNumberToBoard(bool addNewNumberInDict)
+    {
+        for (int i = 0; i < 9; i++)
+        {
+            for (int j = 0; j < 3; j++)
+            {
+                for (int count = 0; count < Boardobj.Count; count++)
+                {
+
+                    if (this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject == Boardobj[count])
+                    {
+
+                        // Each column has its own list and read position. The bounds check skips a
+                        // cell if its list has run out.
+                        if (i == 0)
+                        {
+                            if (a1 < number1.Count)
+                            {
+                                if (addNewNumberInDict)
+                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number1[a1].ToString());
+
+                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number1[a1].ToString();
+                                a1++;
+                            }
+
+                        }
+                        else if (i == 1)
+                        {
+                            if (a2 < number2.Count)
+                            {
+                                if (addNewNumberInDict)
+                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number2[a2].ToString());
+
+                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number2[a2].ToString();
+                                a2++;
+                            }
+
+                        }
+                        else if (i == 2)
+                        {
+                            if (a3 < number3.Count)
+                            {
+                                if (addNewNumberInDict)
+                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number3[a3].ToString());
+
+                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number3[a3].ToString();
+                                a3++;
+                            }
+                        }
+                        else if (i == 3)
+                        {
+                            if (a4 < number4.Count)
+                            {
+                                if (addNewNumberInDict)
+                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number4[a4].ToString());
+
+                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number4[a4].ToString();
+                                a4++;
+                            }
+                        }
+                        else if (i == 4)
+                        {
+                            if (a5 < number5.Count)
+                            {
+                                if (addNewNumberInDict)
+                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number5[a5].ToString());
+
+                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number5[a5].ToString();
+                                a5++;
+                            }
+                        }
+                        else if (i == 5)
+                        {
+                            if (a6 < number6.Count)
+                            {
+                                if (addNewNumberInDict)
+                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number6[a6].ToString());
+
+                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number6[a6].ToString();
+                                a6++;
+                            }
+                        }
+                        else if (i == 6)
+                        {
+                            if (a7 < number7.Count)
+                            {
+                                if (addNewNumberInDict)
+                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number7[a7].ToString());
+
+                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number7[a7].ToString();
+                                a7++;
+                            }
+                        }
+                        else if (i == 7)
+                        {
+                            if (a8 < number8.Count)
+                            {
+                                if (addNewNumberInDict)
+                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number8[a8].ToString());
+
+                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number8[a8].ToString();
+                                a8++;
+                            }
+                        }
+                        else if (i == 8)
+                        {
+                            if (a9 < number9.Count)
+                            {
+                                if (addNewNumberInDict)
+                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number9[a9].ToString());
+
+                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number9[a9].ToString();
+                                a9++;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        // The party name is stored on every call, so a later rejoin can be compared against it in
+        // Start.
+        GiveOldTicketData.SetEventName(CreatePartyOption._Instance.partyname);
+        // The collected cells are serialised only when they were recorded above for a live player.
+        if (CreatePartyOption._Instance.LivePlayer && addNewNumberInDict)
+        {
+            if (Tic == 1)
+            {
+                GiveOldTicketData.DictionaryToString(GiveOldTicketData.ticket_1, Tic);
+            }
+            else if (Tic == 2)
+            {
+                GiveOldTicketData.DictionaryToString(GiveOldTicketData.ticket_2, Tic);
+            }
+            else if (Tic == 3)
+            {
+                GiveOldTicketData.DictionaryToString(GiveOldTicketData.ticket_3, Tic);
+            }
+            else if (Tic == 4)
+            {
+                GiveOldTicketData.DictionaryToString(GiveOldTicketData.ticket_4, Tic);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Adds one unique random number to column x's list and re-sorts it. The upper bound of Next is
+    /// exclusive, so the ranges are 1-9, 10-19 ... 70-79, and 80-90 for the last column. A range
+    /// whose numbers are all in TotalBoardNo would keep the loop drawing forever.
+    /// </summary>
+    public void GenerateCard(int x)
+    {
+        if (x == 0)
+        {
+            no = selectno.Next(1, 10);
+
+            while (TotalBoardNo.Contains(no))
+            {
+                no = selectno.Next(1, 10);
+            }
+            // The number is recorded globally before the next draw, so later tickets cannot repeat
+            // it.
+            TotalBoardNo.Add(no);
+            number1.Add(no);
+            number1.Sort();
+        }
+        else if (x == 1)
+        {
+            no = selectno.Next(10, 20);
+
+            while (TotalBoardNo.Contains(no))
+            {
+                no = selectno.Next(10, 20);
+            }
+            TotalBoardNo.Add(no);
+            number2.Add(no);
+            number2.Sort();
+        }
+        else if (x == 2)
+        {
+            no = selectno.Next(20, 30);
+
+            while (TotalBoardNo.Contains(no))
+            {
+                no = selectno.Next(20, 30);
+            }
+            TotalBoardNo.Add(no);
+            number3.Add(no);
+            number3.Sort();
+        }
+        else if (x == 3)
+        {
+            no = selectno.Next(30, 40);
+
+            while (TotalBoardNo.Contains(no))
+            {
+                no = selectno.Next(30, 40);
+            }
+            TotalBoardNo.Add(no);
+            number4.Add(no);
+            number4.Sort();
+        }
+        else if (x == 4)
+        {
+            no = selectno.Next(40, 50);
+
+
+
+            while (TotalBoardNo.Contains(no))
+            {
+                no = selectno.Next(40, 50);
+            }
+            TotalBoardNo.Add(no);
+            number5.Add(no);
+            number5.Sort();
+        }
+        else if (x == 5)
+        {
+            no = selectno.Next(50, 60);
+
+            while (TotalBoardNo.Contains(no))
+            {
+                no = selectno.Next(50, 60);
+            }
+            TotalBoardNo.Add(no);
+            number6.Add(no);
+            number6.Sort();
+        }
+        else if (x == 6)
+        {
+            no = selectno.Next(60, 70);
+
+            while (TotalBoardNo.Contains(no))
+            {
+                no = selectno.Next(60, 70);
+            }
+            number7.Add(no);
+            TotalBoardNo.Add(no);
+            number7.Sort();
+        }
+        else if (x == 7)
+        {
+            no = selectno.Next(70, 80);
+            while (TotalBoardNo.Contains(no))
+            {
+                no = selectno.Next(70, 80);
+            }
+            number8.Add(no);
+            TotalBoardNo.Add(no);
+            number8.Sort();
+        }
+        else if (x == 8)
+        {
+            no = selectno.Next(80, 91);
+            while (TotalBoardNo.Contains(no))
+            {
+                no = selectno.Next(80, 91);
+            }
+            number9.Add(no);
+            TotalBoardNo.Add(no);
+            number9.Sort();
+        }
+        else { }
+    }
+
+    //to generate the cliam option in ticket
+    private void TicketClaimGenerated()
+    {
+        // Boardobj is in row order. This assumes exactly 5 marked cells per row (15 in total):
+        // indexes 0-4 form the top line, 5-9 the middle and 10-14 the bottom.
+        int tOP_NUMBER_ID = 0;
+
+        // add to the tOP_NUMBER,Middle_Line,Bottom_Line,Four_Corner
+        for (int i = 0; i < 3; i++)
+        {
+            for (int j = 0; j < 5; j++)
+            {
+                // This inner loop runs exactly once per j, with rowCount equal to i.
+                for (int rowCount = i; rowCount <= i; rowCount++)
+                {
+                    if (i == 0)
+                    {
+                        TopNumber.Add(Boardobj[tOP_NUMBER_ID]);
+                        tOP_NUMBER_ID++;
+                    }
+                    if (i == 1)
+                    {
+                        MiddleLine.Add(Boardobj[tOP_NUMBER_ID]);
+                        tOP_NUMBER_ID++;
+                    }
+
+                    if (i == 2)
+                    {
+                        BottomLine.Add(Boardobj[tOP_NUMBER_ID]);
+                        tOP_NUMBER_ID++;
+                    }
+                }
+            }
+        }
+
+        // to find the Four corners
+
+        //to find the first col-0
+        for (int i = 1; i <= 9; i++)
+        {
+            GameObject Column = transform.Find("NumbersPanel/Column" + i).gameObject;
+
+            if (!string.IsNullOrEmpty(Column.transform.GetChild(0).transform.Find("Number").GetComponent<TextMeshProUGUI>().text))
+            {
+                FourCorner.Add(Column.transform.GetChild(0).gameObject);
+                break;
+            }
+        }
+
+        //to find the end col each card-0 then add
+        for (int i = 1; i <= 9; i++)
+        {
+            GameObject Column = transform.Find("NumbersPanel/Column" + i).gameObject;
+            if (!string.IsNullOrEmpty(Column.transform.GetChild(2).transform.Find("Number").GetComponent<TextMeshProUGUI>().text))
+            {
+                FourCorner.Add(Column.transform.GetChild(2).gameObject);
+                break;
+            }
+        }
+
+        // to find the last card-2 0
+        for (int i = 9; i >= 1; i--)
+        {
+            GameObject Column = transform.Find("NumbersPanel/Column" + i).gameObject;
+            if (!string.IsNullOrEmpty(Column.transform.GetChild(0).transform.Find("Number").GetComponent<TextMeshProUGUI>().text))
+            {
+                FourCorner.Add(Column.transform.GetChild(0).gameObject);
+                break;
+            }
+        }
+
+
+        //to find the last col and card-2
+        for (int i = 9; i >= 1; i--)
+        {
+            GameObject Column = transform.Find("NumbersPanel/Column" + i).gameObject;
+            if (!string.IsNullOrEmpty(Column.transform.GetChild(2).transform.Find("Number").GetComponent<TextMeshProUGUI>().text))
+            {
+                FourCorner.Add(Column.transform.GetChild(2).gameObject);
+                break;
+            }
+        }
+        //we get the four corner games
+
+
+
+
+    }
+
+    /// <summary>
+    /// Shows the delete panel and wires the delete button to DeleteClaim, passing the number of
+    /// sibling tickets. It only acts for a live player with the flag set.
+    /// </summary>
+    private void DeleteOldTicket(bool addNewNumberInDict)
+    {
+        if (CreatePartyOption._Instance.LivePlayer && addNewNumberInDict)
+        {
+            this.gameObject.GetComponent<CardNumberSelected>().DeleteBoardPanel.SetActive(true);
+            this.gameObject.GetComponent<CardNumberSelected>().DeleteBtn.onClick.AddListener(() =>
+            {
+                this.gameObject.GetComponent<CardNumberSelected>().DeleteClaim(transform.parent.childCount);
+
+            });
+
+            // With 2 to 4 tickets, the delete runs at once if any of the four tickets still has
+            // stored cells.
+            if (CreatePartyOption._Instance.myTotalTicket == 2 || CreatePartyOption._Instance.myTotalTicket == 3 || CreatePartyOption._Instance.myTotalTicket == 4)
+            {
+                if (GiveOldTicketData.ticket_1.Count == 0 && GiveOldTicketData.ticket_2.Count == 0 && GiveOldTicketData.ticket_3.Count == 0 && GiveOldTicketData.ticket_4.Count == 0)
+                {
+                    this.gameObject.GetComponent<CardNumberSelected>().DeleteBoardText.text = "This ticket already deleted.";
+                }
+                else
+                {
+                    this.gameObject.GetComponent<CardNumberSelected>().DeleteBoardText.text = "This ticket already deleted.";
+                    this.gameObject.GetComponent<CardNumberSelected>().DeleteBtn.onClick.Invoke();
+                }
+            }
+        }
+    }
+}
