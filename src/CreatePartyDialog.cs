@@ -106,7 +106,7 @@ public class CreatePartyDialog : MonoBehaviour {
         CreatePartyOption._Instance.restartGame = false;
 
         DialogLoader._Instance.LoadFetchingDataDialog("Party Creating...");       
-        bool checkInternet = await LoadingScript.checkInternetConnection();
+        bool checkInternet = LoadingScript.checkInternetConnection();
         DialogLoader._Instance.CloseFetchingDataDialog();
         if(checkInternet == true) {
             if(SoundManager._Instance) {

@@ -994,11 +994,11 @@ public class MainCanvas : MonoBehaviour
     {
         if (LoadingScript.player == null)
         {
-            string gameId = "YOUR_GAME_ID"; // Replace with your own GameID (from Dev.PlayerIO.com)
+            string gameId = "YOUR_PLAYERIO_GAME_ID"; // Replace with your own GameID (from Dev.PlayerIO.com)
             string connectionId = "public"; // Replace with your own ConnectionID (from Dev.PlayerIO.com)
             Dictionary<string, string> authenticationArguments = new Dictionary<string, string>();
             authenticationArguments.Add("username", PlayerPrefs.GetString("Username"));
-            authenticationArguments.Add("password", "YOUR_SHARED_PASSWORD");
+            authenticationArguments.Add("password", "YOUR_PLAYER_PASSWORD");
             PlayerIO.Authenticate(gameId, connectionId, authenticationArguments, null, delegate (Client client)
             {
                 LoadingScript.player = client;

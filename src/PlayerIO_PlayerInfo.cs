@@ -8,6 +8,7 @@ using UnityEngine.SceneManagement;
 public class PlayerIO_PlayerInfo : MonoBehaviour
 {
     public static PlayerIO_PlayerInfo _Instance;
+    public static string MailHost = "smtp.gamemail.example"; public static int MailPort = 587; // mail server settings
 
     void Start()
     {
@@ -429,8 +430,8 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
             message.Body = mailContent;
             SmtpClient smtp = new SmtpClient();
             smtp.DeliveryMethod = SmtpDeliveryMethod.Network;
-            smtp.Host = "smtp.gamemail.example";
-            smtp.Port = 587;
+            smtp.Host = MailHost;
+            smtp.Port = MailPort;
             smtp.Credentials = new NetworkCredential(from, "SMTP_PASSWORD");
             smtp.EnableSsl = true;
             smtp.Send(message);

@@ -7,6 +7,7 @@ using UnityEngine;
 
 public class ZensavikApi
 {
+    public static string ApiBaseUrl = "https://demo.gamebackend.example/"; // SMS-registration API address
     /// <summary>
     /// Sends the player's contact details as query parameters and logs the result; any failure is
     /// only logged, never rethrown.
@@ -18,7 +19,7 @@ public class ZensavikApi
         {
             // Each value is escaped and a null becomes empty, so no argument can break the query
             // string.
-            string URI = "https://demo.gamebackend.example/zensavik_api/index.php/home/PostMobileDataForRegsiterdUsers?device_id=" + Uri.EscapeDataString(DeviceId ?? string.Empty) + "&player_name=" + Uri.EscapeDataString(PlayerName ?? string.Empty) + "&email=" + Uri.EscapeDataString(Email ?? string.Empty) + "&mobile=" + Uri.EscapeDataString(Mobile ?? string.Empty) + "&event_name=" + Uri.EscapeDataString(EventName ?? string.Empty);
+            string URI = ApiBaseUrl + "zensavik_api/index.php/home/PostMobileDataForRegsiterdUsers?device_id=" + Uri.EscapeDataString(DeviceId ?? string.Empty) + "&player_name=" + Uri.EscapeDataString(PlayerName ?? string.Empty) + "&email=" + Uri.EscapeDataString(Email ?? string.Empty) + "&mobile=" + Uri.EscapeDataString(Mobile ?? string.Empty) + "&event_name=" + Uri.EscapeDataString(EventName ?? string.Empty);
             WebRequest WEBreq = WebRequest.Create(URI);
             WEBreq.ContentType = "application/json";
             WEBreq.Method = "SET";
