@@ -93,6 +93,9 @@ public class Host : IDisposable
         else if (toggle != null) toggle.Press();
         else
         {
+            // EasyTouch picks only objects whose collider is on.
+            Collider2D collider = go.GetComponent<Collider2D>();
+            if (collider == null || !collider.enabled) throw new ArgumentException("nothing to tap at " + path);
             EventSystem.current.SetSelectedGameObject(go);
             EasyTouch.RaiseTouchStart(go);
             EasyTouch.RaiseTouchUp(go);
@@ -161,6 +164,8 @@ public class Host : IDisposable
         if (input != null) text.Append(" [input \"").Append(input.text).Append("\"]");
         if (button != null && !button.interactable) text.Append(" [disabled]");
         if (toggle != null) text.Append(toggle.isOn ? " [on]" : " [off]");
+        Image image = go.GetComponent<Image>();
+        if (image != null && !image.enabled) text.Append(" [image off]");
         if (slider != null) text.Append(" [").Append(slider.value.ToString(CultureInfo.InvariantCulture)).Append(']');
         text.AppendLine();
         foreach (Transform child in go.transform)

@@ -46,7 +46,7 @@ public static partial class SceneStart
         Btn(game.FriendsListPanel, "CloseBtn", game.CloseFriendsPanel, false);
         CreateDummyPlayer players = Obj(Obj(Obj(game.FriendsListPanel, "Scroll View"), "Viewport"), "Content").AddComponent<CreateDummyPlayer>();
         players.ProfilePictures = Pictures();
-        players.txtfile = Resources.Load<TextAsset>("DummyPlayerNames");
+        players.txtfile = Resources.Load<TextAsset>("DummyNames");
         Btn(canvas, "FriendsBtn", game.ShowFriendsPanel);
 
         // Claims shown as they are won, by claim number (Serversidecoding's order).
