@@ -739,7 +739,7 @@ public class Serversidecoding : MonoBehaviour
                     SetClaimCount(claim);
                     break;
                 case "TotalTicket":
-                    ticket = m.GetInt(0);
+                    this.ticket = m.GetInt(0);
                     SetClaimAmount();
                     break;
                 case "restartGame":
