@@ -8,7 +8,8 @@ using UnityEngine.SceneManagement;
 public class PlayerIO_PlayerInfo : MonoBehaviour
 {
     public static PlayerIO_PlayerInfo _Instance;
-    public static string MailHost = "smtp.gamemail.example"; public static int MailPort = 587; // mail server settings
+    public static string MailHost = "smtp.gamemail.example"; // mail server settings
+    public static int MailPort = 587;
 
     void Start()
     {
