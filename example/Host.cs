@@ -1,9 +1,11 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Security;
+using System.Reflection;
 using System.Text;
 using Facebook.Unity;
 using HedgehogTeam.EasyTouch;
@@ -29,6 +31,7 @@ public class Host : IDisposable
     public void Start(bool online = true)
     {
         Engine.Boot(AppContext.BaseDirectory);
+        ResetGameStatics();
         Application.internetReachability = online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
         Screen.width = 1920;
         Screen.height = 1080;
@@ -48,6 +51,18 @@ public class Host : IDisposable
         SceneStart.Hook();
         SceneManager.LoadScene(0);
         Wait(1);
+    }
+
+    // A fresh start of the game, as a new process: its static fields get back the values they had before it first ran.
+    static List<(FieldInfo Field, object Value)> initialStatics;
+
+    static void ResetGameStatics()
+    {
+        initialStatics ??= typeof(MainCanvas).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            .Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => (f, f.GetValue(null))).ToList();
+        foreach ((FieldInfo field, object value) in initialStatics)
+            field.SetValue(null, value is ICollection && !(value is Array) ? Activator.CreateInstance(value.GetType()) : value);
     }
 
     public void Dispose()

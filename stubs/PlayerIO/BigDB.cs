@@ -11,6 +11,7 @@ namespace PlayerIOClient
     {
         internal readonly Dictionary<string, object> Props = new Dictionary<string, object>();
         internal int Version;
+        internal DatabaseObject Loaded; // as loaded from BigDB, so a save without lock writes only what changed since
         public string Table { get; internal set; }
         public string Key { get; internal set; }
 
@@ -43,9 +44,21 @@ namespace PlayerIOClient
                 return;
             }
             int v = t.TryGetValue(Key, out cur) ? cur.Version + 1 : 1;
-            Version = v;
             DatabaseObject copy = Copy();
+            if (!useOptimisticLocks && Loaded != null && cur != null)
+            {
+                copy = cur.Copy();
+                foreach (string p in Loaded.Props.Keys.Where(p => !Props.ContainsKey(p))) copy.Props.Remove(p);
+                foreach (KeyValuePair<string, object> p in Props)
+                {
+                    object was;
+                    if (!Loaded.Props.TryGetValue(p.Key, out was) || p.Value is byte[] || Val.Show(was) != Val.Show(p.Value))
+                        copy.Props[p.Key] = Val.Copy(p.Value);
+                }
+            }
+            copy.Version = Version = v;
             t[Key] = copy;
+            Loaded = Copy();
             if (successCallback != null) State.Later(() => successCallback());
         }
 
@@ -137,7 +150,10 @@ namespace PlayerIOClient
         public static DatabaseObject Get(string table, string key)
         {
             DatabaseObject o;
-            return TableOf(table).TryGetValue(key, out o) ? o.Copy() : null;
+            if (!TableOf(table).TryGetValue(key, out o)) return null;
+            DatabaseObject c = o.Copy();
+            c.Loaded = o.Copy();
+            return c;
         }
 
         public static IEnumerable<string> Keys(string table) { return TableOf(table).Keys.ToList(); }

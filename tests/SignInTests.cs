@@ -1,0 +1,182 @@
+using System;
+using System.Text;
+using Facebook.Unity;
+using PlayerIOClient;
+using Xunit;
+
+public class SignInTests : Play
+{
+    const string Guest = "simpledevice-1";
+
+    void GuestAgain(string name = "Alice")
+    {
+        host.Tap("GuestButton");
+        host.Type("PlayerName", name);
+        host.Tap("Continue");
+        host.Wait(3);
+    }
+
+    void SignOut()
+    {
+        host.Tap("SettingBtn");
+        host.Tap("Logout");
+        host.Wait(1);
+    }
+
+    FB.User SignInFacebook()
+    {
+        host.Start();
+        FB.User friend = new FB.User { Id = "20", Name = "Bob Friend" };
+        FB.User me = new FB.User { Id = "10", Name = "Carol Smith", Email = "carol@example.com", Friends = { friend } };
+        me.AppRequests.Add(new FB.Request { From = friend, Message = "A gift", Data = "accept" });
+        FB.TestUser = me;
+        host.Tap("FacebookButton");
+        host.Wait(3);
+        return me;
+    }
+
+    static DatabaseObject Chips(string user = Guest) => BigDB.Get("PlayerChips", user);
+
+    string Info() => Text("InformationDialog(Clone)/Dialog/Message");
+
+    [Fact]
+    public void FacebookSignInFetchesProfileFriendsAndRequestsThenClosesTheWait()
+    {
+        SignInFacebook();
+        Assert.Equal("Carol Smith", Text("TopPanel/PlayerName"));
+        Assert.NotNull(ProfileManager.currentUser.UserImage);
+        Assert.Same(ProfileManager.currentUser.UserImage, MainCanvas._Instance.ProfilePicture.sprite);
+        Assert.Equal("Bob Friend", Assert.Single(ProfileManager.FriendsList).facebook_name);
+        Assert.Equal("1", Text("FBMessages/MessageCounter/Text"));
+        Assert.Null(host.Find("FetchingDataDialog(Clone)"));
+        Assert.Equal(10000, Chips("fb10").GetInt("PlayerSilverChips"));
+    }
+
+    [Fact]
+    public void SignOutFromSettingsGoesBackToPlayOption()
+    {
+        SignInFacebook();
+        SignOut();
+        Assert.NotNull(host.Find("MainCanvas/FacebookButton"));
+        Assert.Null(host.Find("TopPanel"));
+        Assert.False(FB.IsLoggedIn);
+    }
+
+    [Fact]
+    public void ProfilePanelStoresAPresetOrACameraPicture()
+    {
+        SignInGuest();
+        host.Tap("ChangeProfileBtn");
+        host.Tap("Pictures/Picture3");
+        host.Tap("ChangeBtn");
+        host.Wait(3);
+        Assert.Null(host.Find("ChangeProfilePanel"));
+        Assert.Equal("Picture3", MainCanvas._Instance.ProfilePicture.sprite.name);
+        Assert.Equal("Picture3", Chips().GetString("PlayerImage"));
+
+        host.Tap("ChangeProfileBtn");
+        host.Tap("CameraBtn");
+        host.Tap("CameraPanel/CaptureBtn");
+        host.Wait(1);
+        Assert.Null(host.Find("CameraPanel"));
+        host.Tap("ChangeBtn");
+        host.Wait(3);
+        Assert.StartsWith("DevicePic", Chips().GetString("PlayerImage"));
+    }
+
+    [Fact]
+    public void BalanceIsKeptInTheBackendAndShownOnMenuAndStore()
+    {
+        SignInGuest();
+        host.Tap("SilverCoins");
+        CoinsManager.AddSilverChips(500);
+        CoinsManager.MinusGoldenChips(300);
+        host.Wait(1);
+        Assert.Equal("10500", Text("TotalSilverCoin"));
+        Assert.Equal("10500", Text("SilverChips"));
+        Assert.Equal("700", Text("GoldenChips"));
+        Assert.Equal(10500, Chips().GetInt("PlayerSilverChips"));
+        Assert.Equal(700, Chips().GetInt("PlayerGoldChips"));
+        SignOut();
+        GuestAgain();
+        Assert.Equal("10500", Text("SilverChips"));
+        Assert.Equal("700", Text("GoldenChips"));
+    }
+
+    [Fact]
+    public void DailyRewardShowsAtMostOnceIn24HoursOfNetworkTime()
+    {
+        SignInGuest();
+        Assert.NotNull(host.Find("DailyRewardDialog(Clone)"));
+        host.Tap("DailyRewardDialog(Clone)/Back");
+        SignOut();
+        host.Time.Offset = TimeSpan.FromHours(23);
+        GuestAgain();
+        Assert.Null(host.Find("DailyRewardDialog(Clone)"));
+        SignOut();
+        host.Time.Offset = TimeSpan.FromHours(25);
+        GuestAgain();
+        Assert.NotNull(host.Find("DailyRewardDialog(Clone)"));
+    }
+
+    [Fact]
+    public void AdminGiftIsGrantedOncePerGiftDate()
+    {
+        host.Start();
+        BigDB.Put("SendGiftTable", "Gift", new DatabaseObject().Set("DateTime", "2024-05-01").Set("SilverCoins", 500)
+            .Set("GoldenCoins", 50).Set("PlayersGift", new DatabaseArray()));
+        GuestAgain();
+        Assert.Equal("Congrats! \nYou got 500 silver coins &\n50 golden coins from admin.", Info());
+        Assert.Equal(10500, Chips().GetInt("PlayerSilverChips"));
+        Assert.Equal(1050, Chips().GetInt("PlayerGoldChips"));
+        SignOut();
+        GuestAgain();
+        Assert.Null(host.Find("InformationDialog(Clone)"));
+        Assert.Equal("10500", Text("SilverChips"));
+    }
+
+    [Fact]
+    public void ErrorLogIsStoredInBigDB()
+    {
+        SignInGuest();
+        BigDB.Put("ErrorLog", "Logs", new DatabaseObject());
+        Serversidecoding._Instance.GetERROR(new StringBuilder("room lost"), "Disconnect");
+        host.Wait(1);
+        DatabaseObject logs = BigDB.Get("ErrorLog", "Logs");
+        string key = Assert.Single(logs.Properties);
+        Assert.StartsWith("Disconnect Reason : ", key);
+        Assert.Equal("room lost", logs.GetString(key));
+    }
+
+    [Fact]
+    public void SignInErrorsAreShown()
+    {
+        host.Start();
+        host.Net(false);
+        host.Tap("GuestButton");
+        Assert.Equal("No internet connetction.", Info());
+        host.Tap("InformationDialog(Clone)/Dialog/Back");
+        host.Net(true);
+        host.Tap("GuestButton");
+        host.Net(false);
+        host.Tap("Continue");
+        host.Wait(1);
+        Assert.Equal("No internet connection.", Info());
+        host.Tap("InformationDialog(Clone)/Dialog/Back");
+        host.Net(true);
+        host.Tap("FacebookButton");
+        host.Wait(1);
+        Assert.Equal("Facebook login cancelled.", Info());
+    }
+
+    [Fact]
+    public void CoinsAddAtLeastOneAndTakingTooManyEmptiesTheRecord()
+    {
+        SignInGuest();
+        CoinsManager.AddGoldenChips(0);
+        CoinsManager.MinusSilverChips(20000);
+        host.Wait(1);
+        Assert.Equal(1001, Chips().GetInt("PlayerGoldChips"));
+        Assert.Equal(0, Chips().GetInt("PlayerSilverChips"));
+    }
+}
