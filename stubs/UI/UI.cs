@@ -55,19 +55,30 @@ namespace UnityEngine.UI
     {
         public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
+        public ToggleGroup group;
         bool on;
         public bool isOn
         {
             get { return on; }
-            set { if (on == value) return; on = value; onValueChanged.Invoke(on); }
+            set
+            {
+                if (on == value) return;
+                on = value;
+                if (on && group != null)
+                    foreach (Toggle other in group.GetComponentsInChildren<Toggle>(true)) if (other != this && other.group == group) other.isOn = false;
+                onValueChanged.Invoke(on);
+            }
         }
 
-        // Host-facing: a tap on the toggle flips isOn.
+        // Host-facing: a tap on the toggle flips isOn (an "on" toggle of a group stays on).
         public void Press()
         {
-            if (CanPress()) isOn = !isOn;
+            if (CanPress() && !(on && group != null)) isOn = !isOn;
         }
     }
+
+    // The toggles of one group (wired in views): at most one is on.
+    public class ToggleGroup : MonoBehaviour { }
 
     public class Slider : Selectable
     {

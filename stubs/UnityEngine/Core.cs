@@ -143,7 +143,8 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindGameObjectWithTag(string tag) { GameObject[] a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[0] : null; }
+        // The newest, as the dialog shown on top.
+        public static GameObject FindGameObjectWithTag(string tag) { GameObject[] a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[a.Length - 1] : null; }
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
