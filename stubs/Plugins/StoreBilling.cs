@@ -4,8 +4,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Plugin singletons: one plain instance per type for the whole process, so products registered by the game's
-// own one-time init stay known across engine boots.
+// Plugin singletons: one plain instance per type; the plugins' state is cleared on each engine boot, as for a new
+// process, since the game then registers its products and handlers again.
 public abstract class SA_Singleton<T> where T : class, new()
 {
     static T _instance;
@@ -74,7 +74,8 @@ public class AndroidInAppPurchaseManager
             TestPurchaseSucceeds = false;
             PurchaseRequests.Clear();
             ConsumeRequests.Clear();
-            if (_client != null) _client.Inventory.Purchases.Clear();
+            _client = null;
+            ActionProductPurchased = ActionProductConsumed = ActionBillingSetupFinished = ActionRetrieveProducsFinished = null;
         };
     }
 
@@ -172,7 +173,16 @@ public class IOSInAppPurchaseManager
 
     static IOSInAppPurchaseManager()
     {
-        Engine.OnBoot += () => { TestPurchaseSucceeds = false; PurchaseRequests.Clear(); };
+        Engine.OnBoot += () =>
+        {
+            TestPurchaseSucceeds = false;
+            PurchaseRequests.Clear();
+            OnVerificationComplete = null;
+            OnStoreKitInitComplete = null;
+            OnTransactionComplete = null;
+            OnRestoreComplete = null;
+            instance.Products.Clear();
+        };
     }
 
     public void AddProductId(string productId)

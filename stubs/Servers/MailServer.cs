@@ -32,10 +32,13 @@ namespace StandIn.Servers
 
         public MailServer Start()
         {
-            if (Certificate == null) Certificate = MakeCertificate();
+            if (Certificate == null) Certificate = shared.Value;
             StartListening();
             return this;
         }
+
+        // One certificate a process: making an RSA key for every start would slow each test's host.
+        static readonly Lazy<X509Certificate2> shared = new Lazy<X509Certificate2>(MakeCertificate);
 
         static X509Certificate2 MakeCertificate()
         {
