@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Security;
+using System.Reflection;
 using System.Text;
 using Facebook.Unity;
 using HedgehogTeam.EasyTouch;
@@ -29,6 +30,7 @@ public class Host : IDisposable
     public void Start(bool online = true)
     {
         Engine.Boot(AppContext.BaseDirectory);
+        ResetGameStatics();
         Application.internetReachability = online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
         Screen.width = 1920;
         Screen.height = 1080;
@@ -48,6 +50,19 @@ public class Host : IDisposable
         SceneStart.Hook();
         SceneManager.LoadScene(0);
         Wait(1);
+    }
+
+    static Dictionary<FieldInfo, object> initialStatics;
+
+    // A start is a fresh process for the game: its static fields go back to their first values (collections anew).
+    static void ResetGameStatics()
+    {
+        if (initialStatics == null)
+            initialStatics = typeof(SceneStart).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => f.GetValue(null));
+        foreach (KeyValuePair<FieldInfo, object> field in initialStatics)
+            field.Key.SetValue(null, field.Value is System.Collections.ICollection ? Activator.CreateInstance(field.Value.GetType()) : field.Value);
     }
 
     public void Dispose()
