@@ -11,7 +11,7 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     // Persistent calls are the ones a view wires (target component + method, like the Inspector); they survive Instantiate,
-    // re-pointed to the copy. Runtime listeners (AddListener) are not copied, as in Unity.
+    // re-pointed (with object arguments) to the copy. Runtime listeners (AddListener) are not copied, as in Unity.
     public abstract class UnityEventBase
     {
         internal class PersistentCall { public Object target; public MethodInfo method; public object[] args; }
@@ -41,7 +41,8 @@ namespace UnityEngine.Events
         {
             UnityEventBase e = (UnityEventBase)Activator.CreateInstance(GetType(), true);
             foreach (PersistentCall p in persistent)
-                e.persistent.Add(new PersistentCall { target = p.target != null && map.TryGetValue(p.target, out Object m) ? m : p.target, method = p.method, args = p.args });
+                e.persistent.Add(new PersistentCall { target = p.target != null && map.TryGetValue(p.target, out Object m) ? m : p.target, method = p.method,
+                    args = p.args == null ? null : Array.ConvertAll(p.args, a => a is Object o && map.TryGetValue(o, out Object n) ? n : a) });
             return e;
         }
     }
