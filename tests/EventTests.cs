@@ -14,9 +14,6 @@ public class EventTests : Play
     // Facebook sign-in as Alice with three friends; seed runs on the fresh backend before the menu opens.
     void SignIn(Action seed = null)
     {
-        // The app's launch state, which an earlier test in this process has used up.
-        DialogLoader.GameStarted = true;
-        TicketNumberGenerator.Tic = 0;
         host.Start();
         me.Friends.AddRange(new[] { bob, carl, dan });
         FB.TestUser = me;

@@ -159,7 +159,6 @@ public class MenuTests : Play
     [Fact]
     public void InviteAndEarnSharesTheReferralLink()
     {
-        DialogLoader.GameStarted = true;
         SignInGuest();
         host.Tap("ReferAndEarnDialog(Clone)/Dialog/InviteAndEarn");
         Assert.Null(host.Find("ReferAndEarnDialog(Clone)"));
@@ -204,7 +203,6 @@ public class MenuTests : Play
     [Fact]
     public void BackKeyClosesTheTopDialogThenPanelsThenAsksToQuit()
     {
-        DialogLoader.GameStarted = true;
         SignInGuest();
         host.Tap("SettingBtn");
         host.Key("escape");
