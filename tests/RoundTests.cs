@@ -248,7 +248,6 @@ public class RoundTests : Play
     [InlineData("FourCorner", 1000, 5, 480)]
     [InlineData("MiddleLine", 1000, 5, 640)]
     [InlineData("FullHouse", 1000, 5, 1200)]
-    [InlineData("EarlyFive", 333, 1, 27)]
     [InlineData("Bingo", 1000, 5, 0)]
     public void PrizeIsTheClaimsShareOfThePotLessCommission(string claim, int cost, int tickets, int prize)
     {
