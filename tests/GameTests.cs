@@ -123,10 +123,14 @@ public class GameTests : Play
     }
 
     [Fact]
-    public void FourTicketsHaveTheirOwnPatternsColumnRangesAndNoRepeats()
+    public void FourTicketsTakeUndrawnPatternsColumnRangesAndNoRepeats()
     {
-        StartGame(4);
+        BuyTickets(4);
+        TicketNumberGenerator.pattrn.AddRange(Enumerable.Range(1, 6));
+        host.Room("GameStart");
+        host.Wait(4);
         List<int> all = new List<int>();
+        List<string> layouts = new List<string>();
         for (int b = 1; b <= 4; b++)
         {
             int[,] grid = Grid(b);
@@ -135,14 +139,15 @@ public class GameTests : Play
             for (int c = 0; c < 9; c++)
             {
                 int[] column = Enumerable.Range(0, 3).Select(r => grid[r, c]).Where(n => n > 0).ToArray();
-                Assert.InRange(column.Length, 1, 2);
                 Assert.Equal(column.OrderBy(n => n), column);
                 Assert.All(column, n => Assert.InRange(n, c == 0 ? 1 : c * 10, c == 8 ? 90 : c * 10 + 9));
             }
             all.AddRange(grid.Cast<int>().Where(n => n > 0));
+            layouts.Add(string.Join("\n", Enumerable.Range(0, 3).Select(r => string.Concat(Enumerable.Range(0, 9).Select(c => grid[r, c] > 0 ? '*' : '-')))));
         }
         Assert.Equal(60, all.Distinct().Count());
-        Assert.Equal(4, TicketNumberGenerator.pattrn.Distinct().Count());
+        IEnumerable<string> undrawn = Enumerable.Range(7, 4).Select(p => Resources.Load<TextAsset>("Patterns/Pattern" + p).text.Replace("\r", "").Trim());
+        Assert.Equal(undrawn.OrderBy(l => l), layouts.OrderBy(l => l));
     }
 
     [Fact]
