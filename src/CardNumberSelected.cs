@@ -67,7 +67,7 @@ public class CardNumberSelected : MonoBehaviour
 
     private void OnEnable()
     {
-        ticketNumberGen = FindObjectOfType<TicketNumberGenerator>();
+        ticketNumberGen = GetComponent<TicketNumberGenerator>();
     }
 
     void Start()

@@ -153,9 +153,9 @@ public class GameTests : Play
     [Fact]
     public void OnlyTappedCalledNumbersCountAndADragIsNoTap()
     {
-        StartGame(1);
-        TicketNumberGenerator ticket = Board(1).GetComponent<TicketNumberGenerator>();
-        CardNumberSelected card = Board(1).GetComponent<CardNumberSelected>();
+        StartGame(2);
+        TicketNumberGenerator ticket = Board(2).GetComponent<TicketNumberGenerator>();
+        CardNumberSelected card = Board(2).GetComponent<CardNumberSelected>();
         GameObject first = ticket.TopNumber[0];
         host.Room("NumberGenerate", Number(first));
 
@@ -216,9 +216,9 @@ public class GameTests : Play
     [Fact]
     public void EachClaimIsValidOnlyWhenItsNumbersAreAllSelected()
     {
-        StartGame(1);
-        TicketNumberGenerator ticket = Board(1).GetComponent<TicketNumberGenerator>();
-        CardNumberSelected card = Board(1).GetComponent<CardNumberSelected>();
+        StartGame(2);
+        TicketNumberGenerator ticket = Board(2).GetComponent<TicketNumberGenerator>();
+        CardNumberSelected card = Board(2).GetComponent<CardNumberSelected>();
         var claims = new (string name, string sent, List<GameObject> cells, Func<GameObject, System.Threading.Tasks.Task> claim, GameObject button)[]
         {
             ("TopLine", "TopLine", ticket.TopNumber, b => card.TopLineClaimAsync(5, null, b), card.TopLineBtn),
