@@ -153,9 +153,9 @@ public class GameTests : Play
     [Fact]
     public void OnlyTappedCalledNumbersCountAndADragIsNoTap()
     {
-        StartGame(2);
-        TicketNumberGenerator ticket = Board(2).GetComponent<TicketNumberGenerator>();
-        CardNumberSelected card = Board(2).GetComponent<CardNumberSelected>();
+        StartGame(1);
+        TicketNumberGenerator ticket = Board(1).GetComponent<TicketNumberGenerator>();
+        CardNumberSelected card = Board(1).GetComponent<CardNumberSelected>();
         GameObject first = ticket.TopNumber[0];
         host.Room("NumberGenerate", Number(first));
 
