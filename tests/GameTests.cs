@@ -214,7 +214,7 @@ public class GameTests : Play
     }
 
     [Fact]
-    public void EachClaimIsValidOnlyWhenItsNumbersAreAllSelected()
+    public async System.Threading.Tasks.Task EachClaimIsValidOnlyWhenItsNumbersAreAllSelected()
     {
         StartGame(2);
         TicketNumberGenerator ticket = Board(2).GetComponent<TicketNumberGenerator>();
@@ -237,7 +237,7 @@ public class GameTests : Play
                 card.counts = 5 - missing;
                 card.BallSelected = cells == null ? new List<int>() : cells.Skip(missing).Select(Number).ToList();
                 int before = host.Sent().Count;
-                claim(button).Wait();
+                await claim(button);
                 host.Wait(0.2f);
                 Assert.Equal(missing == 1 ? name + " invalid." : "", card.DeleteBoardText.text);
                 Assert.Equal(missing == 1 ? 0 : 1, host.Sent().Skip(before).Count(m => m.Type == sent));
