@@ -74,11 +74,7 @@ public static partial class SceneStart
     static Sprite[] Pictures()
     {
         Sprite[] pictures = new Sprite[10];
-        for (int i = 0; i < pictures.Length; i++)
-        {
-            pictures[i] = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
-            pictures[i].name = "Picture" + (i + 1);
-        }
+        for (int i = 0; i < pictures.Length; i++) pictures[i] = Art("Picture" + (i + 1));
         return pictures;
     }
 
