@@ -1,4 +1,5 @@
 using System;
+using Facebook.Unity;
 
 // Starts the game and reads host commands from standard input, one a line (see README).
 public static class Program
@@ -8,6 +9,9 @@ public static class Program
         using (Host host = new Host())
         {
             host.Start();
+            // The Facebook account the Facebook button logs in with, with one friend.
+            FB.TestUser = new FB.User { Id = "1001", Name = "Asha Rao", Email = "asha@example.com" };
+            FB.TestUser.Friends.Add(new FB.User { Id = "1002", Name = "Ravi Kumar" });
             Console.WriteLine(host.Show(""));
             string line;
             while ((line = Console.ReadLine()) != null)
