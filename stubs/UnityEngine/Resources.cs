@@ -1,4 +1,16 @@
 // Stand-in for Unity's Resources: assets read from the data folder's Resources/, views (prefabs) built from JSON files.
+//
+// Views (prefabs) are JSON files, one object a node:
+//   { "name": "X", "tag": "Dialog", "active": true,
+//     "components": { "TypeName": { "field": value, ... }, ... },
+//     "children": [ node, ... ] }
+// TypeName is a class's simple name in any loaded assembly (UnityEngine, UI, TMPro, the game's scripts). Field values:
+// numbers, strings, bools, enum names; for a GameObject, Transform or Component field (or an array or List of them)
+// a path from the view's root ("" = the root, "Dialog/Message"); for a Sprite, AudioClip, Texture2D or Font a name
+// (the Resources asset of that path, else a blank placeholder of that name); for a UnityEvent field (onClick,
+// onValueChanged) "PATH.Component.Method" or "PATH.Component.Method(arg)" or an array of them, where arg is a literal
+// or, for a GameObject or Component parameter, a path; a one-parameter method without arg receives the event's value.
+// Components are added, then all fields set, and only then do Awake and OnEnable run. The root takes the file's name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -98,7 +110,7 @@ namespace UnityEngine
         }
     }
 
-    // Builds a view (prefab template) from the JSON format in the README / COMMON.md.
+    // Builds a view (prefab template) from the JSON format at the top of this file.
     internal static class ViewLoader
     {
         static Dictionary<string, Type> types = new Dictionary<string, Type>();
