@@ -14,12 +14,8 @@ public class EventTests : Play
     // Facebook sign-in as Alice with three friends; seed runs on the fresh backend before the menu opens.
     void SignIn(Action seed = null)
     {
-        host.Start();
         me.Friends.AddRange(new[] { bob, carl, dan });
-        FB.TestUser = me;
-        seed?.Invoke();
-        host.Tap("FacebookButton");
-        host.Wait(3);
+        SignInFacebook(me, seed);
     }
 
     // An "AdminParties" record as EventsData documents it; the full house prize is Alice's.

@@ -10,7 +10,6 @@ using Xunit;
 
 public class GameTests : Play
 {
-    const string Me = "simpledevice-1";
 
     void BuyTickets(int count, string openRoom = null)
     {
@@ -50,7 +49,7 @@ public class GameTests : Play
 
     bool Marked(GameObject cell) => cell.transform.Find("SelectionImg").GetComponent<Image>().enabled;
 
-    static int Silver() => BigDB.Get("PlayerChips", Me).GetInt("PlayerSilverChips");
+    static int Silver() => Chips().GetInt("PlayerSilverChips");
 
     [Fact]
     public void BuyingTicketsCreatesARoomAndShowsItsTimer()
@@ -179,7 +178,7 @@ public class GameTests : Play
     public void ClaimsAreSentPlayedCreditedAndFullHouseEndsTheGame()
     {
         StartGame(2);
-        host.Room("AllJoiningPlayer", Me, "Alice");
+        host.Room("AllJoiningPlayer", Guest, "Alice");
         List<GameObject> top = Board(1).GetComponent<TicketNumberGenerator>().TopNumber;
         foreach (GameObject cell in top)
         {
@@ -190,9 +189,9 @@ public class GameTests : Play
         int coins = int.Parse(Text("TicketBoard1/ClaimPanel/TopLine/ClaimAmount"));
         Assert.True(coins > 0);
         host.Tap("TicketBoard1/ClaimPanel/TopLine");
-        Assert.Equal("TopLine(true, \"" + Me + "\", 0, " + coins + ", \"Alice\")", host.Sent().Last().ToString());
+        Assert.Equal("TopLine(true, \"" + Guest + "\", 0, " + coins + ", \"Alice\")", host.Sent().Last().ToString());
 
-        host.Room("TopLine", true, Me, 0, false, coins, "Alice");
+        host.Room("TopLine", true, Guest, 0, false, coins, "Alice");
         Assert.NotNull(host.Find("ClaimList/TopLine"));
         host.Wait(1);
         Assert.Equal(8000 + coins, Silver());

@@ -48,16 +48,8 @@ public class MenuTests : Play
         Assert.Equal(new[] { "com.zensavik.goldencoins_25000" }, AndroidInAppPurchaseManager.ConsumeRequests);
         Assert.Equal("26000", Text("TotalGoldenCoin"));
         Assert.Equal("26000", Text("GoldenChips"));
-        Assert.Equal(26000, PlayerChips().GetInt("PlayerGoldChips"));
+        Assert.Equal(26000, Chips().GetInt("PlayerGoldChips"));
         Assert.Null(host.Find("FetchingDataDialog(Clone)"));
-    }
-
-    static DatabaseObject PlayerChips()
-    {
-        DatabaseObject chips = null;
-        LoadingScript.player.BigDB.Load("PlayerChips", LoadingScript.player.ConnectUserId, o => chips = o);
-        Engine.Step();
-        return chips;
     }
 
     [Fact]

@@ -5,7 +5,6 @@ using Xunit;
 
 public class PartyTests : Play
 {
-    const string Me = "simpledevice-1";
     const string BobsRoom = "1797000000Bob's Party";
     FB.User bob = new FB.User { Id = "2002", Name = "Bob Stone" };
     FB.User carl = new FB.User { Id = "3003", Name = "Carl Ray" };
@@ -20,11 +19,9 @@ public class PartyTests : Play
 
     void SignInFacebook(params FB.Request[] invitations)
     {
-        host.Start();
-        FB.TestUser = new FB.User { Id = "1001", Name = "Alice Lee", Friends = { bob, carl } };
-        FB.TestUser.AppRequests.AddRange(invitations);
-        host.Tap("FacebookButton");
-        host.Wait(5);
+        FB.User me = new FB.User { Id = "1001", Name = "Alice Lee", Friends = { bob, carl } };
+        me.AppRequests.AddRange(invitations);
+        SignInFacebook(me, wait: 5);
     }
 
     void OpenPartyPanel(params string[] buttons)
@@ -86,8 +83,8 @@ public class PartyTests : Play
         Assert.Matches(@"^[1-9]\d{4}$", id);
         Assert.Matches("^[a-z]{4}$", password);
         Assert.Null(host.Find("CreatePartyDialog(Clone)"));
-        Assert.Equal(0, BigDB.Get("PlayerChips", Me).GetInt("PlayerGoldChips"));
-        DatabaseObject party = BigDB.Get("PartyPlayer", Me);
+        Assert.Equal(0, Chips().GetInt("PlayerGoldChips"));
+        DatabaseObject party = BigDB.Get("PartyPlayer", Guest);
         Assert.Equal(("PartyCreator", id, password, 1000), (party.GetString("PartyOwner"), party.GetString("Id"), party.GetString("Password"), party.GetInt("TicketCost")));
         Assert.EndsWith("Alice's Party", Connection.Last.Room.Id);
         Assert.Equal("Party", Connection.Last.Room.RoomType);
@@ -123,8 +120,8 @@ public class PartyTests : Play
         SeedParty("simpleBob", "Bob");
         OpenPartyPanel("JoinPartyBtn", "EnterCodeBtn");
         JoinByCode("12345", "abcd");
-        AssertJoinedBobsParty(Me, "Alice");
-        Assert.Equal("12345", BigDB.Get("PartyPlayer", Me).GetString("Id"));
+        AssertJoinedBobsParty(Guest, "Alice");
+        Assert.Equal("12345", BigDB.Get("PartyPlayer", Guest).GetString("Id"));
     }
 
     [Fact]
@@ -227,14 +224,14 @@ public class PartyTests : Play
         host.Tap("ShareDialog/Skip");
         host.Tap("Panel/Ticket2");
         host.Wait(2);
-        Assert.Contains($"PartyTicket(\"{Me}\", 2)", Sent());
-        host.Room("JoiningParty", Me, "Alice");
+        Assert.Contains($"PartyTicket(\"{Guest}\", 2)", Sent());
+        host.Room("JoiningParty", Guest, "Alice");
         host.Room("JoiningParty", "simpleBob", "Bob");
-        host.Room("PartyTicket", Me, 2);
+        host.Room("PartyTicket", Guest, 2);
         host.Wait(1);
         Assert.Equal("Party Name:Alice's Party", Text("PlayerPartyInfo(Clone)/Dialog/PartyName"));
         Assert.Equal($"Share - PlayerId : {id} / Password : {password}", Text("Dialog/PartyIdPassword"));
-        Assert.Equal("Ready to Play With 2 Tickets", Text($"Content/{Me}/Message"));
+        Assert.Equal("Ready to Play With 2 Tickets", Text($"Content/{Guest}/Message"));
         Assert.Equal("Ticket Not Purchased", Text("Content/simpleBob/Message"));
         Assert.Equal("1 of 2 Player are ready to play", Text("Dialog/WaitingPlayer"));
 
@@ -273,10 +270,10 @@ public class PartyTests : Play
         host.Tap("ShareDialog/Skip");
         host.Tap("Panel/Ticket1");
         host.Wait(2);
-        host.Room("JoiningParty", Me, "Alice");
-        host.Room("PartyTicket", Me, 1);
+        host.Room("JoiningParty", Guest, "Alice");
+        host.Room("PartyTicket", Guest, 1);
         host.Wait(1);
-        Assert.Equal("Ready to Play With 1 Tickets", Text($"Content/{Me}/Message"));
+        Assert.Equal("Ready to Play With 1 Tickets", Text($"Content/{Guest}/Message"));
         Assert.NotNull(host.Find("Dialog/InvitedFriends"));
         Assert.Null(host.Find("PlayerPartyInfo(Clone)/Dialog/Start"));
     }

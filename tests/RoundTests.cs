@@ -8,7 +8,6 @@ using Xunit;
 
 public class RoundTests : Play
 {
-    const string Me = "simpledevice-1";
     const string Rows = "FriendsListPanel/Scroll View/Viewport/Content/";
     const string Pictures = "FriendPanel/Scroll View/Viewport/Content/";
     const string Result = "ResultDialog(Clone)/Dialog/";
@@ -19,7 +18,7 @@ public class RoundTests : Play
         SignInGuest();
         host.Tap("PlayBtn");
         host.Tap("Ticket" + tickets);
-        host.Room("JoiningPlayer", Me, tickets);
+        host.Room("JoiningPlayer", Guest, tickets);
     }
 
     void Begin()
@@ -78,24 +77,24 @@ public class RoundTests : Play
     public void ResultRanksPlayersByCoinsWithOwnClaimsThenGoesHomeForANextRound()
     {
         Lobby();
-        host.Room("AllJoiningPlayer", Me, "Alice");
+        host.Room("AllJoiningPlayer", Guest, "Alice");
         host.Room("AllJoiningPlayer", "simplebob", "Bob");
         host.Room("AllJoiningPlayer", "simplecat", "Cat");
         Begin();
-        host.Room("EarlyFive", true, Me, 0, false, 320, "Alice");
+        host.Room("EarlyFive", true, Guest, 0, false, 320, "Alice");
         host.Room("FullHouse", true, "simplebob", 0, false, 1200, "Bob");
         host.Wait(7);
 
         Assert.Equal("Bob 1200", Row(1));
         Assert.Equal("Alice 320", Row(2));
         Assert.Equal("Cat 0", Row(3));
-        Assert.True(host.Find(Result + "ChipsPanel/Content/" + Me + "/CurrentPlayer").GetComponent<Image>().enabled);
+        Assert.True(host.Find(Result + "ChipsPanel/Content/" + Guest + "/CurrentPlayer").GetComponent<Image>().enabled);
         Assert.Equal("1", Text(Result + "PlayerClaimCount"));
         Assert.Equal("320", Text(Result + "PlayerChipsCount"));
         host.Tap(Result + "Details");
         Assert.Equal("320", Text(Result + "ClaimsPanel/EarlyFive"));
         Assert.Equal("0", Text(Result + "ClaimsPanel/FullHouse"));
-        Assert.Equal(9320, BigDB.Get("PlayerChips", Me).GetInt("PlayerSilverChips"));
+        Assert.Equal(9320, Chips().GetInt("PlayerSilverChips"));
         Assert.False(Connection.Last.Connected);
 
         host.Tap(Result + "NextRound");
@@ -175,9 +174,9 @@ public class RoundTests : Play
         Assert.Equal(number + ",", PlayerPrefs.GetString("SelectedNumber"));
         Engine.ApplicationQuit();
         host.Wait(1);
-        Assert.Contains("LeftUsingHomeButton(\"" + Me + "\")", Sent("LeftUsingHomeButton"));
+        Assert.Contains("LeftUsingHomeButton(\"" + Guest + "\")", Sent("LeftUsingHomeButton"));
         Assert.Contains("PlayerDisconnected(true)", Sent("PlayerDisconnected"));
-        Assert.Equal(9000, BigDB.Get("PlayerChips", Me).GetInt("PlayerSilverChips"));
+        Assert.Equal(9000, Chips().GetInt("PlayerSilverChips"));
     }
 
     [Fact]

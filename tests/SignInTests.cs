@@ -6,8 +6,6 @@ using Xunit;
 
 public class SignInTests : Play
 {
-    const string Guest = "simpledevice-1";
-
     void GuestAgain(string name = "Alice")
     {
         host.Tap("GuestButton");
@@ -25,17 +23,12 @@ public class SignInTests : Play
 
     FB.User SignInFacebook()
     {
-        host.Start();
         FB.User friend = new FB.User { Id = "20", Name = "Bob Friend" };
         FB.User me = new FB.User { Id = "10", Name = "Carol Smith", Email = "carol@example.com", Friends = { friend } };
         me.AppRequests.Add(new FB.Request { From = friend, Message = "A gift", Data = "accept" });
-        FB.TestUser = me;
-        host.Tap("FacebookButton");
-        host.Wait(3);
+        SignInFacebook(me);
         return me;
     }
-
-    static DatabaseObject Chips(string user = Guest) => BigDB.Get("PlayerChips", user);
 
     string Info() => Text("InformationDialog(Clone)/Dialog/Message");
 
