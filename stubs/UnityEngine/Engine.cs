@@ -50,8 +50,7 @@ namespace UnityEngine
         }
 
         // Fresh engine: everything dropped, clock at 0, Resources read from dataPath + "/Resources".
-        // Passing the game assembly only makes sure it is loaded before view types are looked up by name.
-        public static void Boot(string dataPath, params Assembly[] assemblies)
+        public static void Boot(string dataPath)
         {
             foreach (GameObject g in objects) { g.destroyed = true; foreach (Component c in g.comps) c.destroyed = true; }
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); posted.Clear();
