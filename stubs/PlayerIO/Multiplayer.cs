@@ -77,12 +77,10 @@ namespace PlayerIOClient
         public string RoomType { get; set; }
         public bool Visible { get; set; }
         public Dictionary<string, string> RoomData { get; set; }
-        int snapshotUsers = -1;
-        public int OnlineUsers { get { return snapshotUsers >= 0 ? snapshotUsers : Connections.Count; } }
         // Host/test-facing: the open connections of this room.
         public readonly List<Connection> Connections = new List<Connection>();
 
-        internal RoomInfo Snapshot() { return new RoomInfo { Id = Id, RoomType = RoomType, Visible = Visible, RoomData = new Dictionary<string, string>(RoomData), snapshotUsers = Connections.Count }; }
+        internal RoomInfo Snapshot() { return new RoomInfo { Id = Id, RoomType = RoomType, Visible = Visible, RoomData = new Dictionary<string, string>(RoomData) }; }
     }
 
     public class Multiplayer

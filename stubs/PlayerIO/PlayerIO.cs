@@ -71,8 +71,6 @@ namespace PlayerIOClient
 
         public static void Reset() { State.Clear(); }
 
-        public static void AddUser(string gameId, string username, string password) { State.Users[gameId + "\n" + username] = password; }
-        public static bool HasUser(string gameId, string username) { return State.Users.ContainsKey(gameId + "\n" + username); }
 
         public static void Authenticate(string gameId, string connectionId, Dictionary<string, string> authenticationArguments,
             string[] playerInsightSegments, Callback<Client> successCallback, Callback<PlayerIOError> errorCallback)

@@ -26,7 +26,7 @@ public class IOSNotificationController
     public void CancelAllLocalNotifications() { CancelAllCalls++; }
 }
 
-public enum ISN_ImageSource { Library, Album, Camera }
+public enum ISN_ImageSource { Camera }
 
 public class IOSImagePickResult : ISN_Result
 {

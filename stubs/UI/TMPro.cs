@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public enum TextAlignmentOptions { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+    public enum TextAlignmentOptions { TopLeft, Center }
 
     public class TMP_Text : Graphic
     {

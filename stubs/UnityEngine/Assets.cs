@@ -197,7 +197,6 @@ namespace UnityEngine
             playingUntil = Time.time + s.length / Math.Max(0.0001f, Math.Abs(s.speed));
             return true;
         }
-        public bool IsPlaying(string animation) { return isPlaying && lastPlayed == animation; }
         public void Stop() { playingUntil = -1f; }
     }
 
@@ -223,7 +222,7 @@ namespace UnityEngine
 
     public sealed class MeshRenderer : Renderer { }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft, MiddleCenter }
 
     [RequireComponent(typeof(MeshRenderer))]
     public sealed class TextMesh : Component
@@ -245,7 +244,6 @@ namespace UnityEngine
     {
         public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     // file:// addresses are read from disk at once; any other address fails as with no network.
@@ -282,7 +280,6 @@ namespace UnityEngine
     public struct WebCamDevice
     {
         public string name { get; internal set; }
-        public bool isFrontFacing { get; internal set; }
     }
 
     public sealed class WebCamTexture : Texture

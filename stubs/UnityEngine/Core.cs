@@ -24,10 +24,8 @@ namespace UnityEngine
         public override bool Equals(object o) { return o is Object ob ? this == ob : o == null && destroyed; }
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
         public override string ToString() { return name + " (" + GetType().Name + ")"; }
-        public int GetInstanceID() { return GetHashCode(); }
 
         public static void Destroy(Object obj, float t = 0f) { Engine.QueueDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object obj)
         {
             GameObject g = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -145,7 +143,6 @@ namespace UnityEngine
         }
         // The newest, as the dialog shown on top.
         public static GameObject FindGameObjectWithTag(string tag) { GameObject[] a = FindGameObjectsWithTag(tag); return a.Length > 0 ? a[a.Length - 1] : null; }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             List<GameObject> l = new List<GameObject>();
@@ -183,7 +180,6 @@ namespace UnityEngine
             get { return on; }
             set { if (on == value) return; on = value; if (this is MonoBehaviour mb) mb.Refresh(); }
         }
-        public bool isActiveAndEnabled { get { return on && go != null && go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -216,7 +212,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.StopCoroutine(routine); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.method == methodName); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
@@ -225,7 +220,6 @@ namespace UnityEngine
         public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.mb == this && i.name == methodName); }
         public bool IsInvoking() { return Engine.invokes.Exists(i => i.mb == this); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable
@@ -243,7 +237,6 @@ namespace UnityEngine
         }
         public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
         public Vector3 eulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return eulerAngles; } set { eulerAngles = value; } }
         public Vector3 lossyScale
         {
             get { Vector3 s = localScale; for (Transform t = parentT; t != null; t = t.parentT) s = Vector3.Scale(s, t.localScale); return s; }
@@ -279,20 +272,14 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string n) { return Find(n); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
 
-        public int GetSiblingIndex() { return parentT == null ? 0 : parentT.kids.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (parentT == null) return;
             parentT.kids.Remove(this);
             parentT.kids.Insert(Math.Max(0, Math.Min(index, parentT.kids.Count)), this);
         }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
-        public void Translate(Vector3 v) { localPosition += v; }
 
         // Depth-first from this transform (this object first), as Unity searches.
         internal List<T> CollectChildren<T>(bool includeInactive, bool firstOnly)
@@ -313,10 +300,6 @@ namespace UnityEngine
     {
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta = new Vector2(100f, 100f);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-        public Vector2 offsetMin, offsetMax;
-        public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
     }
 

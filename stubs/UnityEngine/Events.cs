@@ -22,9 +22,6 @@ namespace UnityEngine.Events
         {
             persistent.Add(new PersistentCall { target = target, method = method, args = args });
         }
-        public int GetPersistentEventCount() { return persistent.Count; }
-        public string GetPersistentMethodName(int index) { return persistent[index].method.Name; }
-        public Object GetPersistentTarget(int index) { return persistent[index].target; }
 
         protected void InvokePersistent(object value, bool hasValue)
         {

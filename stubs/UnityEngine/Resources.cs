@@ -60,7 +60,6 @@ namespace UnityEngine
         }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
-        public static void UnloadAsset(Object asset) { }
 
         // One asset per file (and per requested kind), shared by every Load, as Unity shares assets.
         static Object LoadFile(string file, Type type)

@@ -11,8 +11,6 @@ namespace UnityEngine.SceneManagement
         internal int index;
         public int buildIndex { get { return index; } }
         public string name { get { return index >= 0 ? SceneManager.build[index] : ""; } }
-        public bool isLoaded { get { return index >= 0; } }
-        public bool IsValid() { return index >= 0; }
     }
 
     // Build order 0 Loading, 1 PlayOption, 2 Main, 3 Game. A load takes effect at the end of the current frame
@@ -23,7 +21,6 @@ namespace UnityEngine.SceneManagement
         static int active = -1;
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-        public static int sceneCountInBuildSettings { get { return build.Length; } }
         public static Scene GetActiveScene() { return new Scene { index = active }; }
 
         public static void LoadScene(string sceneName) { LoadScene(Array.IndexOf(build, sceneName), sceneName); }
@@ -40,7 +37,6 @@ namespace UnityEngine.SceneManagement
         internal static void SetActive(int index)
         {
             active = index;
-            Time.LevelLoaded();
             Scene s = GetActiveScene();
             foreach (Delegate d in sceneLoaded?.GetInvocationList() ?? new Delegate[0])
             {

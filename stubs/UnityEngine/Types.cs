@@ -76,12 +76,9 @@ namespace UnityEngine
         public static Color white { get { return new Color(1, 1, 1); } }
         public static Color black { get { return new Color(0, 0, 0); } }
         public static Color red { get { return new Color(1, 0, 0); } }
-        public static Color green { get { return new Color(0, 1, 0); } }
         public static Color blue { get { return new Color(0, 0, 1); } }
         public static Color yellow { get { return new Color(1, 0.92156863f, 0.015686275f); } }
         public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f); } }
-        public static Color gray { get { return grey; } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
         public static bool operator ==(Color x, Color y) { return Math.Abs(x.r - y.r) + Math.Abs(x.g - y.g) + Math.Abs(x.b - y.b) + Math.Abs(x.a - y.a) < 1e-5f; }
         public static bool operator !=(Color x, Color y) { return !(x == y); }
         public override bool Equals(object o) { return o is Color c && this == c; }
@@ -104,8 +101,6 @@ namespace UnityEngine
     {
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public float xMin { get { return x; } }
-        public float yMin { get { return y; } }
         public float xMax { get { return x + width; } }
         public float yMax { get { return y + height; } }
         public override string ToString() { return "(x:" + x + ", y:" + y + ", width:" + width + ", height:" + height + ")"; }
@@ -121,9 +116,6 @@ namespace UnityEngine
         public static float Min(float a, float b) { return Math.Min(a, b); }
         public static float Max(float a, float b) { return Math.Max(a, b); }
         public static float Round(float v) { return (float)Math.Round(v, MidpointRounding.ToEven); }
-        public static int RoundToInt(float v) { return (int)Math.Round(v, MidpointRounding.ToEven); }
-        public static int FloorToInt(float v) { return (int)Math.Floor(v); }
-        public static int CeilToInt(float v) { return (int)Math.Ceiling(v); }
     }
 
     public static class Random
@@ -143,14 +135,10 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get { return time - levelStart; } }
-        public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
         public static int frameCount { get; private set; }
-        static float levelStart;
 
-        internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = levelStart = 0; timeScale = 1f; frameCount = 0; }
-        internal static void LevelLoaded() { levelStart = time; }
+        internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0; timeScale = 1f; frameCount = 0; }
         internal static void Advance(float dt)
         {
             frameCount++;
@@ -171,8 +159,6 @@ namespace UnityEngine
         public static void LogError(object message) { Log("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception e) { Log("Exception: " + e); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
     }
 
     // In memory only.
@@ -180,18 +166,15 @@ namespace UnityEngine
     {
         static Dictionary<string, object> prefs = new Dictionary<string, object>();
         public static void SetInt(string key, int value) { prefs[key] = value; }
-        public static void SetFloat(string key, float value) { prefs[key] = value; }
         public static void SetString(string key, string value) { prefs[key] = value ?? ""; }
         public static int GetInt(string key, int defaultValue = 0) { return prefs.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return prefs.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return prefs.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { return prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { prefs.Remove(key); }
         public static void DeleteAll() { prefs.Clear(); }
         public static void Save() { }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Mouse0 = 323 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input
     {
@@ -200,9 +183,6 @@ namespace UnityEngine
         // Host-facing: the key is down during the next frame only.
         public static void PressKey(KeyCode key) { pending.Add(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return down.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
         internal static void BeginFrame() { down = pending; pending = new HashSet<KeyCode>(); }
         internal static void Reset() { pending.Clear(); down.Clear(); multiTouchEnabled = true; }
     }
@@ -211,10 +191,9 @@ namespace UnityEngine
     {
         public static int width = 1920;
         public static int height = 1080;
-        public static float dpi = 160f;
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
@@ -223,8 +202,6 @@ namespace UnityEngine
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string version = "1.0";
         public static string identifier = "com.example.game";
-        public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor; } }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         static string persistent;
         public static string persistentDataPath
         {
@@ -253,8 +230,6 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier = "0123456789abcdef";
-        public static string deviceModel = "Stand-in Device";
-        public static string operatingSystem = "Android OS";
     }
 
     public class YieldInstruction { }
