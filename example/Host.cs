@@ -104,8 +104,12 @@ public class Host : IDisposable
         GameObject go = Need(path);
         Button button = go.GetComponent<Button>();
         Toggle toggle = go.GetComponent<Toggle>();
-        if (button != null) button.Press();
-        else if (toggle != null) toggle.Press();
+        if (button != null || toggle != null)
+        {
+            if (button != null) button.Press();
+            else toggle.Press();
+            foreach (EventTrigger trigger in go.GetComponents<EventTrigger>()) trigger.OnPointerClick();
+        }
         else
         {
             // EasyTouch picks only objects whose collider is on.

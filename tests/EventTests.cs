@@ -87,9 +87,8 @@ public class EventTests : Play
         SignIn();
         host.Tap("SendGiftBtn");
         Assert.Equal("0 out of 3 gifts sent.", Text("OutOfGiftSend/Text"));
-        host.Tap("SelectAll");
-        host.Tap("200/Toggle");
-        host.Tap("400/Toggle");
+        host.Tap("300/Toggle");
+        Assert.Equal(new[] { true, true, false, false }, new[] { "200/Toggle", "400/Toggle", "300/Toggle", "SelectAll" }.Select(t => host.Show(t).EndsWith("[on]")));
         host.Tap("Dialog/SendGift");
         host.Wait(1);
         Assert.Equal(new[] { "200", "400" }, FB.SentRequests.Last().To);

@@ -8,6 +8,7 @@ public class PartyTests : Play
     const string BobsRoom = "1797000000Bob's Party";
     FB.User bob = new FB.User { Id = "2002", Name = "Bob Stone" };
     FB.User carl = new FB.User { Id = "3003", Name = "Carl Ray" };
+    FB.User dan = new FB.User { Id = "4004", Name = "Dan Roy" };
 
     static void SeedParty(string userId, string name, string owner = "PartyCreator", bool started = false, string room = BobsRoom)
     {
@@ -19,7 +20,7 @@ public class PartyTests : Play
 
     void SignInFacebook(params FB.Request[] invitations)
     {
-        FB.User me = new FB.User { Id = "1001", Name = "Alice Lee", Friends = { bob, carl } };
+        FB.User me = new FB.User { Id = "1001", Name = "Alice Lee", Friends = { bob, carl, dan } };
         me.AppRequests.AddRange(invitations);
         SignInFacebook(me, wait: 5);
     }
@@ -177,12 +178,16 @@ public class PartyTests : Play
         host.Tap("ShareDialog/ShareWithFacebook");
         Assert.Equal("Bob Stone", Text("InviteDialog/Content/2002/Name"));
         Assert.Equal("Carl Ray", Text("InviteDialog/Content/3003/Name"));
-        host.Tap("2002/Toggle");
+        string[] toggles = { "2002/Toggle", "3003/Toggle", "4004/Toggle", "InviteDialog/SelectAll" };
+        host.Tap("InviteDialog/SelectAll");
+        Assert.All(toggles, t => Assert.EndsWith("[on]", host.Show(t)));
+        host.Tap("3003/Toggle");
+        Assert.Equal(new[] { true, false, true, false }, toggles.Select(t => host.Show(t).EndsWith("[on]")));
         host.Tap("InviteDialog/Invite");
         host.Wait(1);
 
         FB.SentRequest sent = Assert.Single(FB.SentRequests);
-        Assert.Equal(new[] { "2002" }, sent.To);
+        Assert.Equal(new[] { "2002", "4004" }, sent.To);
         Assert.Equal(("invite", Connection.Last.Room.Id + "\n Ticket Cost:1000"), (sent.Data, sent.Message));
         Assert.Single(bob.AppRequests);
         Assert.Empty(carl.AppRequests);

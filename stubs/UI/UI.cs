@@ -1,4 +1,5 @@
 // Stand-in for Unity's UI (UnityEngine.UI) and EventSystem (UnityEngine.EventSystems): plain state, no rendering.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -161,5 +162,20 @@ namespace UnityEngine.EventSystems
         GameObject selected;
         public GameObject currentSelectedGameObject { get { return selected; } }
         public void SetSelectedGameObject(GameObject go) { selected = go; }
+    }
+
+    public enum EventTriggerType { PointerClick }
+
+    // Calls wired in a view for a pointer event on its object; the host's tap raises PointerClick after the tap's own action.
+    public class EventTrigger : MonoBehaviour
+    {
+        [System.Serializable] public class TriggerEvent : UnityEvent { }
+        [System.Serializable] public class Entry { public EventTriggerType eventID; public TriggerEvent callback = new TriggerEvent(); }
+        public List<Entry> triggers = new List<Entry>();
+
+        public void OnPointerClick()
+        {
+            foreach (Entry entry in triggers) if (entry.eventID == EventTriggerType.PointerClick) entry.callback.Invoke();
+        }
     }
 }
