@@ -140,9 +140,11 @@ public class Host : IDisposable
         Wait(FrameStep);
     }
 
+    // Off also loses the open room connection, as a device that loses its network does.
     public void Net(bool on)
     {
         Application.internetReachability = on ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+        if (!on) Connection.Last?.Drop();
         Wait(FrameStep);
     }
 

@@ -43,8 +43,11 @@ public class InviteFriendsDialog : MonoBehaviour
             }
             if (Serversidecoding.pioconnection != null && Serversidecoding.pioconnection.Connected)
             {
+                Serversidecoding._Instance.self_left = true;
                 Serversidecoding.pioconnection.Disconnect();
             }
+            CreatePartyOption._Instance.PartyCreator = false;
+            CreatePartyOption._Instance.PartyJoiner = false;
         }
         else if (LoginDialog.activeSelf)
         {

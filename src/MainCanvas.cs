@@ -420,8 +420,10 @@ public class MainCanvas : MonoBehaviour
                                     StartCoroutine(movepartySelection(true));
                                     if (Serversidecoding.pioconnection.Connected)
                                     {
+                                        Serversidecoding._Instance.self_left = true;
                                         Serversidecoding.pioconnection.Disconnect();
                                     }
+                                    CreatePartyOption._Instance.PartyCreator = false;
                                 }
                                 else if (CreatePartyOption._Instance.PartyJoiner)
                                 {

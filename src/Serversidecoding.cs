@@ -442,6 +442,16 @@ public class Serversidecoding : MonoBehaviour
             }
         }
         else
+        {
+            // Offline: the rejoin is owed; try again in a second, unless the connection check has rejoined by then.
+            IsConnect = true;
+            Invoke(nameof(RetryReconnectRoom), 1f);
+        }
+    }
+
+    void RetryReconnectRoom()
+    {
+        if (IsConnect)
             ReconnectRoomAsync();
     }
     #endregion

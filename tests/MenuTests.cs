@@ -178,18 +178,14 @@ public class MenuTests : Play
         Assert.NotNull(host.Find("NumberBoard"));
         Connection first = Connection.Last;
         host.Net(false);
-        host.Wait(6);
+        host.Wait(10);
+        Assert.False(first.Connected);
         Assert.Equal("Not Connected", Text("MainCanvas/WifiConnectionPanel/Message"));
         host.Net(true);
-        first.Drop();
-        host.Wait(Host.FrameStep);
-        host.Tap("RetryBtn");
-        Assert.Equal("Connected", Text("MainCanvas/WifiConnectionPanel/Message"));
-        host.Wait(1);
+        host.Wait(6);
         Assert.Null(host.Find("WifiConnectionPanel"));
-        Assert.NotSame(first, Connection.Last);
-        Assert.Equal(first.Room, Connection.Last.Room);
-        Assert.Equal("ReconnectRoom", host.Sent()[0].Type);
+        Assert.Equal(first.Room, Assert.Single(first.Room.Connections).Room);
+        Assert.Equal("ReconnectRoom", Assert.Single(host.Sent()).Type);
     }
 
     [Fact]

@@ -282,4 +282,34 @@ public class PartyTests : Play
         Assert.NotNull(host.Find("Dialog/InvitedFriends"));
         Assert.Null(host.Find("PlayerPartyInfo(Clone)/Dialog/Start"));
     }
+
+    [Fact]
+    public void BackFromThePartyShareDialogLeavesThePartyForGood()
+    {
+        SignInGuest("Alice");
+        CoinsManager.AddGoldenChips(1000);
+        SeedParty("simpleBob", "Bob");
+        foreach (System.Action back in new System.Action[] { () => host.Tap("InviteFriendsDialog(Clone)/Back"), () => host.Key("escape") })
+        {
+            CreateParty();
+            Connection party = Connection.Last;
+            back();
+            host.Wait(2);
+            Assert.Null(host.Find("InviteFriendsDialog(Clone)"));
+            Assert.Same(party, Connection.Last);
+            Assert.False(party.Connected);
+        }
+
+        OpenPartyPanel("JoinPartyBtn", "EnterCodeBtn");
+        JoinByCode("12345", "abcd");
+        host.Tap("Panel/Ticket1");
+        host.Wait(2);
+        host.Room("JoiningParty", "simpleBob", "Bob");
+        host.Room("JoiningParty", Guest, "Alice");
+        host.Room("PartyTicket", "simpleBob", 1);
+        host.Room("PartyTicket", Guest, 1);
+        host.Wait(1);
+        Assert.Equal("2 of 2 Player are ready to play", Text("Dialog/WaitingPlayer"));
+        Assert.Null(host.Find("PlayerPartyInfo(Clone)/Dialog/Start"));
+    }
 }
