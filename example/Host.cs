@@ -31,7 +31,6 @@ public class Host : IDisposable
     public void Start(bool online = true)
     {
         Engine.Boot(AppContext.BaseDirectory);
-        ResetGameStatics();
         Application.internetReachability = online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
         Screen.width = 1920;
         Screen.height = 1080;
@@ -39,18 +38,47 @@ public class Host : IDisposable
         Time = new TimeServer().Start();
         Sms = new SmsApiServer().Start();
         Mail = new MailServer().Start();
+        string certificate = Mail.Certificate.GetCertHashString();
+        ServicePointManager.ServerCertificateValidationCallback = (s, c, chain, errors) =>
+            errors == SslPolicyErrors.None || c?.GetCertHashString() == certificate;
+        PlayerIO.FacebookTokenResolver = FB.UserIdForToken;
+        Launch();
+    }
+
+    // The game starts as a new process: fresh statics, settings pointed at the stand-in servers, the Loading scene.
+    void Launch()
+    {
+        ResetGameStatics();
         GetServerTime.NtpHost = "127.0.0.1";
         GetServerTime.NtpPort = Time.Port;
         ZensavikApi.ApiBaseUrl = Sms.BaseUrl;
         PlayerIO_PlayerInfo.MailHost = "localhost";
         PlayerIO_PlayerInfo.MailPort = Mail.Port;
-        string certificate = Mail.Certificate.GetCertHashString();
-        ServicePointManager.ServerCertificateValidationCallback = (s, c, chain, errors) =>
-            errors == SslPolicyErrors.None || c?.GetCertHashString() == certificate;
-        PlayerIO.FacebookTokenResolver = FB.UserIdForToken;
         SceneStart.Hook();
         SceneManager.LoadScene(0);
         Wait(1);
+    }
+
+    // The app closes as a phone closes it, SECONDS of network time pass, and it starts again on the same device and backend.
+    public void Restart(float seconds = 0)
+    {
+        Quit();
+        Time.Offset += TimeSpan.FromSeconds(seconds);
+        Engine.Boot(AppContext.BaseDirectory, restart: true);
+        Launch();
+    }
+
+    // The app is closed: Unity's application-quit call, then the frame ends.
+    public void Quit()
+    {
+        Engine.ApplicationQuit();
+        Wait(FrameStep);
+    }
+
+    public void Pause(bool paused)
+    {
+        Engine.ApplicationPause(paused);
+        Wait(FrameStep);
     }
 
     // A fresh start of the game, as a new process: its static fields get back the values they had before it first ran.
@@ -72,9 +100,11 @@ public class Host : IDisposable
         Mail?.Stop();
     }
 
+    // Simulated time; the time server's clock moves with it.
     public void Wait(float seconds)
     {
         int frames = Math.Max(1, (int)Math.Round(seconds / FrameStep));
+        Time.Offset += TimeSpan.FromSeconds(frames * FrameStep);
         for (int i = 0; i < frames; i++) Engine.Step(FrameStep);
     }
 
@@ -212,7 +242,9 @@ public class Host : IDisposable
                 case "net": Net(words[1] == "on"); return "ok";
                 case "room": Room(words[1], words.Skip(2).Select(Value).ToArray()); return "ok";
                 case "sent": return string.Join("\n", Sent().Select(m => m.ToString()));
-                default: return "commands: tap PATH, type PATH TEXT, slide PATH VALUE, key escape, wait SECONDS, show [PATH], net on|off, room TYPE ARG..., sent, quit";
+                case "pause": Pause(words[1] == "on"); return "ok";
+                case "restart": Restart(words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 0); return "ok";
+                default: return "commands: tap PATH, type PATH TEXT, slide PATH VALUE, key escape, wait SECONDS, show [PATH], net on|off, room TYPE ARG..., sent, pause on|off, restart [SECONDS], quit";
             }
         }
         catch (Exception e)

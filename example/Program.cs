@@ -18,7 +18,11 @@ public static class Program
             string line;
             while ((line = Console.ReadLine()) != null)
             {
-                if (line.Trim() == "quit") break;
+                if (line.Trim() == "quit")
+                {
+                    host.Quit();
+                    break;
+                }
                 Console.WriteLine(host.Run(line));
             }
         }

@@ -118,7 +118,6 @@ public class EventTests : Play
         Assert.Equal("Is Live", Text("LiveEventPopup(Clone)/EventTime"));
         Assert.Equal("Play", Text("LiveEventPopup(Clone)/Register/Text"));
 
-        host.Time.Offset = TimeSpan.FromMinutes(1);
         host.Tap("LiveEventPopup(Clone)/Register");
         host.Wait(1);
         Assert.Null(host.Find("LiveEventPopup(Clone)"));

@@ -170,10 +170,9 @@ public class RoundTests : Play
         Call(number);
         host.Tap("TicketBoard1/NumbersPanel/" + cell.transform.parent.name + "/" + cell.name);
 
-        Engine.ApplicationPause(true);
+        host.Pause(true);
         Assert.Equal(number + ",", PlayerPrefs.GetString("SelectedNumber"));
-        Engine.ApplicationQuit();
-        host.Wait(1);
+        host.Quit();
         Assert.Contains("LeftUsingHomeButton(\"" + Guest + "\")", Sent("LeftUsingHomeButton"));
         Assert.Contains("PlayerDisconnected(true)", Sent("PlayerDisconnected"));
         Assert.Equal(9000, Chips().GetInt("PlayerSilverChips"));

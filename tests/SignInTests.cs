@@ -2,6 +2,8 @@ using System;
 using System.Text;
 using Facebook.Unity;
 using PlayerIOClient;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class SignInTests : Play
@@ -39,7 +41,8 @@ public class SignInTests : Play
         Assert.Equal("Carol Smith", Text("TopPanel/PlayerName"));
         Assert.NotNull(ProfileManager.currentUser.UserImage);
         Assert.Same(ProfileManager.currentUser.UserImage, MainCanvas._Instance.ProfilePicture.sprite);
-        Assert.Equal("Bob Friend", Assert.Single(ProfileManager.FriendsList).facebook_name);
+        Facebook_UserData friend = Assert.Single(ProfileManager.FriendsList);
+        Assert.Equal(("Bob Friend", "20"), (friend.facebook_name, friend.UserImage?.name));
         Assert.Equal("1", Text("FBMessages/MessageCounter/Text"));
         Assert.Null(host.Find("FetchingDataDialog(Clone)"));
         Assert.Equal(10000, Chips("fb10").GetInt("PlayerSilverChips"));
@@ -69,6 +72,9 @@ public class SignInTests : Play
 
         host.Tap("ChangeProfileBtn");
         host.Tap("CameraBtn");
+        host.Tap("CameraPanel/SelfyBtn");
+        RawImage screen = host.Find("CameraScreen").GetComponent<RawImage>();
+        Assert.Equal(("Camera 1", -1f), (((WebCamTexture)screen.texture).deviceName, screen.transform.localScale.x));
         host.Tap("CameraPanel/CaptureBtn");
         host.Wait(1);
         Assert.Null(host.Find("CameraPanel"));

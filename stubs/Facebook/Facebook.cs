@@ -103,14 +103,16 @@ namespace Facebook.Unity
         static long nextId = 100000000001;
         static readonly Dictionary<string, string> tokens = new Dictionary<string, string>();
 
-        static FB() { Engine.OnBoot += Reset; }
+        static FB() { Engine.OnBoot += Reset; WWW.Services.Add(Picture); }
 
         static void Reset()
         {
-            TestUser = null;
-            SentRequests.Clear();
             IsInitialized = false;
             ActivateAppCalls = 0;
+            // A restarted app finds the accounts and its stored login, as the SDK keeps its token.
+            if (Engine.Restarting) return;
+            TestUser = null;
+            SentRequests.Clear();
             loggedIn = null;
             nextId = 100000000001;
             tokens.Clear();
@@ -242,6 +244,15 @@ namespace Facebook.Unity
                 return Result.Of(new Dictionary<string, object> {
                     ["data"] = me.AppRequests.Select(x => (object)RequestJson(x, me)).ToList() });
             return Result.Fail("Unsupported get request. Object with ID '" + path + "' does not exist.", 100);
+        }
+
+        // The public picture address of the user or a friend: a blank PNG of the size asked.
+        static byte[] Picture(string url)
+        {
+            const string address = "https://graph.facebook.com/";
+            if (loggedIn == null || !url.StartsWith(address, StringComparison.Ordinal)) return null;
+            Result r = Graph(url.Substring(address.Length), HttpMethod.GET);
+            return r.Texture == null ? null : r.Texture.EncodeToPNG();
         }
 
         static string First(User u) { return u.FirstName ?? (u.Name ?? "").Split(' ')[0]; }

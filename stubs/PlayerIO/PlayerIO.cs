@@ -18,7 +18,7 @@ namespace PlayerIOClient
         public override string ToString() { return Message; }
     }
 
-    // All simulated backend state; cleared by Engine.OnBoot and PlayerIO.Reset().
+    // All simulated backend state; cleared by Engine.OnBoot (kept on a restart) and PlayerIO.Reset().
     internal static class State
     {
         public static int Gen;
@@ -27,7 +27,16 @@ namespace PlayerIOClient
         public static readonly Dictionary<string, int> Scores = new Dictionary<string, int>();
         public static readonly Dictionary<string, RoomInfo> Rooms = new Dictionary<string, RoomInfo>();
 
-        static State() { Engine.OnBoot += Clear; }
+        static State() { Engine.OnBoot += () => { if (Engine.Restarting) Restart(); else Clear(); }; }
+
+        // The app closed: its connections are lost and replies still on their way are not delivered; the backend stays.
+        static void Restart()
+        {
+            foreach (RoomInfo r in Rooms.Values)
+                foreach (Connection c in new List<Connection>(r.Connections)) c.Drop();
+            Gen++;
+            Connection.Last = null;
+        }
 
         public static void Clear()
         {

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text;
 
 namespace UnityEngine
@@ -266,8 +267,12 @@ namespace UnityEngine
                 try { bytes = File.ReadAllBytes(Uri.UnescapeDataString(path)); }
                 catch (Exception e) { error = "Cannot read file: " + e.Message; bytes = new byte[0]; }
             }
-            else { error = "Cannot resolve destination host"; bytes = new byte[0]; }
+            else if ((bytes = Services.Select(answer => answer(url)).FirstOrDefault(b => b != null)) == null)
+            { error = "Cannot resolve destination host"; bytes = new byte[0]; }
         }
+
+        // Service stand-ins that answer their own addresses (null: not theirs, or unknown).
+        internal static readonly List<Func<string, byte[]>> Services = new List<Func<string, byte[]>>();
 
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public Texture2D texture
@@ -284,7 +289,8 @@ namespace UnityEngine
 
     public sealed class WebCamTexture : Texture
     {
-        public static WebCamDevice[] devices { get { return new[] { new WebCamDevice { name = "Camera 0" } }; } }
+        // A phone's back and front camera.
+        public static WebCamDevice[] devices { get { return new[] { new WebCamDevice { name = "Camera 0" }, new WebCamDevice { name = "Camera 1" } }; } }
         public string deviceName = "";
         public bool isPlaying { get; private set; }
         public WebCamTexture() { width = 16; height = 16; }

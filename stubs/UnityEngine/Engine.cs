@@ -49,8 +49,13 @@ namespace UnityEngine
             get { foreach (GameObject g in objects.ToArray()) if (!g.destroyed) yield return g; }
         }
 
-        // Fresh engine: everything dropped, clock at 0, Resources read from dataPath + "/Resources".
-        public static void Boot(string dataPath)
+        // True while a restart boots: the app starts again on the same device, so OnBoot handlers keep what a device or
+        // service keeps.
+        public static bool Restarting { get; private set; }
+
+        // Fresh engine: everything dropped, clock at 0, Resources read from dataPath + "/Resources". A restart keeps the
+        // device: PlayerPrefs, saved files, platform and connection.
+        public static void Boot(string dataPath, bool restart = false)
         {
             foreach (GameObject g in objects) { g.destroyed = true; foreach (Component c in g.comps) c.destroyed = true; }
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); posted.Clear();
@@ -59,12 +64,16 @@ namespace UnityEngine
             Resources.Reset();
             Time.Reset();
             Input.Reset();
-            PlayerPrefs.DeleteAll();
             SceneManager.Reset();
-            Application.Reset();
+            if (!restart)
+            {
+                PlayerPrefs.DeleteAll();
+                Application.Reset();
+            }
             Random.InitState(12345);
             OpenedUrls.Clear();
             QuitRequested = false;
+            Restarting = restart;
             OnBoot?.Invoke();
         }
 
