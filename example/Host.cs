@@ -128,18 +128,14 @@ public class Host : IDisposable
         return go;
     }
 
-    // Selects and presses a button, flips a toggle, or touches a ticket cell.
+    // Selects and presses a button, flips a toggle, or touches a ticket cell; then the object's pointer-click triggers run.
     public void Tap(string path)
     {
         GameObject go = Need(path);
         Button button = go.GetComponent<Button>();
         Toggle toggle = go.GetComponent<Toggle>();
-        if (button != null || toggle != null)
-        {
-            if (button != null) button.Press();
-            else toggle.Press();
-            foreach (EventTrigger trigger in go.GetComponents<EventTrigger>()) trigger.OnPointerClick();
-        }
+        if (button != null) button.Press();
+        else if (toggle != null) toggle.Press();
         else
         {
             // EasyTouch picks only objects whose collider is on.
@@ -149,6 +145,7 @@ public class Host : IDisposable
             EasyTouch.RaiseTouchStart(go);
             EasyTouch.RaiseTouchUp(go);
         }
+        foreach (EventTrigger trigger in go.GetComponents<EventTrigger>()) trigger.OnPointerClick();
         Wait(FrameStep);
     }
 

@@ -88,7 +88,7 @@ public class EventTests : Play
         host.Tap("SendGiftBtn");
         Assert.Equal("0 out of 3 gifts sent.", Text("OutOfGiftSend/Text"));
         host.Tap("300/Toggle");
-        Assert.Equal(new[] { true, true, false, false }, new[] { "200/Toggle", "400/Toggle", "300/Toggle", "SelectAll" }.Select(t => host.Show(t).EndsWith("[on]")));
+        Assert.Equal(new[] { true, true, false, false }, new[] { "200/Toggle", "400/Toggle", "300/Toggle", "SelectAll" }.Select(On));
         host.Tap("Dialog/SendGift");
         host.Wait(1);
         Assert.Equal(new[] { "200", "400" }, FB.SentRequests.Last().To);

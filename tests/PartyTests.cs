@@ -180,9 +180,9 @@ public class PartyTests : Play
         Assert.Equal("Carl Ray", Text("InviteDialog/Content/3003/Name"));
         string[] toggles = { "2002/Toggle", "3003/Toggle", "4004/Toggle", "InviteDialog/SelectAll" };
         host.Tap("InviteDialog/SelectAll");
-        Assert.All(toggles, t => Assert.EndsWith("[on]", host.Show(t)));
+        Assert.All(toggles, t => Assert.True(On(t), t));
         host.Tap("3003/Toggle");
-        Assert.Equal(new[] { true, false, true, false }, toggles.Select(t => host.Show(t).EndsWith("[on]")));
+        Assert.Equal(new[] { true, false, true, false }, toggles.Select(On));
         host.Tap("InviteDialog/Invite");
         host.Wait(1);
 

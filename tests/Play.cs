@@ -36,4 +36,6 @@ public abstract class Play : IDisposable
     protected static DatabaseObject Chips(string user = Guest) => BigDB.Get("PlayerChips", user);
 
     protected string Text(string path) => host.Show(path).Split('"')[1];
+
+    protected bool On(string toggle) => host.Show(toggle).EndsWith("[on]");
 }
