@@ -191,6 +191,7 @@ public class TicketSelectionPanel : MonoBehaviour
           if(Serversidecoding.pioconnection!=null){
             if (Serversidecoding.pioconnection.Connected)
             {
+                Serversidecoding._Instance.self_left = true;
                 Serversidecoding.pioconnection.Disconnect();
                 // The party flags are cleared only when an open connection was closed here.
                 CreatePartyOption._Instance.PartyCreator = false;

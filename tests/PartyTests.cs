@@ -70,6 +70,18 @@ public class PartyTests : Play
         Assert.Equal("PartyJoiner", BigDB.Get("PartyPlayer", userId).GetString("PartyOwner"));
     }
 
+    // Back from a joined party's ticket selection leaves the room for good and shows the menu.
+    void AssertBackLeavesBobsParty()
+    {
+        Connection party = Connection.Last;
+        host.Tap("TicketSelectionPanel(Clone)/Panel/Back");
+        host.Wait(5);
+        Assert.Same(party, Connection.Last);
+        Assert.Empty(Multiplayer.Rooms[BobsRoom].Connections);
+        Assert.DoesNotContain("ReconnectRoom", Sent());
+        Assert.Equal(0f, host.Find("MainCanvas/MiddlePanel").transform.localPosition.x);
+    }
+
     [Fact]
     public void CreatingAPartyChargesGoldenChipsAndSharesItsIdAndPassword()
     {
@@ -123,6 +135,10 @@ public class PartyTests : Play
         JoinByCode("12345", "abcd");
         AssertJoinedBobsParty(Guest, "Alice");
         Assert.Equal("12345", BigDB.Get("PartyPlayer", Guest).GetString("Id"));
+        host.Tap("TicketSelectionPanel(Clone)/Panel/Back");
+        host.Wait(5);
+        Assert.Null(host.Find("TicketSelectionPanel(Clone)"));
+        Assert.True(Connection.Last.Connected);
     }
 
     [Fact]
@@ -168,6 +184,7 @@ public class PartyTests : Play
         host.Wait(1);
         Assert.Null(host.Find("FriendsPartiesDialog(Clone)"));
         AssertJoinedBobsParty("fb1001", "Alice Lee");
+        AssertBackLeavesBobsParty();
     }
 
     [Fact]
@@ -217,6 +234,7 @@ public class PartyTests : Play
         Assert.Null(host.Find("InvitationDialog(Clone)"));
         Assert.Empty(FB.TestUser.AppRequests);
         AssertJoinedBobsParty("fb1001", "Alice Lee");
+        AssertBackLeavesBobsParty();
     }
 
     [Fact]
