@@ -56,12 +56,14 @@ public class Authentication : MonoBehaviour
         }, delegate (PlayerIOError error)
         {
             Debug.Log(error.Message);
-            // A registration error starting with InvalidRegistrationData is treated as an account
-            // that already exists, and only logged.
+            // A registration error starting with InvalidRegistrationData is logged as an account
+            // that already exists; any failure closes the wait dialog so the player can try again.
             if (error.Message.StartsWith("InvalidRegistrationData"))
             {
                 Debug.Log("user exist");
             }
+            DialogLoader._Instance.CloseFetchingDataDialog();
+            DialogLoader._Instance.LoadInformationDialog("Login failed.");
         });
     }
     #endregion
@@ -110,14 +112,21 @@ public class Authentication : MonoBehaviour
         }, delegate (PlayerIOError error)
         {
             Debug.Log(error.Message);
-            // Error kinds are told apart by the message prefix; other errors only reach the log.
+            // Error kinds are told apart by the message prefix; any other error closes the wait
+            // dialog and says the login failed.
             if (error.Message.StartsWith("UnknownUser"))
             {
                 CreateUser();
             }
             else if (error.Message.StartsWith("NetworkIssue"))
             {
+                DialogLoader._Instance.CloseFetchingDataDialog();
                 DialogLoader._Instance.LoadInformationDialog("No internet connection.");
+            }
+            else
+            {
+                DialogLoader._Instance.CloseFetchingDataDialog();
+                DialogLoader._Instance.LoadInformationDialog("Login failed.");
             }
         });
     }

@@ -650,6 +650,8 @@ public class CardNumberSelected : MonoBehaviour
             DeleteBoardPanel.SetActive(true);
             DeleteBtn.gameObject.SetActive(true);
             DeleteBoardText.text = $"{ClaimName} invalid.";
+            // One delete a press, however many claims failed before.
+            DeleteBtn.onClick.RemoveAllListeners();
             DeleteBtn.onClick.AddListener(() => DeleteClaim(1));
             transform.Find("NumbersPanel/Ticket").GetComponent<Button>().onClick.Invoke();
         }
@@ -726,6 +728,8 @@ public class CardNumberSelected : MonoBehaviour
 
             DeleteBoardPanel.SetActive(true);
             DeleteBtn.gameObject.SetActive(true);
+            // One delete a press, however many claims failed before.
+            DeleteBtn.onClick.RemoveAllListeners();
             DeleteBtn.onClick.AddListener(() => DeleteClaim(checkdelete));
             DeleteBoardText.text = $"{failedClaimName} invalid.";
         }

@@ -115,10 +115,10 @@ public class CreatePartyDialog : MonoBehaviour {
 
             SetPartyId();
             SetPartyPassword();
-            // The room is created before the host is charged, and the dialog destroys itself
+            // The host is charged only once the room is created, and the dialog destroys itself
             // afterwards so it cannot be submitted twice.
-            CreatePartyOption._Instance.CreatePartyRoom(this.TicketValue, this.PartyName.text);
-            CoinsManager.MinusGoldenChips(this.TicketValue);
+            if (CreatePartyOption._Instance.CreatePartyRoom(this.TicketValue, this.PartyName.text))
+                CoinsManager.MinusGoldenChips(this.TicketValue);
             Destroy(this.gameObject);
         }
         else {

@@ -118,7 +118,7 @@ public class CreatePartyOption : MonoBehaviour
     {
         boardMaker = FindObjectOfType<BoardMaker>();
         if (boardMaker != null)
-            StopCoroutine(boardMaker.CreateBoard());
+            boardMaker.StopAllCoroutines();
         if (_Instance != null)
         {
             _Instance.PartyCreator = false;
@@ -215,7 +215,8 @@ public class CreatePartyOption : MonoBehaviour
 
     }
 
-    public void CreatePartyRoom(int ticketcost, string partyname)
+    // True when the room is created; false sends the player to the silver coin store.
+    public bool CreatePartyRoom(int ticketcost, string partyname)
     {
         // Prefixing the Unix timestamp keeps room ids distinct when two parties share a name.
         string room = (GetServerTime.DateTimeToUnixTimestamp(System.DateTime.UtcNow)) + partyname + "";
@@ -230,14 +231,14 @@ public class CreatePartyOption : MonoBehaviour
             DialogLoader._Instance.LoadInviteFriendsDialog(false);
             Serversidecoding._Instance.CreateNewRoomAsync(room, "Party");
             MainCanvas._Instance.PartySelectionPanel.SetActive(false);
-
+            return true;
         }
         else
         {
             DialogLoader._Instance.LoadSilverCoinStoreDialog();
             MainCanvas._Instance.moveMiddlePanel(true);
         }
-
+        return false;
     }
 
     /// <summary>

@@ -130,7 +130,8 @@ public class FBMessageDialog : MonoBehaviour
                     FBMessagePanel.transform.Find("Name").GetComponent<TextMeshProUGUI>().text = request.fromName;
                     // This overwrites the default gift text set in the accept-only branch whenever
                     // the request carries its own message.
-                    FBMessagePanel.transform.Find("Message").GetComponent<TextMeshProUGUI>().text = request.message;
+                    if (!string.IsNullOrEmpty(request.message))
+                        FBMessagePanel.transform.Find("Message").GetComponent<TextMeshProUGUI>().text = request.message;
 
 
                     // Cancel Button

@@ -231,7 +231,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     void ResetVariable()
     {
-        StopCoroutine(FindObjectOfType<BoardMaker>().CreateBoard());
+        FindObjectOfType<BoardMaker>().StopAllCoroutines();
         TicketNumberGenerator.TotalBoardNo.Clear();
         TicketNumberGenerator.Tic = 0;
         TicketNumberGenerator.pattrn.Clear();
@@ -427,8 +427,9 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// Moves str from one world position to another over `time` seconds, then reparents it into
-    /// slot "NumberPos" + number. With time 0.4 the rate is 2.5 per second, so at 60 fps i rises by
-    /// about 0.042 each frame and the move takes about 24 frames.
+    /// slot "NumberPos" + number, or destroys it in the last slot, NumberPos6. With time 0.4 the
+    /// rate is 2.5 per second, so at 60 fps i rises by about 0.042 each frame and the move takes
+    /// about 24 frames.
     /// </summary>
     IEnumerator LerpObject(Vector3 from, Vector3 to, float time, GameObject str, int number)
     {
@@ -447,7 +448,7 @@ public class GameManager : MonoBehaviour
                     // The local position is zeroed and SetParent keeps local values, so the ball
                     // sits at the centre of its new slot.
                     str.transform.localPosition = Vector3.zero;
-                    if (number <= 6)
+                    if (number < 6)
                     {
                         str.transform.SetParent(NumberGenerator.transform.Find("NumberPos" + number).transform, false);
                     }

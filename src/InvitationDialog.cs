@@ -62,7 +62,8 @@ public class InvitationDialog : MonoBehaviour
                     messagePanel.transform.SetParent(Content.transform, false);
                     messagePanel.name = "" + request.requestId;
 
-                    if (ProfileManager.FriendsList.Find(x => x.facebook_user_id == request.fromId).UserImage != null)
+                    // The sender may not be among the loaded friends.
+                    if (ProfileManager.FriendsList.Find(x => x.facebook_user_id == request.fromId)?.UserImage != null)
                     {
                         messagePanel.transform.Find("ProfilePicture").GetComponent<Image>().sprite = ProfileManager.FriendsList.Find(x => x.facebook_user_id == request.fromId).UserImage;
                     }

@@ -70,9 +70,10 @@ public class JoinPartiesDialog : MonoBehaviour
                     {
                         if (partyId.text == obj.GetString("Id") && PartyPassword.text == obj.GetString("Password"))
                         {
-                            isAuthorized = true;
+                            // A party that has started is not joined.
                             if (!obj.GetBool("IsPartyStarted"))
                             {
+                                isAuthorized = true;
                                 CreatePartyOption._Instance.PartyId = int.Parse(obj.GetString("Id"));
                                 CreatePartyOption._Instance.Password = obj.GetString("Password");
                                 partyName = obj.GetString("PartyName");

@@ -56,6 +56,8 @@ public class NumberSelection : MonoBehaviour
         if (gesture.pickedObject == gameObject)
         {
             selectedGameobject = gameObject;
+            // A drag that ended over another cell left the flag off; each new touch starts clean.
+            AllowSelection = true;
         }
     }
     /// <summary>
@@ -125,8 +127,9 @@ public class NumberSelection : MonoBehaviour
                 // Distinct keeps each number once even when a cell is marked, unmarked and marked
                 // again.
                 SelectedObject.transform.parent.transform.parent.GetComponentInParent<CardNumberSelected>().BallSelected = SelectedObject.transform.parent.transform.parent.GetComponentInParent<CardNumberSelected>().BallSelected.Distinct().ToList();
-                // The count stops at 5, whatever the number of matches.
-                if (SelectedObject.transform.parent.transform.parent.GetComponentInParent<CardNumberSelected>().counts < 5)
+                // The count follows the distinct numbers recorded, so a re-marked number is not
+                // counted twice, and stops at 5.
+                if (SelectedObject.transform.parent.transform.parent.GetComponentInParent<CardNumberSelected>().counts < System.Math.Min(5, SelectedObject.transform.parent.transform.parent.GetComponentInParent<CardNumberSelected>().BallSelected.Count))
                 {
                     SelectedObject.transform.parent.transform.parent.GetComponentInParent<CardNumberSelected>().counts++;
                 }

@@ -86,6 +86,11 @@ public class PlayGuestPanel : MonoBehaviour
     void OnDisable()
     {
         IOSCamera.OnImagePicked -= OnImage;
+        // A hidden panel releases the camera; OnEnable opens it with the preview closed.
+        if (webCamTexture != null)
+        {
+            webCamTexture.Stop();
+        }
 
         if (ADMediationSDK._Instance != null)
         {
@@ -137,10 +142,14 @@ public class PlayGuestPanel : MonoBehaviour
 
     public void Selfy()
     {
+        // This toggles between the first two devices only, so with a single camera the preview
+        // goes on as it is. It needs a prior TakeImageFromCamera call.
+        if (device.Length < 2)
+        {
+            return;
+        }
         webCamTexture.Stop();
 
-        // This toggles between the first two devices only, so it needs at least two cameras and a
-        // prior TakeImageFromCamera call.
         webCamTexture.deviceName = webCamTexture.deviceName == device[0].name ? device[1].name : device[0].name;
 
         if (webCamTexture.deviceName == device[0].name)
@@ -179,6 +188,7 @@ public class PlayGuestPanel : MonoBehaviour
 
         string imgName = ("DevicePic" + System.DateTime.Now.ToFileTimeUtc());
         byte[] bytes = photo.EncodeToPNG();
+        Destroy(photo);
         File.WriteAllBytes(Application.persistentDataPath + "/" + imgName + ".jpg", bytes);
 
         StartCoroutine(setCapturedImg((Application.persistentDataPath + "/" + imgName + ".jpg"), imgName));
@@ -190,7 +200,7 @@ public class PlayGuestPanel : MonoBehaviour
         // disk.
         string url = "file:///" + capturedImgPath;
 
-        WWW www = new WWW(url);
+        using WWW www = new WWW(url);
 
         yield return www;
 

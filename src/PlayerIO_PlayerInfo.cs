@@ -96,6 +96,10 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
                 }
                 result.Save(true, null, delegate (PlayerIOError value)
                 {
+                    if (value.ErrorCode == ErrorCode.StaleVersion)
+                    {
+                        this.UpdatePlayerImage(PlayerImage, PlayerName);
+                    }
                 });
             }
         });
@@ -226,6 +230,7 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
                         Int32 GoldenChips = result.GetInt("PlayerGoldChips");
                         if (GoldenChips < coins)
                         {
+                            CoinsManager.setChips(0, CoinsManager.SilverCoins);
                             result.Set("PlayerGoldChips", 0);
                         }
                         else
@@ -243,6 +248,7 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
                         Int32 SilverChips = result.GetInt("PlayerSilverChips");
                         if (SilverChips < coins)
                         {
+                            CoinsManager.setChips(CoinsManager.GoldenCoins, 0);
                             result.Set("PlayerSilverChips", 0);
                         }
                         else
@@ -294,10 +300,21 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
                 {
                     DateTime _CurrentTime = GetServerTime.ServerDateTime;
 
+                    // The record is shared by all players: each removal is saved with a version lock,
+                    // and a record changed in between is loaded again.
+                    Callback<PlayerIOError> reloadWhenStale = delegate (PlayerIOError error)
+                    {
+                        if (error.ErrorCode == ErrorCode.StaleVersion)
+                        {
+                            this.FetchPlayerBonus();
+                        }
+                    };
+
                     //remove gift from array if gift is send before 24 hrs
                     if (Logs.Count > 0)
                     {
-                        for (Int32 index = Logs.Count, i = 0; i < index; i++)
+                        // A removal moves the next entry into slot i, so i steps back to read it.
+                        for (Int32 i = 0; i < Logs.Count; i++)
                         {
                             if (Logs.Contains(i) && Logs.GetObject(i).Contains("MobileNumber") && Logs.GetObject(i).Contains("SendGiftDateTime"))
                             {
@@ -308,16 +325,16 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
 
                                 if (_TimeDifference >= 24)
                                 {
-                                    Logs.RemoveAt(i);
-                                    result.Save();
+                                    Logs.RemoveAt(i--);
+                                    result.Save(true, null, reloadWhenStale);
                                 }
                                 else if (_MobileNumber == PlayerPrefs.GetString("mobileno"))
                                 {
                                     Int32 _SilverCoins = Logs.GetObject(i).GetInt("SilverCoins");
                                     Int32 _GoldenCoins = Logs.GetObject(i).GetInt("GoldenCoins");
-                                    GivePlayerBonus(_SilverCoins, _GoldenCoins);
-                                    Logs.RemoveAt(i);
-                                    result.Save();
+                                    Logs.RemoveAt(i--);
+                                    // The gift is given once its removal is saved.
+                                    result.Save(true, delegate { GivePlayerBonus(_SilverCoins, _GoldenCoins); }, reloadWhenStale);
                                 }
                             }
                             else
@@ -423,13 +440,13 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
         {
             string from = "info@gamemail.example";
 
-            MailMessage message = new MailMessage();
+            using MailMessage message = new MailMessage();
             message.From = new MailAddress(from);
             message.To.Add(toID);
             message.Subject = subject;
             message.IsBodyHtml = true;
             message.Body = mailContent;
-            SmtpClient smtp = new SmtpClient();
+            using SmtpClient smtp = new SmtpClient();
             smtp.DeliveryMethod = SmtpDeliveryMethod.Network;
             smtp.Host = MailHost;
             smtp.Port = MailPort;

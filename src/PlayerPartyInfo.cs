@@ -119,8 +119,8 @@ public class PlayerPartyInfo : MonoBehaviour
         }
     }
     /// <summary>
-    /// Member rows are built asynchronously in the callback; invite rows and start-button logic
-    /// below run before that callback, so they see the ticket and player counters still at zero.
+    /// Member rows are built asynchronously in the callback; invite rows below run before that
+    /// callback, and the start-button logic runs in it once the rows are counted.
     /// </summary>
     private void GeneratePlayerPartyPanel()
     {
@@ -281,6 +281,29 @@ public class PlayerPartyInfo : MonoBehaviour
                     }
                 }
 
+                // Compared once every row is built and counted.
+                if (CreatePartyOption._Instance.myTotalTicket != 0 && CreatePartyOption._Instance.PartyCreator && totalTicketSelect == totaljoiningplayer)
+                {
+                    StartButton.SetActive(true);
+                }
+                else if (CreatePartyOption._Instance.myTotalTicket != 0 && CreatePartyOption._Instance.PartyJoiner && totalTicketSelect == totaljoiningplayer)
+                {
+                    StartButton.SetActive(false);
+                }
+
+                // A creator alone in the party cannot start, whatever the ticket state.
+                if (Serversidecoding._Instance.joiningParty.Count == 1 && CreatePartyOption._Instance.PartyCreator)
+                {
+
+                    if (FBAppRequest.InviteFriendsList.Count == 0)
+                    {
+                        InvitedFriends.gameObject.SetActive(true);
+                        WaitingPlayer.text = " Waiting the Player";
+                    }
+                    WaitingPlayer.text = " Waiting the Player";
+                    StartButton.SetActive(false);
+                }
+
                 if (DialogCanvas._Instance.FetchingDataDialog != null)
                 {
                     DialogCanvas._Instance.FetchingDataDialog.SetActive(false);
@@ -341,29 +364,6 @@ public class PlayerPartyInfo : MonoBehaviour
         {
             InvitedFriends.gameObject.SetActive(true);
             WaitingPlayer.text =" Waiting the Player";
-        }
-
-        // Counters are compared here; on the first pass both are still zero, so they are equal.
-        if (CreatePartyOption._Instance.myTotalTicket != 0 && CreatePartyOption._Instance.PartyCreator && totalTicketSelect == totaljoiningplayer)
-        {
-            StartButton.SetActive(true);
-        }
-        else if (CreatePartyOption._Instance.myTotalTicket != 0 && CreatePartyOption._Instance.PartyJoiner && totalTicketSelect == totaljoiningplayer)
-        {
-            StartButton.SetActive(false);
-        }
-
-        // A creator alone in the party cannot start, whatever the ticket state.
-        if (Serversidecoding._Instance.joiningParty.Count == 1 && CreatePartyOption._Instance.PartyCreator)
-        {
-
-            if (FBAppRequest.InviteFriendsList.Count == 0)
-            {
-                InvitedFriends.gameObject.SetActive(true);
-                WaitingPlayer.text = " Waiting the Player";
-            }
-            WaitingPlayer.text = " Waiting the Player";
-            StartButton.SetActive(false);
         }
 
     }

@@ -230,7 +230,7 @@ public class ProfileManager : MonoBehaviour
     {
         string url = "https://graph.facebook.com/" + Id + "/picture?width=74&height=74";
 
-        WWW www = new WWW(url);
+        using WWW www = new WWW(url);
 
         yield return www;
 

@@ -756,6 +756,7 @@ public class Serversidecoding : MonoBehaviour
                     StartCoroutine(ShowResultPanelAfterNumberGenerationOver());
                     if (!CreatePartyOption._Instance.PartyCreator && !CreatePartyOption._Instance.PartyJoiner)
                     {
+                        self_left = true;
                         pioconnection.Disconnect();
                     }
                     ReadyForNextParty();
@@ -767,6 +768,7 @@ public class Serversidecoding : MonoBehaviour
                         if (pioconnection != null)
                             if (pioconnection.Connected)
                             {
+                                self_left = true;
                                 pioconnection.Disconnect();
                                 StartCoroutine(WaitForCloseConnection());
                             }

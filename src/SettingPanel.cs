@@ -45,7 +45,8 @@ public class SettingPanel : MonoBehaviour
 
     /// <summary>
     /// Sound and voice are always switched together. The visible state of SoundOn decides which way
-    /// the toggle goes, and the stored 0/1 values are what SoundManager reads on its next startup.
+    /// the toggle goes; the sources' volumes change at once, and the stored 0/1 values are what
+    /// SoundManager reads on its next startup.
     /// </summary>
     public void SoundOnOff()
     {
@@ -55,16 +56,20 @@ public class SettingPanel : MonoBehaviour
             SoundOn.SetActive(false);
             PlayerPrefs.SetInt("sound", 0);
             SoundManager._Instance.isSound = false;
+            SoundManager._Instance.soundAudioSource.volume = 0;
             PlayerPrefs.SetInt("voice", 0);
             SoundManager._Instance.isVoice = false;
+            SoundManager._Instance.voiceAudioSource.volume = 0;
         }
         else
         {
             SoundOn.SetActive(true);
             PlayerPrefs.SetInt("sound", 1);
             SoundManager._Instance.isSound = true;
+            SoundManager._Instance.soundAudioSource.volume = 1;
             PlayerPrefs.SetInt("voice", 1);
             SoundManager._Instance.isVoice = true;
+            SoundManager._Instance.voiceAudioSource.volume = 1;
         }
     }
 

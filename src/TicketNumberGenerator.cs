@@ -348,6 +348,8 @@ public class TicketNumberGenerator : MonoBehaviour
     {
         if (patternNo > 0)
         {
+            // Recorded as drawn, so a fresh ticket cannot get the same pattern.
+            pattrn.Add(patternNo);
             int j = 0;
             TextAsset data1 = Resources.Load("Patterns/Pattern" + patternNo) as TextAsset;
 

@@ -28,10 +28,10 @@ public class ViewPricePanel : MonoBehaviour
         LoadingScript.player.BigDB.LoadRange("AdminParties", "ByPartyName", new object[] {
         gameObject.transform.Find("panel/EventName").GetComponent<TextMeshProUGUI>().text},null,null,1000,delegate (DatabaseObject[] result)
                                             {
-                                                // With no results the categories keep their scene
-                                                // content, but the loading dialog is still closed
-                                                // below.
-                                                if (result.Length > 0)
+                                                // With no results, or when the panel was cancelled
+                                                // meanwhile, the categories are left alone, but the
+                                                // loading dialog is still closed below.
+                                                if (this && result.Length > 0)
                                                 {
                                                     foreach(DatabaseObject _eachEvent in result)
                                                     {

@@ -22,7 +22,7 @@ public class ZensavikApi
             string URI = ApiBaseUrl + "zensavik_api/index.php/home/PostMobileDataForRegsiterdUsers?device_id=" + Uri.EscapeDataString(DeviceId ?? string.Empty) + "&player_name=" + Uri.EscapeDataString(PlayerName ?? string.Empty) + "&email=" + Uri.EscapeDataString(Email ?? string.Empty) + "&mobile=" + Uri.EscapeDataString(Mobile ?? string.Empty) + "&event_name=" + Uri.EscapeDataString(EventName ?? string.Empty);
             WebRequest WEBreq = WebRequest.Create(URI);
             WEBreq.ContentType = "application/json";
-            WEBreq.Method = "SET";
+            WEBreq.Method = "POST";
             // GetResponse blocks the calling thread until the server answers or the request fails.
             HttpWebResponse WEBresp = WEBreq.GetResponse() as HttpWebResponse;
             // An empty charset header falls back to UTF-8.

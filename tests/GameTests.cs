@@ -167,6 +167,9 @@ public class GameTests : Play
         foreach (GameObject cell in ticket.TopNumber) host.Tap(CellPath(cell));
         Assert.All(ticket.TopNumber, cell => Assert.True(Marked(cell)));
         Assert.Equal(new[] { Number(first) }, card.BallSelected);
+        host.Tap(CellPath(first));
+        host.Tap(CellPath(first));
+        Assert.Equal(1, card.counts);
 
         host.Tap("TicketBoard1/NumbersPanel/Ticket");
         host.Tap("TicketBoard1/ClaimPanel/TopLine");
@@ -199,11 +202,15 @@ public class GameTests : Play
         Assert.False(host.Find("TicketBoard1/ClaimPanel/TopLine").GetComponent<Button>().enabled);
 
         host.Tap("TicketBoard2/NumbersPanel/Ticket");
+        host.Tap("TicketBoard2/ClaimPanel/BottomLine");
+        host.Tap("TicketBoard2/NumbersPanel/Ticket");
         host.Tap("TicketBoard2/ClaimPanel/MiddleLine");
         Assert.Equal("MiddleLine invalid.", Text("TicketBoard2/DeletePanel/Message"));
+        int left = host.Sent().Count(m => m.Type == "PlayerDisconnected");
         host.Tap("TicketBoard2/DeletePanel/Delete");
         host.Wait(0.5f);
         Assert.Null(Board(2));
+        Assert.Equal(left + 1, host.Sent().Count(m => m.Type == "PlayerDisconnected"));
 
         host.Room("FullHouse", true, "simpleBob", 0, false, 900, "Bob");
         Assert.NotNull(host.Find("ClaimList/FullHouse"));

@@ -186,6 +186,16 @@ public class MenuTests : Play
         Assert.Null(host.Find("WifiConnectionPanel"));
         Assert.Equal(first.Room, Assert.Single(first.Room.Connections).Room);
         Assert.Equal("ReconnectRoom", Assert.Single(host.Sent()).Type);
+
+        // Connected from another device: the room is left for good and the menu comes back.
+        Connection rejoined = Connection.Last;
+        host.Room("Timer", 0);
+        host.Room("groupdisallowedjoin");
+        Assert.Equal("You are already connected via another device!.", Info);
+        host.Wait(3);
+        Assert.NotNull(host.Find("PlayBtn"));
+        Assert.Same(rejoined, Connection.Last);
+        Assert.Empty(first.Room.Connections);
     }
 
     [Fact]

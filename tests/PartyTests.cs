@@ -86,6 +86,15 @@ public class PartyTests : Play
     public void CreatingAPartyChargesGoldenChipsAndSharesItsIdAndPassword()
     {
         SignInGuest("Alice");
+        // Without silver for a ticket the store opens and nothing is charged.
+        CoinsManager.setChips(1000, 500);
+        CreateParty();
+        Assert.NotNull(host.Find("SilverCoinStoreDialog(Clone)"));
+        Assert.Null(Connection.Last);
+        Assert.Equal(1000, Chips().GetInt("PlayerGoldChips"));
+        host.Tap("SilverCoinStoreDialog(Clone)/Close");
+        CoinsManager.setChips(1000, 10000);
+
         OpenPartyPanel("CreatePartyBtn");
         Assert.Equal("Alice's Party", Text("CreatePartyDialog(Clone)/PartyName"));
         Assert.Equal("1000", Text("CreatePartyDialog(Clone)/ChipsValue"));
@@ -106,6 +115,7 @@ public class PartyTests : Play
         host.Tap("ShareDialog/ShareWithOther");
         Assert.Equal($"ID : {id} Password : {password}", AndroidSocialGate.Shared.Last().Message);
     }
+
 
     [Fact]
     public void PartyTiersDoubleEveryTenthOfTheSliderAndNeedEnoughGoldenChips()
@@ -155,11 +165,14 @@ public class PartyTests : Play
         Assert.Equal("Party not created on this id.\nPlease create new party \nOR Join other party.", Info());
         Assert.Null(host.Find("JoinPartiesDialog(Clone)"));
 
-        SeedParty("simpleBob", "Bob");
+        SeedParty("simpleCarl", "Carl", started: true);
         host.Tap("JoinPartyBtn");
         host.Wait(1);
         host.Tap("EnterCodeBtn");
         host.Wait(1);
+        JoinByCode("12345", "abcd");
+        Assert.Equal("Invalid Id OR Password.", Info());
+        SeedParty("simpleBob", "Bob");
         JoinByCode("12345", "abce");
         Assert.Equal("Invalid Id OR Password.", Info());
         JoinByCode("12346", "abcd");
@@ -215,24 +228,27 @@ public class PartyTests : Play
     [Fact]
     public void ReceivedInvitationsAreListedAndJoinedOrDeclined()
     {
-        SignInFacebook(new FB.Request { Id = "r1", From = bob, Message = BobsRoom + "\n Ticket Cost:1000", Data = "invite" },
+        FB.User stranger = new FB.User { Id = "9009", Name = "Eve Far" };
+        SignInFacebook(new FB.Request { Id = "r0", From = stranger, Message = "1797000000Eve's Party\n Ticket Cost:1000", Data = "invite" },
+            new FB.Request { Id = "r1", From = bob, Message = BobsRoom + "\n Ticket Cost:1000", Data = "invite" },
             new FB.Request { Id = "r2", From = carl, Message = "1797000000Carl's Party\n Ticket Cost:2000", Data = "invite" });
         SeedParty("fb2002", "Bob Stone");
-        Assert.Equal("2", Text("FBInvitations/MessageCounter/Counter"));
+        Assert.Equal("3", Text("FBInvitations/MessageCounter/Counter"));
         host.Tap("FBInvitations");
+        Assert.Equal("Eve Far", Text("r0/Name"));
         Assert.Equal("Bob Stone", Text("r1/Name"));
         Assert.Equal("Carl's Party\n Ticket Cost:2000", Text("r2/Message"));
 
         host.Tap("r2/Decline");
         host.Wait(1);
         Assert.Null(host.Find("r2"));
-        Assert.Equal("1", Text("FBInvitations/MessageCounter/Counter"));
-        Assert.Equal(new[] { "r1" }, FB.TestUser.AppRequests.Select(r => r.Id));
+        Assert.Equal("2", Text("FBInvitations/MessageCounter/Counter"));
+        Assert.Equal(new[] { "r0", "r1" }, FB.TestUser.AppRequests.Select(r => r.Id));
 
         host.Tap("r1/Join");
         host.Wait(1);
         Assert.Null(host.Find("InvitationDialog(Clone)"));
-        Assert.Empty(FB.TestUser.AppRequests);
+        Assert.Equal(new[] { "r0" }, FB.TestUser.AppRequests.Select(r => r.Id));
         AssertJoinedBobsParty("fb1001", "Alice Lee");
         AssertBackLeavesBobsParty();
     }
@@ -257,6 +273,7 @@ public class PartyTests : Play
         Assert.Equal("Ready to Play With 2 Tickets", Text($"Content/{Guest}/Message"));
         Assert.Equal("Ticket Not Purchased", Text("Content/simpleBob/Message"));
         Assert.Equal("1 of 2 Player are ready to play", Text("Dialog/WaitingPlayer"));
+        Assert.Null(host.Find("PlayerPartyInfo(Clone)/Dialog/Start"));
 
         host.Room("PartyTicket", "simpleBob", 1);
         host.Wait(1);

@@ -149,6 +149,10 @@ public class RoundTests : Play
         Assert.True(ball.fillAmount <= 0.01f && !ball.GetComponent<NumberBall>().enabled);
 
         host.Tap("SettingBtn");
+        host.Tap("SettingPanel/SoundOff");
+        Assert.Equal((0f, 0f), (SoundManager._Instance.soundAudioSource.volume, SoundManager._Instance.voiceAudioSource.volume));
+        host.Tap("SettingPanel/SoundOff");
+        Assert.Equal((1f, 1f), (SoundManager._Instance.soundAudioSource.volume, SoundManager._Instance.voiceAudioSource.volume));
         host.Tap("SettingPanel/QuitBtn");
         Assert.Equal("Do you want to quit the game?", Text("QuitGame(Clone)/Dialog/Message"));
         host.Tap("QuitGame(Clone)/Dialog/Back");
@@ -208,9 +212,11 @@ public class RoundTests : Play
         Assert.Equal(Color.black, host.Find("NumberBoard/33").GetComponent<TextMeshProUGUI>().color);
         Assert.Equal(Color.yellow, host.Find("NumberBoard/9").GetComponent<TextMeshProUGUI>().color);
 
+        Connection room = Connection.Last;
         host.Room("restartGame");
-        Assert.False(Connection.Last.Connected);
+        Assert.False(room.Connected);
         host.Wait(4);
+        Assert.Same(room, Connection.Last);
         Assert.Null(host.Find("ResultDialog(Clone)"));
         host.Wait(2);
         Assert.NotNull(host.Find("ResultDialog(Clone)"));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
 using Facebook.Unity;
 using PlayerIOClient;
@@ -81,6 +82,16 @@ public class SignInTests : Play
         host.Tap("ChangeBtn");
         host.Wait(3);
         Assert.StartsWith("DevicePic", Chips().GetString("PlayerImage"));
+
+        // One camera: Selfy keeps its preview; closing the panel releases the camera.
+        WebCamTexture.cameras = 1;
+        host.Tap("ChangeProfileBtn");
+        host.Tap("CameraBtn");
+        host.Tap("CameraPanel/SelfyBtn");
+        WebCamTexture camera = (WebCamTexture)screen.texture;
+        Assert.Equal(("Camera 0", true), (camera.deviceName, camera.isPlaying));
+        host.Tap("ChangeProfilePanel/CloseBtn");
+        Assert.False(camera.isPlaying);
     }
 
     [Fact]
@@ -122,9 +133,11 @@ public class SignInTests : Play
     public void AdminGiftIsGrantedOncePerGiftDate()
     {
         host.Start();
+        DatabaseObject expired = new DatabaseObject().Set("MobileNumber", "555").Set("SendGiftDateTime", "2024-05-01");
         BigDB.Put("SendGiftTable", "Gift", new DatabaseObject().Set("DateTime", "2024-05-01").Set("SilverCoins", 500)
-            .Set("GoldenCoins", 50).Set("PlayersGift", new DatabaseArray()));
+            .Set("GoldenCoins", 50).Set("PlayersGift", new DatabaseArray().Add(expired).Add(expired)));
         GuestAgain();
+        Assert.Equal(0, BigDB.Get("SendGiftTable", "Gift").GetArray("PlayersGift").Count);
         Assert.Equal("Congrats! \nYou got 500 silver coins &\n50 golden coins from admin.", Info());
         Assert.Equal(10500, Chips().GetInt("PlayerSilverChips"));
         Assert.Equal(1050, Chips().GetInt("PlayerGoldChips"));
@@ -161,8 +174,17 @@ public class SignInTests : Play
         host.Tap("Continue");
         host.Wait(1);
         Assert.Equal("No internet connection.", Info());
+        Assert.Null(host.Find("FetchingDataDialog(Clone)"));
         host.Tap("InformationDialog(Clone)/Dialog/Back");
         host.Net(true);
+        // The device's account answers another password.
+        PlayerIO.Authenticate("YOUR_PLAYERIO_GAME_ID", "public", new Dictionary<string, string>
+            { { "register", "true" }, { "username", "device-1" }, { "password", "other" } }, null, null, null);
+        host.Tap("Continue");
+        host.Wait(1);
+        Assert.Equal("Login failed.", Info());
+        Assert.Null(host.Find("FetchingDataDialog(Clone)"));
+        host.Tap("InformationDialog(Clone)/Dialog/Back");
         host.Tap("FacebookButton");
         host.Wait(1);
         Assert.Equal("Facebook login cancelled.", Info());
@@ -177,5 +199,6 @@ public class SignInTests : Play
         host.Wait(1);
         Assert.Equal(1001, Chips().GetInt("PlayerGoldChips"));
         Assert.Equal(0, Chips().GetInt("PlayerSilverChips"));
+        Assert.Equal("0", Text("SilverChips"));
     }
 }

@@ -62,10 +62,10 @@ namespace StandIn.Servers
             AddFields(r.Fields, r.Query);
             if (r.ContentType != null && r.ContentType.StartsWith("application/x-www-form-urlencoded")) AddFields(r.Fields, r.Body);
 
-            bool known = r.Path == ApiPath;
+            bool known = r.Path == ApiPath && r.Method == "POST"; // the API takes its data by POST only
             if (known) lock (received) received.Add(r);
             byte[] answer = Encoding.UTF8.GetBytes(known ? Reply : "not found");
-            byte[] head = Encoding.ASCII.GetBytes((known ? "HTTP/1.1 200 OK" : "HTTP/1.1 404 Not Found") +
+            byte[] head = Encoding.ASCII.GetBytes((known ? "HTTP/1.1 200 OK" : r.Path == ApiPath ? "HTTP/1.1 405 Method Not Allowed" : "HTTP/1.1 404 Not Found") +
                 "\r\nContent-Type: application/json; charset=utf-8\r\nContent-Length: " + answer.Length + "\r\nConnection: close\r\n\r\n");
             s.Write(head, 0, head.Length);
             s.Write(answer, 0, answer.Length);

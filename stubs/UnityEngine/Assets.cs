@@ -289,8 +289,10 @@ namespace UnityEngine
 
     public sealed class WebCamTexture : Texture
     {
-        // A phone's back and front camera.
-        public static WebCamDevice[] devices { get { return new[] { new WebCamDevice { name = "Camera 0" }, new WebCamDevice { name = "Camera 1" } }; } }
+        // A phone's back and front camera; a test may take the front one away until the next boot.
+        public static int cameras = 2;
+        static WebCamTexture() { Engine.OnBoot += () => cameras = 2; }
+        public static WebCamDevice[] devices { get { return new[] { new WebCamDevice { name = "Camera 0" }, new WebCamDevice { name = "Camera 1" } }.Take(cameras).ToArray(); } }
         public string deviceName = "";
         public bool isPlaying { get; private set; }
         public WebCamTexture() { width = 16; height = 16; }

@@ -212,6 +212,7 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null) Engine.StopCoroutine(routine); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.method == methodName); }
+        public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
