@@ -239,7 +239,7 @@ public class CardNumberSelected : MonoBehaviour
     public void dummyEarlyFiveClaim(int cnt)
     {
         GameObject SelectedObject = EventSystem.current.currentSelectedGameObject;
-        Task claimTask = EarlyFiveClaimAsync(cnt, null, SelectedObject);
+        _ = EarlyFiveClaimAsync(cnt, null, SelectedObject);
     }
 
     public async Task EarlyFiveClaimAsync(int cnt = 5, string str = null, GameObject SelectedObject = null)
@@ -252,8 +252,7 @@ public class CardNumberSelected : MonoBehaviour
                     EarlyFiveLoading.SetActive(true);
                 }
 
-                bool internetConnect = LoadingScript.checkInternetConnection();
-                if (internetConnect)
+                if (LoadingScript.checkInternetConnection())
                 {
                     CreatePartyOption.EarlyFiveClaimCount -= 1;
                     if (str == null)
@@ -286,7 +285,7 @@ public class CardNumberSelected : MonoBehaviour
     public void dummyTopLineClaim(int cnt)
     {
         GameObject SelectedObject = EventSystem.current.currentSelectedGameObject;
-        Task claimTask = TopLineClaimAsync(cnt, null, SelectedObject);
+        _ = TopLineClaimAsync(cnt, null, SelectedObject);
     }
 
     public async Task TopLineClaimAsync(int cnt = 5, string str = null, GameObject SelectedObject = null)
@@ -315,8 +314,7 @@ public class CardNumberSelected : MonoBehaviour
                     TopLineLoading.SetActive(true);
                 }
 
-                bool internetConnect = LoadingScript.checkInternetConnection();
-                if (internetConnect)
+                if (LoadingScript.checkInternetConnection())
                 {
                     CreatePartyOption.TopLineClaimCount -= 1;
                     if (str == null)
@@ -348,7 +346,7 @@ public class CardNumberSelected : MonoBehaviour
     public void dummyMiddleLineClaim(int cnt)
     {
         GameObject SelectedObject = EventSystem.current.currentSelectedGameObject;
-        Task claimTask = MiddleLineClaimAsync(cnt, null, SelectedObject);
+        _ = MiddleLineClaimAsync(cnt, null, SelectedObject);
     }
 
     public async Task MiddleLineClaimAsync(int cnt = 5, string str = null, GameObject SelectedObject = null)
@@ -378,8 +376,7 @@ public class CardNumberSelected : MonoBehaviour
                     MiddleLineLoading.SetActive(true);
                 }
 
-                bool internetConnect = LoadingScript.checkInternetConnection();
-                if (internetConnect)
+                if (LoadingScript.checkInternetConnection())
                 {
                     CreatePartyOption.MiddleLineClaimCount -= 1;
 
@@ -414,7 +411,7 @@ public class CardNumberSelected : MonoBehaviour
     public void dummyBottomLineClaim(int cnt)
     {
         GameObject SelectedObject = EventSystem.current.currentSelectedGameObject;
-        Task claimTask = BottomLineClaimAsync(cnt, null, SelectedObject);
+        _ = BottomLineClaimAsync(cnt, null, SelectedObject);
     }
 
     public async Task BottomLineClaimAsync(int cnt = 5, string str = null, GameObject SelectedObject = null)
@@ -443,8 +440,7 @@ public class CardNumberSelected : MonoBehaviour
                     BottomLineLoading.SetActive(true);
                 }
 
-                bool internetConnect = LoadingScript.checkInternetConnection();
-                if (internetConnect)
+                if (LoadingScript.checkInternetConnection())
                 {
                     CreatePartyOption.BottomLineClaimCount -= 1;
                     if (str == null)
@@ -479,7 +475,7 @@ public class CardNumberSelected : MonoBehaviour
     public void dummyFourCornerClaim(int cnt)
     {
         GameObject SelectedObject = EventSystem.current.currentSelectedGameObject;
-        Task claimTask = FourCornerClaimAsync(cnt, null, SelectedObject);
+        _ = FourCornerClaimAsync(cnt, null, SelectedObject);
     }
 
     public async Task FourCornerClaimAsync(int cnt = 5, string str = null, GameObject SelectedObject = null)
@@ -522,8 +518,7 @@ public class CardNumberSelected : MonoBehaviour
                     FourCornersLoading.SetActive(true);
                 }
 
-                bool internetConnect = LoadingScript.checkInternetConnection();
-                if (internetConnect)
+                if (LoadingScript.checkInternetConnection())
                 {
                     CreatePartyOption.FourCornersClaimCount -= 1;
                     if (str == null)
@@ -557,7 +552,7 @@ public class CardNumberSelected : MonoBehaviour
     {
 
         GameObject SelectedObject = EventSystem.current.currentSelectedGameObject;
-        Task claimTask = FullHouseClaimAsync(cnt, null, SelectedObject);
+        _ = FullHouseClaimAsync(cnt, null, SelectedObject);
     }
 
     public async Task FullHouseClaimAsync(int cnt = 15, string str = null, GameObject SelectedObject = null)
@@ -585,8 +580,7 @@ public class CardNumberSelected : MonoBehaviour
                     FullHouseLoading.SetActive(true);
                 }
 
-                bool internetConnect = LoadingScript.checkInternetConnection();
-                if (internetConnect)
+                if (LoadingScript.checkInternetConnection())
                 {
                     CreatePartyOption.FullHouseClaimCount -= 1;
                     if (str == null)

@@ -257,8 +257,7 @@ public class CoinsManager : MonoBehaviour {
 	{
 		if(FindObjectOfType<AllUpcomingPartiesList>() != null)
 		{
-			AllUpcomingPartiesList aup = FindObjectOfType<AllUpcomingPartiesList>();
-			aup.SetTicketBasedOnCoins (false);
+			FindObjectOfType<AllUpcomingPartiesList>().SetTicketBasedOnCoins (false);
 		}
 	}
 		

@@ -95,7 +95,7 @@ public class CreatePartyDialog : MonoBehaviour {
     }
 
     public void Proceed() {
-        var lala = ProceedAsync();
+        _ = ProceedAsync();
     }
 
     /// <summary>

@@ -566,8 +566,7 @@ public class DialogLoader : MonoBehaviour
             LiveEventDialog.transform.localScale = Vector3.one;
             // Needs a LiveEventPopup component on the prefab root; without it GetComponent returns
             // null and SetEventData throws.
-            LiveEventPopup LEPopup = LiveEventDialog.GetComponent<LiveEventPopup>();
-            LEPopup.SetEventData(isRegisterd, EventName, EventTime, EventType,currentTime);
+            LiveEventDialog.GetComponent<LiveEventPopup>().SetEventData(isRegisterd, EventName, EventTime, EventType,currentTime);
         }
     }
 

@@ -61,8 +61,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     private async Task CheckWifiConnectionAsync()
     {
-        bool internetPossiblyAvailable = LoadingScript.checkInternetConnection();
-        if (internetPossiblyAvailable)
+        if (LoadingScript.checkInternetConnection())
         {
             if (WifiConnectionPanel.activeSelf)
             {
@@ -112,8 +111,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public async Task ReConnectAsync()
     {
-        bool internetPossiblyAvailable = LoadingScript.checkInternetConnection();
-        if (internetPossiblyAvailable && WifiConnectionPanel.activeSelf)
+        if (LoadingScript.checkInternetConnection() && WifiConnectionPanel.activeSelf)
         {
             DeActiveWifiPanel();
          
@@ -540,7 +538,7 @@ public class GameManager : MonoBehaviour
         else
         {
             SettingPanel.SetActive(true);
-            if ((bool)(GameObject.Find("SoundOff")))
+            if (GameObject.Find("SoundOff"))
             {
                 if (!SoundManager._Instance.isSound && !SoundManager._Instance.isVoice)
                 {

@@ -17,24 +17,22 @@ public class GetRealServerTime : MonoBehaviour
 
     public static double GeTotalHours()
     {
-        return ((TimeSpan)(GetCurrentServerTime() - GetStoredServerTime())).TotalHours;
+        return (GetCurrentServerTime() - GetStoredServerTime()).TotalHours;
     }
 
     public static double GetTotalMinutes()
     {
-        return ((TimeSpan)(GetCurrentServerTime() - GetStoredServerTime())).TotalMinutes;
+        return (GetCurrentServerTime() - GetStoredServerTime()).TotalMinutes;
     }
 
     public static double GetTotalSeconds()
     {
-        return ((TimeSpan)(GetCurrentServerTime() - GetStoredServerTime())).TotalSeconds;
+        return (GetCurrentServerTime() - GetStoredServerTime()).TotalSeconds;
     }
 
     public static void SetCurrentServerTimeInPrefs()
     {
-        DateTime dateTime = GetCurrentServerTime();
-        int value = GetServerTime.DateTimeToUnixTimestamp(dateTime);
-        PlayerPrefs.SetInt("StoredServerTime", value);
+        PlayerPrefs.SetInt("StoredServerTime", GetServerTime.DateTimeToUnixTimestamp(GetCurrentServerTime()));
     }
 
 }

@@ -17,13 +17,12 @@ public class InformationDialog : MonoBehaviour
 	}
 	void CheckWifiConnection()
 	{
-		Task taskA = CheckWifiConnectionAsync();
+		_ = CheckWifiConnectionAsync();
 	}
 	async Task CheckWifiConnectionAsync()
 	{
 		
-			bool checkInternet = LoadingScript.checkInternetConnection();
-			if(checkInternet)
+			if (LoadingScript.checkInternetConnection())
 			{
 				SceneManager.LoadScene("Loading");
 			}

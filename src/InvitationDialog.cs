@@ -100,8 +100,8 @@ public class InvitationDialog : MonoBehaviour
     public void JoinParty(string partyName, int ticketPrice, string RequestId)
     {
         string[] AllValues = Regex.Split(party , "Ticket Cost:");
-        string allName = AllValues[0].ToString().Trim();
-        int allPrice =Int32.Parse(AllValues[1].ToString());
+        string allName = AllValues[0].Trim();
+        int allPrice =Int32.Parse(AllValues[1]);
 
         CreatePartyOption._Instance.JoiningRoom(allPrice, allName, "Home");
         fbAppRequest.DeleteInviteRequest(RequestId, null);

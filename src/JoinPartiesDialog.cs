@@ -25,7 +25,7 @@ public class JoinPartiesDialog : MonoBehaviour
     }
     public void Join()
     {
-        Task taskA = JoinAsync();
+        _ = JoinAsync();
     }
     public async Task JoinAsync()
     {
@@ -37,8 +37,7 @@ public class JoinPartiesDialog : MonoBehaviour
             if (!(string.IsNullOrEmpty(partyId.text.Trim()) || string.IsNullOrEmpty(PartyPassword.text.Trim())))
             {
                 DialogLoader._Instance.LoadFetchingDataDialog("Please Wait");
-                bool checkInternet = LoadingScript.checkInternetConnection();
-                if (checkInternet)
+                if (LoadingScript.checkInternetConnection())
                 {
                     FetchIdPassword();
                 }

@@ -107,9 +107,7 @@ public class LiveEventPopup : MonoBehaviour
 
 	public async Task RegisterAsync()
 	{
-		bool internetStatus = LoadingScript.checkInternetConnection();
-
-		if(internetStatus)
+		if (LoadingScript.checkInternetConnection())
 		{
 			EventsData._Instance.Set_lastest_event();
 

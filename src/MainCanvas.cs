@@ -71,7 +71,7 @@ public class MainCanvas : MonoBehaviour
 
     private void Start()
     {
-        Task c = StartAsync();
+        _ = StartAsync();
     }
 
     async Task StartAsync()
@@ -109,8 +109,7 @@ public class MainCanvas : MonoBehaviour
             CreatePartyOption._Instance.myTotalTicket = 0;
         }
 
-        bool isInternetAvailable = LoadingScript.checkInternetConnection();
-        if (isInternetAvailable)
+        if (LoadingScript.checkInternetConnection())
         {
             GetDailyReward();
             CheckFBMessage();
@@ -241,8 +240,7 @@ public class MainCanvas : MonoBehaviour
 
     async Task CheckWifiConnectionAsync()
     {
-        bool isInternetConnected = LoadingScript.checkInternetConnection();
-        if (isInternetConnected)
+        if (LoadingScript.checkInternetConnection())
         {
             if (WifiConnectionPanel.activeSelf)
             {
@@ -307,13 +305,12 @@ public class MainCanvas : MonoBehaviour
 
     public void Reconnect()
     {
-        Task c = ReConnectAsync();
+        _ = ReConnectAsync();
     }
 
     public async Task ReConnectAsync()
     {
-        bool isInternetConnected = LoadingScript.checkInternetConnection();
-        if (isInternetConnected)
+        if (LoadingScript.checkInternetConnection())
         {
             if (WifiConnectionPanel.activeSelf)
             {
@@ -324,13 +321,12 @@ public class MainCanvas : MonoBehaviour
 
     public void CheckEventList()
     {
-        Task c = CheckEventAsync();
+        _ = CheckEventAsync();
     }
 
     async Task CheckEventAsync()
     {
-        bool isInternetConnected = LoadingScript.checkInternetConnection();
-        if (isInternetConnected)
+        if (LoadingScript.checkInternetConnection())
         {
             EventsData._Instance.CheckAutoEvents();
         }
@@ -338,13 +334,12 @@ public class MainCanvas : MonoBehaviour
 
     public void ShowDirectLatestEvent()
     {
-        Task c = ShowDirectLatestEventAsync();
+        _ = ShowDirectLatestEventAsync();
     }
 
     public async Task ShowDirectLatestEventAsync()
     {
-        bool isInternetConnected = LoadingScript.checkInternetConnection();
-        if (isInternetConnected)
+        if (LoadingScript.checkInternetConnection())
         {
             DialogLoader._Instance.CloseFetchingDataDialog();
             EventsData._Instance.Set_lastest_event();

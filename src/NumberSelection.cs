@@ -119,7 +119,7 @@ public class NumberSelection : MonoBehaviour
         {
             // Throws if the cell text is not an integer; blank cells never reach this because
             // their collider is off.
-            int SelectedNumber = int.Parse(SelectedObject.GetComponentInChildren<TextMeshProUGUI>().text.ToString());
+            int SelectedNumber = int.Parse(SelectedObject.GetComponentInChildren<TextMeshProUGUI>().text);
             if (GameManager._Instance.randomBallNumber.Contains(SelectedNumber))
             {
                 // Only numbers that were actually called are recorded on the card.

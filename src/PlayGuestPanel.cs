@@ -130,7 +130,7 @@ public class PlayGuestPanel : MonoBehaviour
                 webCamTexture.deviceName = device[0].name;
                 cameraPanel.SetActive(true);
                 cameraScreen.transform.localScale = new Vector3(1, 1, 1);
-                cameraScreen.texture = webCamTexture as Texture;
+                cameraScreen.texture = webCamTexture;
                 webCamTexture.Play();
             }
         }
@@ -162,7 +162,7 @@ public class PlayGuestPanel : MonoBehaviour
             // restores 1.
             cameraScreen.transform.localScale = new Vector3(-1, 1, 1);
         }
-        cameraScreen.texture = webCamTexture as Texture;
+        cameraScreen.texture = webCamTexture;
 
         webCamTexture.Play();
     }

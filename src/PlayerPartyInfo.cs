@@ -207,8 +207,7 @@ public class PlayerPartyInfo : MonoBehaviour
                                         else
                                         {
                                             {
-                                                string userImageFbUserId = playerPartyPanel.name.Substring(2);
-                                                ProfileManager.LoadImgFromId(userImageFbUserId, (pictureTexture) => 
+                                                ProfileManager.LoadImgFromId(playerPartyPanel.name.Substring(2), (pictureTexture) => 
                                                 {
                                                     // The callback may arrive after the panel was
                                                     // destroyed, so the row and its picture child are

@@ -640,7 +640,7 @@ public class ResultDialog : MonoBehaviour
     /// </summary>
     public void SendEmailOfWinPrize()
     {
-        if (!String.IsNullOrEmpty(mailContent.ToString().Trim()))
+        if (!String.IsNullOrEmpty(mailContent.Trim()))
         {
             PlayerIO_PlayerInfo._Instance.SendEventMail(ProfileManager.currentUser.facebook_email,
                          "Your Win Prize : " + CreatePartyOption._Instance.partyname, mailContent);

@@ -102,8 +102,7 @@ public class Serversidecoding : MonoBehaviour
                 break;
         }
 
-        var b = LoadingScript.checkInternetConnection();
-        if (b)
+        if (LoadingScript.checkInternetConnection())
         {
             // Only single room so either we have to join the existing room if playing in it
             // Or we have to create a new room and join
@@ -157,8 +156,7 @@ public class Serversidecoding : MonoBehaviour
     public async Task JoinRoomAsync(string roomId, string roomType)
     {
         // Makes sure the connection is open
-        var b = LoadingScript.checkInternetConnection();
-        if (b)
+        if (LoadingScript.checkInternetConnection())
         {
             LoadingScript.player.Multiplayer.JoinRoom(
                 roomId, new Dictionary<string, string> { { "DeviceId", SystemInfo.deviceUniqueIdentifier } },
@@ -227,8 +225,7 @@ public class Serversidecoding : MonoBehaviour
     public async Task CreateNewRoomAsync(string roomId, string roomType)
     {
         // Makes sure the connection is open
-        var b = LoadingScript.checkInternetConnection();
-        if (b)
+        if (LoadingScript.checkInternetConnection())
         {
             PlayerName = CreatePartyOption._Instance.GetPlayerName();
 
@@ -403,8 +400,7 @@ public class Serversidecoding : MonoBehaviour
     #region ReconnectRoom
     public async Task ReconnectRoomAsync()
     {
-        var b = LoadingScript.checkInternetConnection();
-        if (b)
+        if (LoadingScript.checkInternetConnection())
         {
             if (!pioconnection.Connected && pioconnection != null)
             {
@@ -624,7 +620,7 @@ public class Serversidecoding : MonoBehaviour
                         StartCoroutine(SetClaimAnimation(0, EarlyPlayerName, "Early Five", EarlyPlayer));
                         SetClaimerNameAndCoins(m.GetString(1), m.GetInt(4));
                     }
-                    SetPlayersClaimInfo(EarlyPlayer, int.Parse(CreatePartyOption.EarlyFiveClaimAmount.ToString()));
+                    SetPlayersClaimInfo(EarlyPlayer, CreatePartyOption.EarlyFiveClaimAmount);
                     StartCoroutine(GiveTimeForClaimUpdate());
                     if (CreatePartyOption._Instance.LivePlayer)
                     {
@@ -644,7 +640,7 @@ public class Serversidecoding : MonoBehaviour
                         StartCoroutine(SetClaimAnimation(4, TopPlayerName, "Top Line", TopPlayer));
                         SetClaimerNameAndCoins(m.GetString(1), m.GetInt(4));
                     }
-                    SetPlayersClaimInfo(TopPlayer, int.Parse(CreatePartyOption.TopLineClaimAmount.ToString()));
+                    SetPlayersClaimInfo(TopPlayer, CreatePartyOption.TopLineClaimAmount);
                     StartCoroutine(GiveTimeForClaimUpdate());
                     if (CreatePartyOption._Instance.LivePlayer)
                     {
@@ -664,7 +660,7 @@ public class Serversidecoding : MonoBehaviour
                         StartCoroutine(SetClaimAnimation(2, MiddlePlayerName, "Middle Line", MiddlePlayer));
                         SetClaimerNameAndCoins(m.GetString(1), m.GetInt(4));
                     }
-                    SetPlayersClaimInfo(MiddlePlayer, int.Parse(CreatePartyOption.MiddleLineClaimAmount.ToString()));
+                    SetPlayersClaimInfo(MiddlePlayer, CreatePartyOption.MiddleLineClaimAmount);
                     StartCoroutine(GiveTimeForClaimUpdate());
                     if (CreatePartyOption._Instance.LivePlayer)
                     {
@@ -684,7 +680,7 @@ public class Serversidecoding : MonoBehaviour
                         StartCoroutine(SetClaimAnimation(1, BottomPlayerName, "Bottom Line", BottomPlayer));
                         SetClaimerNameAndCoins(m.GetString(1), m.GetInt(4));
                     }
-                    SetPlayersClaimInfo(BottomPlayer, int.Parse(CreatePartyOption.BottomLineClaimAmount.ToString()));
+                    SetPlayersClaimInfo(BottomPlayer, CreatePartyOption.BottomLineClaimAmount);
                     StartCoroutine(GiveTimeForClaimUpdate());
                     if (CreatePartyOption._Instance.LivePlayer)
                     {
@@ -704,7 +700,7 @@ public class Serversidecoding : MonoBehaviour
                         StartCoroutine(SetClaimAnimation(3, FourPlayerName, "Four Corners", FourPlayer));
                         SetClaimerNameAndCoins(m.GetString(1), m.GetInt(4));
                     }
-                    SetPlayersClaimInfo(FourPlayer, int.Parse(CreatePartyOption.FourCornersClaimAmount.ToString()));
+                    SetPlayersClaimInfo(FourPlayer, CreatePartyOption.FourCornersClaimAmount);
 
                     StartCoroutine(GiveTimeForClaimUpdate());
                     if (CreatePartyOption._Instance.LivePlayer)
@@ -729,7 +725,7 @@ public class Serversidecoding : MonoBehaviour
                     {
                         AddPlayerClaimAndNameInDict("FullHouse", FullPlayer);
                     }
-                    SetPlayersClaimInfo(FullPlayer, int.Parse(CreatePartyOption.FullHouseClaimAmount.ToString()));
+                    SetPlayersClaimInfo(FullPlayer, CreatePartyOption.FullHouseClaimAmount);
 
                     StartCoroutine(GiveTimeForClaimUpdate());
                     if (CreatePartyOption._Instance.PartyCreator || CreatePartyOption._Instance.PartyJoiner)
@@ -857,8 +853,7 @@ public class Serversidecoding : MonoBehaviour
                     string preNumberToString = m.GetString(0);
                     if (!String.IsNullOrEmpty(preNumberToString))
                     {
-                        string[] array = m.GetString(0).Split(',');
-                        PreNumbers = array.Select(x => int.Parse(x)).ToList();
+                        PreNumbers = m.GetString(0).Split(',').Select(x => int.Parse(x)).ToList();
                         StartCoroutine(SetPreNumberOnBoard());
                     }
                     break;

@@ -252,7 +252,7 @@ public class TicketNumberGenerator : MonoBehaviour
 
                 if (tempTicketString.ContainsKey(str_key))
                 {
-                    this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = tempTicketString[str_key].ToString();
+                    this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = tempTicketString[str_key];
                     // Numbers already called in this party are shown as selected: red text, a
                     // shrunk label, the marker image enabled, and a punch animation.
                     if (GiveOldTicketData.selectedNumberList.Contains(int.Parse(tempTicketString[str_key])))

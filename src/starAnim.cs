@@ -16,8 +16,7 @@ public class starAnim : MonoBehaviour {
         // The array needs at least nine sprites.
         GetComponent<SpriteRenderer>().sprite=num[Random.Range(0,9)];
         // The target x runs from -10 to 9 and y from -7 to 6, and the move takes 15 seconds.
-        Vector2 fa = new Vector2(Random.Range(-10,10) , Random.Range(-7, 7));
-        transform.DOMove( fa, 15);
+        transform.DOMove(new Vector2(Random.Range(-10,10) , Random.Range(-7, 7)), 15);
     }
 
 	// Update is called once per frame

@@ -342,7 +342,7 @@ namespace UnityEngine
             }
             finally { suspend--; template = savedTemplate; }
             Refresh(root);
-            return original is GameObject ? root : (Object)map[original];
+            return original is GameObject ? root : map[original];
         }
 
         static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
