@@ -58,7 +58,7 @@ public class CardNumberSelected : MonoBehaviour
     List<GameObject> fourCorner = new List<GameObject>();
     public Sprite DisableClaim;
     GameObject obj;
-    int deletecount;
+    int siblingCount;
     public int counts;
     public int countBoard;
     string PlayerName;
@@ -242,7 +242,7 @@ public class CardNumberSelected : MonoBehaviour
         _ = EarlyFiveClaimAsync(cnt, null, SelectedObject);
     }
 
-    public async Task EarlyFiveClaimAsync(int cnt = 5, string str = null, GameObject SelectedObject = null)
+    public async Task EarlyFiveClaimAsync(int cnt = 5, string dummyPlayerName = null, GameObject SelectedObject = null)
     {
             if (counts == 5 || cnt == 6)
             {
@@ -255,14 +255,14 @@ public class CardNumberSelected : MonoBehaviour
                 if (LoadingScript.checkInternetConnection())
                 {
                     CreatePartyOption.EarlyFiveClaimCount -= 1;
-                    if (str == null)
+                    if (dummyPlayerName == null)
                     {
                         int coins = int.Parse(SelectedObject.transform.Find("ClaimAmount").GetComponent<TextMeshProUGUI>().text);
                         Serversidecoding._Instance.SendEarlyFiveClaim(true, LoadingScript.player.ConnectUserId, CreatePartyOption.EarlyFiveClaimCount, coins, PlayerName);
                     }
                     else
                     {
-                        Serversidecoding._Instance.SendEarlyFiveClaim(true, str, CreatePartyOption.EarlyFiveClaimCount, 0, str);
+                        Serversidecoding._Instance.SendEarlyFiveClaim(true, dummyPlayerName, CreatePartyOption.EarlyFiveClaimCount, 0, dummyPlayerName);
                     }
                 }
                 else if (counts == 5)
@@ -288,10 +288,10 @@ public class CardNumberSelected : MonoBehaviour
         _ = TopLineClaimAsync(cnt, null, SelectedObject);
     }
 
-    public async Task TopLineClaimAsync(int cnt = 5, string str = null, GameObject SelectedObject = null)
+    public async Task TopLineClaimAsync(int cnt = 5, string dummyPlayerName = null, GameObject SelectedObject = null)
     {
             int count = 0;
-            if (str == null)
+            if (dummyPlayerName == null)
             {
                 for (int i = 0; i < BallSelected.Count; i++)
                 {
@@ -317,14 +317,14 @@ public class CardNumberSelected : MonoBehaviour
                 if (LoadingScript.checkInternetConnection())
                 {
                     CreatePartyOption.TopLineClaimCount -= 1;
-                    if (str == null)
+                    if (dummyPlayerName == null)
                     {
                         int coins = int.Parse(SelectedObject.transform.Find("ClaimAmount").GetComponent<TextMeshProUGUI>().text);
                         Serversidecoding._Instance.SendTopLineClaim(true, LoadingScript.player.ConnectUserId, CreatePartyOption.TopLineClaimCount, coins, PlayerName);
                     }
                     else
                     {
-                        Serversidecoding._Instance.SendTopLineClaim(true, str, CreatePartyOption.TopLineClaimCount, 0, str);
+                        Serversidecoding._Instance.SendTopLineClaim(true, dummyPlayerName, CreatePartyOption.TopLineClaimCount, 0, dummyPlayerName);
                     }
                 }
                 else if (count == 5)
@@ -349,11 +349,11 @@ public class CardNumberSelected : MonoBehaviour
         _ = MiddleLineClaimAsync(cnt, null, SelectedObject);
     }
 
-    public async Task MiddleLineClaimAsync(int cnt = 5, string str = null, GameObject SelectedObject = null)
+    public async Task MiddleLineClaimAsync(int cnt = 5, string dummyPlayerName = null, GameObject SelectedObject = null)
     {
             int count = 0;
 
-            if (str == null)
+            if (dummyPlayerName == null)
             {
                 for (int i = 0; i < BallSelected.Count; i++)
                 {
@@ -380,7 +380,7 @@ public class CardNumberSelected : MonoBehaviour
                 {
                     CreatePartyOption.MiddleLineClaimCount -= 1;
 
-                    if (str == null)
+                    if (dummyPlayerName == null)
                     {
                         int coins = int.Parse(SelectedObject.transform.Find("ClaimAmount").GetComponent<TextMeshProUGUI>().text);
                         Serversidecoding._Instance.SendMiddleLineClaim(true, LoadingScript.player.ConnectUserId, CreatePartyOption.MiddleLineClaimCount, coins, PlayerName);
@@ -388,7 +388,7 @@ public class CardNumberSelected : MonoBehaviour
                     else
                     {
 
-                        Serversidecoding._Instance.SendMiddleLineClaim(true, str, CreatePartyOption.MiddleLineClaimCount, 0, str);
+                        Serversidecoding._Instance.SendMiddleLineClaim(true, dummyPlayerName, CreatePartyOption.MiddleLineClaimCount, 0, dummyPlayerName);
                     }
 
                 }
@@ -414,11 +414,11 @@ public class CardNumberSelected : MonoBehaviour
         _ = BottomLineClaimAsync(cnt, null, SelectedObject);
     }
 
-    public async Task BottomLineClaimAsync(int cnt = 5, string str = null, GameObject SelectedObject = null)
+    public async Task BottomLineClaimAsync(int cnt = 5, string dummyPlayerName = null, GameObject SelectedObject = null)
     {
             int count = 0;
 
-            if (str == null)
+            if (dummyPlayerName == null)
             {
                 for (int i = 0; i < BallSelected.Count; i++)
                 {
@@ -443,7 +443,7 @@ public class CardNumberSelected : MonoBehaviour
                 if (LoadingScript.checkInternetConnection())
                 {
                     CreatePartyOption.BottomLineClaimCount -= 1;
-                    if (str == null)
+                    if (dummyPlayerName == null)
                     {
                         int coins = int.Parse(SelectedObject.transform.Find("ClaimAmount").GetComponent<TextMeshProUGUI>().text);
                     Serversidecoding._Instance.SendBottomLineClaim(true, LoadingScript.player.ConnectUserId, CreatePartyOption.BottomLineClaimCount, coins, PlayerName);
@@ -452,7 +452,7 @@ public class CardNumberSelected : MonoBehaviour
                     else
                     {
 
-                        Serversidecoding._Instance.SendBottomLineClaim(true, str, CreatePartyOption.BottomLineClaimCount, 0, str);
+                        Serversidecoding._Instance.SendBottomLineClaim(true, dummyPlayerName, CreatePartyOption.BottomLineClaimCount, 0, dummyPlayerName);
                     }
 
                 }
@@ -478,11 +478,11 @@ public class CardNumberSelected : MonoBehaviour
         _ = FourCornerClaimAsync(cnt, null, SelectedObject);
     }
 
-    public async Task FourCornerClaimAsync(int cnt = 5, string str = null, GameObject SelectedObject = null)
+    public async Task FourCornerClaimAsync(int cnt = 5, string dummyPlayerName = null, GameObject SelectedObject = null)
     {
-            int count = 0;            
-            int count1 = 0;
-            if (str == null)
+            int cornerCount = 0;            
+            int calledCornerCount = 0;
+            if (dummyPlayerName == null)
             {
                 fourCorner.Clear();
                 for (int i = 0; i < ticketNumberGen.Boardobj.Count; i++)
@@ -492,7 +492,7 @@ public class CardNumberSelected : MonoBehaviour
                         if (ticketNumberGen.FourCorner[j] == ticketNumberGen.Boardobj[i])
                         {
                             fourCorner.Add(ticketNumberGen.Boardobj[i]);
-                            count+=1;
+                            cornerCount+=1;
                         }
                     }
                 }
@@ -503,16 +503,16 @@ public class CardNumberSelected : MonoBehaviour
                     {
                         if (fourCorner[i].GetComponentInChildren<TextMeshProUGUI>().text == BallSelected[j].ToString())
                         {
-                            count1++;
+                            calledCornerCount++;
                         }
                     }
 
                 }
             }
 
-            if (count == count1 || cnt == 11)
+            if (cornerCount == calledCornerCount || cnt == 11)
             {
-                if (SelectedObject != null && count == count1)
+                if (SelectedObject != null && cornerCount == calledCornerCount)
                 {
                     SelectedObject.GetComponent<Button>().enabled = false;
                     FourCornersLoading.SetActive(true);
@@ -521,18 +521,18 @@ public class CardNumberSelected : MonoBehaviour
                 if (LoadingScript.checkInternetConnection())
                 {
                     CreatePartyOption.FourCornersClaimCount -= 1;
-                    if (str == null)
+                    if (dummyPlayerName == null)
                     {
                         int coins = int.Parse(SelectedObject.transform.Find("ClaimAmount").GetComponent<TextMeshProUGUI>().text);
                         Serversidecoding._Instance.SendFourCornerClaim(true, LoadingScript.player.ConnectUserId, CreatePartyOption.FourCornersClaimCount, coins, PlayerName);
                     }
                     else
                     {
-                        Serversidecoding._Instance.SendFourCornerClaim(true, str, CreatePartyOption.FourCornersClaimCount, 0, str);
+                        Serversidecoding._Instance.SendFourCornerClaim(true, dummyPlayerName, CreatePartyOption.FourCornersClaimCount, 0, dummyPlayerName);
                     }
 
                 }
-                else if (count == count1)
+                else if (cornerCount == calledCornerCount)
                 {
                     if (SelectedObject != null)
                     {
@@ -555,11 +555,11 @@ public class CardNumberSelected : MonoBehaviour
         _ = FullHouseClaimAsync(cnt, null, SelectedObject);
     }
 
-    public async Task FullHouseClaimAsync(int cnt = 15, string str = null, GameObject SelectedObject = null)
+    public async Task FullHouseClaimAsync(int cnt = 15, string dummyPlayerName = null, GameObject SelectedObject = null)
     {
             int count = 0;
 
-            if (str == null)
+            if (dummyPlayerName == null)
             {
                 for (int i = 0; i < BallSelected.Count; i++)
                 {
@@ -583,7 +583,7 @@ public class CardNumberSelected : MonoBehaviour
                 if (LoadingScript.checkInternetConnection())
                 {
                     CreatePartyOption.FullHouseClaimCount -= 1;
-                    if (str == null)
+                    if (dummyPlayerName == null)
                     {
                         int coins = int.Parse(SelectedObject.transform.Find("ClaimAmount").GetComponent<TextMeshProUGUI>().text);
                         Serversidecoding._Instance.SendFullHouseClaim(true, LoadingScript.player.ConnectUserId, CreatePartyOption.FullHouseClaimCount, coins, PlayerName);
@@ -591,7 +591,7 @@ public class CardNumberSelected : MonoBehaviour
                     else
                     {
 
-                        Serversidecoding._Instance.SendFullHouseClaim(true, str, CreatePartyOption.FullHouseClaimCount, 0, str);
+                        Serversidecoding._Instance.SendFullHouseClaim(true, dummyPlayerName, CreatePartyOption.FullHouseClaimCount, 0, dummyPlayerName);
                     }
                 }
                 else if (count == 15)
@@ -678,12 +678,12 @@ public class CardNumberSelected : MonoBehaviour
             if (CardNumberSelected.boardCount >= 3)
             {
                 ScrollManager.AllowingScroll = true;
-                ScrollManager._Instance.DisableScrollingButton(true);
+                ScrollManager._Instance.SetScrollButtonsActive(true);
             }
             else
             {
                 ScrollManager.AllowingScroll = false;
-                ScrollManager._Instance.DisableScrollingButton(false);
+                ScrollManager._Instance.SetScrollButtonsActive(false);
             }
             if (transform.parent.childCount == 2)
             {
@@ -692,19 +692,19 @@ public class CardNumberSelected : MonoBehaviour
         }
     }
 
-    public int checkNumberOfBoard(bool Destory)
+    public int checkNumberOfBoard(bool countOnly)
     {
         countBoard = 0;
-        deletecount = gameObject.transform.parent.childCount;
-        for (int i = 0; i < deletecount; i++)
+        siblingCount = gameObject.transform.parent.childCount;
+        for (int i = 0; i < siblingCount; i++)
         {
             if (gameObject.transform.parent.GetChild(i).gameObject.activeSelf)
             {
                 countBoard++;
-                if (!Destory)
+                if (!countOnly)
                 {
-                    GameObject gameObject1 = gameObject.transform.parent.gameObject.transform.GetChild(i).gameObject;
-                    gameObject1.transform.Find("NumbersPanel/Ticket").GetComponentInChildren<TextMeshProUGUI>().text = "Ticket " + countBoard + " Claim";
+                    GameObject ticketBoard = gameObject.transform.parent.gameObject.transform.GetChild(i).gameObject;
+                    ticketBoard.transform.Find("NumbersPanel/Ticket").GetComponentInChildren<TextMeshProUGUI>().text = "Ticket " + countBoard + " Claim";
                 }
             }
         }
@@ -716,15 +716,15 @@ public class CardNumberSelected : MonoBehaviour
         SoundManager._Instance.voiceAudioSource.Stop();
         SoundManager._Instance.voiceAudioSource.PlayOneShot(SoundManager._Instance.bogie);
 
-        int checkdelete = checkNumberOfBoard(true);
-        if (checkdelete > 1)
+        int activeBoardCount = checkNumberOfBoard(true);
+        if (activeBoardCount > 1)
         {
 
             DeleteBoardPanel.SetActive(true);
             DeleteBtn.gameObject.SetActive(true);
             // One delete a press, however many claims failed before.
             DeleteBtn.onClick.RemoveAllListeners();
-            DeleteBtn.onClick.AddListener(() => DeleteClaim(checkdelete));
+            DeleteBtn.onClick.AddListener(() => DeleteClaim(activeBoardCount));
             DeleteBoardText.text = $"{failedClaimName} invalid.";
         }
         else

@@ -21,7 +21,7 @@ public class ChangePanelSize : MonoBehaviour {
 	/// <summary>
 	/// True while the claim panel is closed, so the next tap opens it.
 	/// </summary>
-	bool selected = true;
+	bool panelClosed = true;
 
 	// Use this for initialization
 	void Start () {
@@ -37,7 +37,7 @@ public class ChangePanelSize : MonoBehaviour {
 		{
 			SoundManager._Instance.buttonTapMusic();
 		}
-		if (selected) {
+		if (panelClosed) {
 			ClaimPanel.SetActive (true);
 			// The board colour is read from the current sprite's name, so a replacement sprite
 			// must keep the "Green" prefix or it switches to the blue set.
@@ -47,13 +47,13 @@ public class ChangePanelSize : MonoBehaviour {
 			else {
 				gameObject.GetComponent<Image>().sprite = Blue_Board_Full;
 			}
-			selected = false;
+			panelClosed = false;
 			// With exactly two boards, scrolling is enabled only while a claim panel is open, and
 			// disabled again on close.
 			if(CardNumberSelected.boardCount == 2)
 			{
 				ScrollManager.AllowingScroll = true;
-				ScrollManager._Instance.DisableScrollingButton(true);
+				ScrollManager._Instance.SetScrollButtonsActive(true);
 			}
 			// The tapped button is captured now, because the selected object may change before the
 			// coroutine resumes.
@@ -65,11 +65,11 @@ public class ChangePanelSize : MonoBehaviour {
 			} else {
 				gameObject.GetComponent<Image> ().sprite = Blue_Board;
 			}
-			selected = true;
+			panelClosed = true;
 			if(CardNumberSelected.boardCount == 2)
 			{
 				ScrollManager.AllowingScroll = false;
-				ScrollManager._Instance.DisableScrollingButton(false);
+				ScrollManager._Instance.SetScrollButtonsActive(false);
 			}
 		}
 
@@ -140,8 +140,8 @@ public class ChangePanelSize : MonoBehaviour {
 					ScrollBar.GetComponent<Scrollbar> ().value = 0.50f;
 				}
 			} else if (btn.GetComponentInChildren<TextMeshProUGUI> ().text == "Ticket 3 Claim") {
-				// The same reasoning applies to ticket 3, using the open state of tickets 1, 2 and
-				// 4. Branch order matters, because the first matching case wins.
+				// The same reasoning applies to ticket 3, using the open state of tickets 1, 2 and 4.
+				// Branch order matters, because the first matching case wins.
 				if((IsTicketOpen(1) && IsTicketOpen(2) && IsTicketOpen(4)) || (!IsTicketOpen(1) && !IsTicketOpen(2) && !IsTicketOpen(4))) {
 					ScrollBar.GetComponent<Scrollbar> ().value = 0.33f;
 				}

@@ -11,18 +11,18 @@ public class GameManager : MonoBehaviour
 {
     public static GameManager _Instance;
     public GameObject FriendPanel, HideBoardBtn,ScrollerObject, NumberGenerator, NumberBoard, BoardsObject, ScrollBoard, NumberBall, ClaimList;
-    public GameObject SettingPanel, FriendsListPanel,TempGameObject,WifiConnectionPanel;
+    public GameObject SettingPanel, FriendsListPanel,PreStartDialog,WifiConnectionPanel;
     public Sprite[] NumberBallImages;
     private TextMeshProUGUI PrevTextOfNumberBoard;
     private int NumberBallCount;
     private bool GameStarted,gamePause;
-    private float ScreenSize;
+    private float screenAspectRatio;
     public List<int> randomBallNumber;
 
     private void OnEnable()
     {
         SetObjectBasedOnScreenSize();
-        TempGameObject = null;
+        PreStartDialog = null;
         
         // Silver chips are charged for the ticket only outside live events.
         if (!CreatePartyOption._Instance.LivePlayer)
@@ -30,9 +30,9 @@ public class GameManager : MonoBehaviour
             CoinsManager.MinusSilverChips(CreatePartyOption.TicketCost);
         }
       
-        // The pre-start dialog is held in TempGameObject. It is destroyed when the first ball
-        // arrives, or when live prizes finish loading.
-        TempGameObject = DialogLoader._Instance.LoadGamePreStartDialog();
+        // The pre-start dialog is destroyed when the first ball arrives, or when live prizes finish
+        // loading.
+        PreStartDialog = DialogLoader._Instance.LoadGamePreStartDialog();
 
         InvokeRepeating("CheckWifiConnectionAsync", 1, 5);
 
@@ -128,13 +128,13 @@ public class GameManager : MonoBehaviour
         // The ratio is height divided by width, so a landscape 1920x1080 screen gives 0.5625 and
         // keeps full scale, and 1920x1200 gives 0.625 and scales to 0.95. Ratios between 0.65 and
         // 0.66 match neither band and also keep full scale.
-        ScreenSize = ((float)Screen.height / (float)Screen.width);
-        if (ScreenSize >= 0.62f && ScreenSize <= 0.65f)
+        screenAspectRatio = ((float)Screen.height / (float)Screen.width);
+        if (screenAspectRatio >= 0.62f && screenAspectRatio <= 0.65f)
         {
             NumberBoard.transform.localScale = Vector3.one * 0.95f;
             BoardsObject.transform.localScale = Vector3.one * 0.95f;
         }
-        else if ( ScreenSize >= 0.66f)
+        else if ( screenAspectRatio >= 0.66f)
         {
             NumberBoard.transform.localScale = Vector3.one * 0.92f;
             BoardsObject.transform.localScale = Vector3.one * 0.92f;
@@ -246,15 +246,15 @@ public class GameManager : MonoBehaviour
         ScrollerObject.transform.DOLocalMoveX(-175f, 0.5f);
         // The slide-in X positions use the same height-to-width bands as
         // SetObjectBasedOnScreenSize, so a board scaled down also stops at a matching spot.
-        if (ScreenSize >= 0.62f && ScreenSize <= 0.65f)
+        if (screenAspectRatio >= 0.62f && screenAspectRatio <= 0.65f)
         {
             NumberBoard.transform.DOLocalMoveX(565f, 0.5f);
         }
-        else if (ScreenSize >= 0.66f && ScreenSize <= 0.7f)
+        else if (screenAspectRatio >= 0.66f && screenAspectRatio <= 0.7f)
         {
             NumberBoard.transform.DOLocalMoveX(540f, 0.5f);
         }
-        else if (ScreenSize > 0.7f)
+        else if (screenAspectRatio > 0.7f)
         {
             NumberBoard.transform.DOLocalMoveX(520f, 0.5f);
         }
@@ -322,17 +322,17 @@ public class GameManager : MonoBehaviour
                 SoundManager._Instance.voiceAudioSource.PlayOneShot(SoundManager._Instance.GenerateNumber[Number - 1]);
             }
 
-            if (TempGameObject != null)
+            if (PreStartDialog != null)
             {
-                Destroy(TempGameObject);
-                TempGameObject = null;
+                Destroy(PreStartDialog);
+                PreStartDialog = null;
             }
         }
     }
-    void SetRandomNumberBallImage(Image currentSprite)
+    void SetRandomNumberBallImage(Image ballImage)
     {
         // The index cycles 0, 1, 2, 3, 0, so NumberBallImages needs at least four sprites.
-        currentSprite.sprite = NumberBallImages[NumberBallCount];
+        ballImage.sprite = NumberBallImages[NumberBallCount];
         NumberBallCount++;
         if (NumberBallCount == 4)
         {
@@ -424,35 +424,35 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves str from one world position to another over `time` seconds, then reparents it into
-    /// slot "NumberPos" + number, or destroys it in the last slot, NumberPos6. With time 0.4 the
+    /// Moves ball from one world position to another over `time` seconds, then reparents it into
+    /// slot "NumberPos" + slotNumber, or destroys it in the last slot, NumberPos6. With time 0.4 the
     /// rate is 2.5 per second, so at 60 fps i rises by about 0.042 each frame and the move takes
     /// about 24 frames.
     /// </summary>
-    IEnumerator LerpObject(Vector3 from, Vector3 to, float time, GameObject str, int number)
+    IEnumerator LerpObject(Vector3 from, Vector3 to, float time, GameObject ball, int slotNumber)
     {
         float i = 0.0f;
         double rate = 1.0 / time;
         while (i < 1.0)
         {
             i += (float)(Time.deltaTime * rate);
-            if (str != null)
+            if (ball != null)
             {
                 // Vector3.Lerp clamps i to 1, so on the last step the position equals `to` exactly
                 // and the equality check below is met.
-                str.transform.position = Vector3.Lerp(from, to, i);
-                if (str.transform.position == to)
+                ball.transform.position = Vector3.Lerp(from, to, i);
+                if (ball.transform.position == to)
                 {
                     // The local position is zeroed and SetParent keeps local values, so the ball
                     // sits at the centre of its new slot.
-                    str.transform.localPosition = Vector3.zero;
-                    if (number < 6)
+                    ball.transform.localPosition = Vector3.zero;
+                    if (slotNumber < 6)
                     {
-                        str.transform.SetParent(NumberGenerator.transform.Find("NumberPos" + number).transform, false);
+                        ball.transform.SetParent(NumberGenerator.transform.Find("NumberPos" + slotNumber).transform, false);
                     }
                     else
                     {
-                        Destroy(str);
+                        Destroy(ball);
                         Resources.UnloadUnusedAssets();
                     }
                     break;
@@ -624,10 +624,10 @@ public class GameManager : MonoBehaviour
                         CreatePartyOption.FullHouseClaimPrize = result.GetObject("FullHouse").GetString("Cost");
                     }
 
-                    if (TempGameObject != null)
+                    if (PreStartDialog != null)
 
                     {
-                        Destroy(TempGameObject);
+                        Destroy(PreStartDialog);
                     }
                 }
             });
@@ -638,10 +638,10 @@ public class GameManager : MonoBehaviour
     /// The alpha changes by a fixed amount each frame, so the amount of fade depends on frame rate.
     /// Unity clamps alpha to the 0 to 1 range when drawing.
     /// </summary>
-    IEnumerator displaySettingPanel(bool val)
+    IEnumerator displaySettingPanel(bool fadeIn)
     {
         GameObject panel = SettingPanel.transform.GetChild(1).transform.gameObject;
-        int aa = 0;
+        int frameCount = 0;
         Color fp = panel.transform.GetComponent<Image>().color;
         Color fp1 = panel.transform.GetChild(0).GetComponent<Image>().color;
         Color fp2 = panel.transform.GetChild(1).GetComponent<Image>().color;
@@ -649,7 +649,7 @@ public class GameManager : MonoBehaviour
         Color fp4 = panel.transform.GetChild(3).GetComponent<Image>().color;
         Color fp5 = panel.transform.GetChild(4).GetComponent<Image>().color;
         Color fp6 = panel.transform.GetChild(4).GetChild(0).GetComponent<Image>().color;
-        if (val)
+        if (fadeIn)
         {
             fp.a = 0f;
             fp1.a = 0f;
@@ -670,7 +670,7 @@ public class GameManager : MonoBehaviour
             while (time < 3f)
             {
                 time += Time.deltaTime * speed;
-                aa++;
+                frameCount++;
                 fp.a += 0.0392f;
                 fp1.a += 0.0392f;
                 fp2.a += 0.0392f;
@@ -687,7 +687,7 @@ public class GameManager : MonoBehaviour
                 panel.transform.GetChild(4).GetChild(0).GetComponent<Image>().color = fp6;
                 yield return null;
             }
-            aa = 0;
+            frameCount = 0;
         }
         else
         {

@@ -93,22 +93,22 @@ public class NumberSelection : MonoBehaviour
     /// </summary>
     public void NumberSelected(GameObject SelectedObject)
     {
-        GameObject objSelectedNumber = SelectedObject.transform.Find("SelectionImg").gameObject;
+        GameObject selectionImage = SelectedObject.transform.Find("SelectionImg").gameObject;
      
-        if (objSelectedNumber.GetComponent<Image>().enabled == true)
+        if (selectionImage.GetComponent<Image>().enabled == true)
         {
-            objSelectedNumber.GetComponent<Image>().enabled = false;
+            selectionImage.GetComponent<Image>().enabled = false;
             SelectedObject.transform.Find("Number").GetComponent<TextMeshProUGUI>().color = new Color(0.08f, 0.38f, 0.44f);
             SelectedObject.transform.Find("Number").transform.DOScale(Vector3.one, 0.1f);
         }
         else
         {
             SoundManager._Instance.soundAudioSource.PlayOneShot(SoundManager._Instance.ticketClick);
-            objSelectedNumber.GetComponent<Image>().enabled = true;
+            selectionImage.GetComponent<Image>().enabled = true;
             SelectedObject.transform.Find("Number").GetComponent<TextMeshProUGUI>().color = new Color(0.99f, 0.24f, 0.24f);
             SelectedObject.transform.Find("Number").transform.DOScale(Vector3.one * 0.75f, 0.1f);
-            objSelectedNumber.transform.DOScale(Vector3.one * 0.95f, 0.1f);
-            objSelectedNumber.transform.DOPunchScale(Vector3.one * 0.1f, 0.4f, 6, 1);
+            selectionImage.transform.DOScale(Vector3.one * 0.95f, 0.1f);
+            selectionImage.transform.DOPunchScale(Vector3.one * 0.1f, 0.4f, 6, 1);
             NumberBallSelection(SelectedObject);
         }
     }

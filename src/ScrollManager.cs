@@ -66,7 +66,7 @@ public class ScrollManager : MonoBehaviour {
     /// <summary>
     /// Both buttons are always set together to the same state.
     /// </summary>
-    public void DisableScrollingButton(bool active)
+    public void SetScrollButtonsActive(bool active)
     {
         ScrollDown.SetActive(active);
         ScrollUp.SetActive(active);

@@ -12,7 +12,7 @@ using System;
 /// </summary>
 public class TicketNumberGenerator : MonoBehaviour
 {
-    int no;
+    int drawnNumber;
     /// <summary>
     /// Pattern numbers (1 to 10) already used by earlier tickets. LoadPattern keeps drawing until
     /// it finds one not in this list.
@@ -24,7 +24,7 @@ public class TicketNumberGenerator : MonoBehaviour
     /// </summary>
     public static int Tic = 0;
 
-    private System.Random selectno = new System.Random();
+    private System.Random random = new System.Random();
 
     /// <summary>
     /// Sorted numbers for each column, in order. Column 1 holds 1-9, column 2 holds 10-19, and so
@@ -49,7 +49,7 @@ public class TicketNumberGenerator : MonoBehaviour
     /// Read positions into number1..number9, so each column hands out its sorted numbers one cell
     /// at a time.
     /// </summary>
-    int a1 = 0, a2 = 0, a3 = 0, a4 = 0, a5 = 0, a6 = 0, a7 = 0, a8 = 0, a9 = 0;
+    int number1Index = 0, number2Index = 0, number3Index = 0, number4Index = 0, number5Index = 0, number6Index = 0, number7Index = 0, number8Index = 0, number9Index = 0;
 
     /// <summary>
     /// Cells marked '*' in the pattern file, added row by row and left to right within a row.
@@ -180,11 +180,11 @@ public class TicketNumberGenerator : MonoBehaviour
     private void setPlayerOldNumber()
     {
         // Starts empty, so the restore loop below changes nothing when no stored cells exist.
-        Dictionary<string, string> tempTicketString = new Dictionary<string, string>();
+        Dictionary<string, string> storedCells = new Dictionary<string, string>();
         if (Tic == 1)
         {
             if (GiveOldTicketData.ticket_1.Count > 0)
-                tempTicketString = GiveOldTicketData.ticket_1;
+                storedCells = GiveOldTicketData.ticket_1;
             else
             {
                 if (GiveOldTicketData.Ticket1Number == "0")
@@ -199,7 +199,7 @@ public class TicketNumberGenerator : MonoBehaviour
         else if (Tic == 2)
         {
             if (GiveOldTicketData.ticket_2.Count > 0)
-                tempTicketString = GiveOldTicketData.ticket_2;
+                storedCells = GiveOldTicketData.ticket_2;
             else
             {
                 if (GiveOldTicketData.Ticket2Number == "0")
@@ -214,7 +214,7 @@ public class TicketNumberGenerator : MonoBehaviour
         else if (Tic == 3)
         {
             if (GiveOldTicketData.ticket_3.Count > 0)
-                tempTicketString = GiveOldTicketData.ticket_3;
+                storedCells = GiveOldTicketData.ticket_3;
             else
             {
                 if (GiveOldTicketData.Ticket3Number == "0")
@@ -229,7 +229,7 @@ public class TicketNumberGenerator : MonoBehaviour
         else if (Tic == 4)
         {
             if (GiveOldTicketData.ticket_4.Count > 0)
-                tempTicketString = GiveOldTicketData.ticket_4;
+                storedCells = GiveOldTicketData.ticket_4;
             else
             {
                 if (GiveOldTicketData.Ticket4Number == "0")
@@ -250,12 +250,12 @@ public class TicketNumberGenerator : MonoBehaviour
             {
                 string str_key = this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name;
 
-                if (tempTicketString.ContainsKey(str_key))
+                if (storedCells.ContainsKey(str_key))
                 {
-                    this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = tempTicketString[str_key];
+                    this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = storedCells[str_key];
                     // Numbers already called in this party are shown as selected: red text, a
                     // shrunk label, the marker image enabled, and a punch animation.
-                    if (GiveOldTicketData.selectedNumberList.Contains(int.Parse(tempTicketString[str_key])))
+                    if (GiveOldTicketData.selectedNumberList.Contains(int.Parse(storedCells[str_key])))
                     {
                         this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).GetChild(1).GetComponent<TextMeshProUGUI>().color = new Color(0.99f, 0.24f, 0.24f);
                         this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).GetChild(1).transform.DOScale(Vector3.one * 0.75f, .1f);
@@ -264,7 +264,7 @@ public class TicketNumberGenerator : MonoBehaviour
                         this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).GetChild(0).transform.DOPunchScale(Vector3.one * 0.1f, 0.4f, 6, 1);
                         // The value is also added to BallSelected. The counter stops rising once
                         // it reaches 5.
-                        this.gameObject.GetComponent<CardNumberSelected>().BallSelected.Add(int.Parse(tempTicketString[str_key]));
+                        this.gameObject.GetComponent<CardNumberSelected>().BallSelected.Add(int.Parse(storedCells[str_key]));
                         if (this.gameObject.GetComponent<CardNumberSelected>().counts < 5)
                             this.gameObject.GetComponent<CardNumberSelected>().counts++;
                     }
@@ -280,12 +280,12 @@ public class TicketNumberGenerator : MonoBehaviour
     private void LoadPattern(bool addInTicketPattern)
     {
 
-        no = selectno.Next(1, 11);
+        drawnNumber = random.Next(1, 11);
 
 
-        while (pattrn.Contains(no))
-            no = selectno.Next(1, 11);
-        pattrn.Add(no);
+        while (pattrn.Contains(drawnNumber))
+            drawnNumber = random.Next(1, 11);
+        pattrn.Add(drawnNumber);
         int j = 0;
 
         //Save no of Pattern to give old ticket!
@@ -296,36 +296,36 @@ public class TicketNumberGenerator : MonoBehaviour
                 GiveOldTicketData.ticket_1.Clear();
                 // TicketsPattern gathers every ticket's pattern as a comma-terminated list. For
                 // example, patterns 3 and 7 give "3,7,".
-                GiveOldTicketData.TicketsPattern.Append(no + ",");
-                GiveOldTicketData.Ticket1Pattern = no;
+                GiveOldTicketData.TicketsPattern.Append(drawnNumber + ",");
+                GiveOldTicketData.Ticket1Pattern = drawnNumber;
             }
             else if (Tic == 2)
             {
                 GiveOldTicketData.ticket_2.Clear();
-                GiveOldTicketData.TicketsPattern.Append(no + ",");
-                GiveOldTicketData.Ticket2Pattern = no;
+                GiveOldTicketData.TicketsPattern.Append(drawnNumber + ",");
+                GiveOldTicketData.Ticket2Pattern = drawnNumber;
             }
             else if (Tic == 3)
             {
                 GiveOldTicketData.ticket_3.Clear();
-                GiveOldTicketData.TicketsPattern.Append(no + ",");
-                GiveOldTicketData.Ticket3Pattern = no;
+                GiveOldTicketData.TicketsPattern.Append(drawnNumber + ",");
+                GiveOldTicketData.Ticket3Pattern = drawnNumber;
             }
             else if (Tic == 4)
             {
                 GiveOldTicketData.ticket_4.Clear();
-                GiveOldTicketData.TicketsPattern.Append(no + ",");
-                GiveOldTicketData.Ticket4Pattern = no;
+                GiveOldTicketData.TicketsPattern.Append(drawnNumber + ",");
+                GiveOldTicketData.Ticket4Pattern = drawnNumber;
             }
         }
 
         // A pattern file has one line per row (top to bottom). The character index in a line
         // selects the column, so "*" at index 2 on line 1 marks Column3's second cell.
-        TextAsset data1 = Resources.Load("Patterns/Pattern" + no) as TextAsset;
+        TextAsset patternAsset = Resources.Load("Patterns/Pattern" + drawnNumber) as TextAsset;
 
-        string[] tempList = data1.text.Split('\n');
+        string[] patternRows = patternAsset.text.Split('\n');
 
-        foreach (var item in tempList)
+        foreach (var item in patternRows)
         {
             for (int count = 0; count < item.Length; count++)
             {
@@ -351,11 +351,11 @@ public class TicketNumberGenerator : MonoBehaviour
             // Recorded as drawn, so a fresh ticket cannot get the same pattern.
             pattrn.Add(patternNo);
             int j = 0;
-            TextAsset data1 = Resources.Load("Patterns/Pattern" + patternNo) as TextAsset;
+            TextAsset patternAsset = Resources.Load("Patterns/Pattern" + patternNo) as TextAsset;
 
-            string[] tempList = data1.text.Split('\n');
+            string[] patternRows = patternAsset.text.Split('\n');
 
-            foreach (var item in tempList)
+            foreach (var item in patternRows)
             {
                 for (int count = 0; count < item.Length; count++)
                 {
@@ -424,103 +424,103 @@ public class TicketNumberGenerator : MonoBehaviour
                         // cell if its list has run out.
                         if (i == 0)
                         {
-                            if (a1 < number1.Count)
+                            if (number1Index < number1.Count)
                             {
                                 if (addNewNumberInDict)
-                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number1[a1].ToString());
+                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number1[number1Index].ToString());
 
-                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number1[a1].ToString();
-                                a1++;
+                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number1[number1Index].ToString();
+                                number1Index++;
                             }
 
                         }
                         else if (i == 1)
                         {
-                            if (a2 < number2.Count)
+                            if (number2Index < number2.Count)
                             {
                                 if (addNewNumberInDict)
-                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number2[a2].ToString());
+                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number2[number2Index].ToString());
 
-                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number2[a2].ToString();
-                                a2++;
+                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number2[number2Index].ToString();
+                                number2Index++;
                             }
 
                         }
                         else if (i == 2)
                         {
-                            if (a3 < number3.Count)
+                            if (number3Index < number3.Count)
                             {
                                 if (addNewNumberInDict)
-                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number3[a3].ToString());
+                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number3[number3Index].ToString());
 
-                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number3[a3].ToString();
-                                a3++;
+                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number3[number3Index].ToString();
+                                number3Index++;
                             }
                         }
                         else if (i == 3)
                         {
-                            if (a4 < number4.Count)
+                            if (number4Index < number4.Count)
                             {
                                 if (addNewNumberInDict)
-                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number4[a4].ToString());
+                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number4[number4Index].ToString());
 
-                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number4[a4].ToString();
-                                a4++;
+                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number4[number4Index].ToString();
+                                number4Index++;
                             }
                         }
                         else if (i == 4)
                         {
-                            if (a5 < number5.Count)
+                            if (number5Index < number5.Count)
                             {
                                 if (addNewNumberInDict)
-                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number5[a5].ToString());
+                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number5[number5Index].ToString());
 
-                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number5[a5].ToString();
-                                a5++;
+                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number5[number5Index].ToString();
+                                number5Index++;
                             }
                         }
                         else if (i == 5)
                         {
-                            if (a6 < number6.Count)
+                            if (number6Index < number6.Count)
                             {
                                 if (addNewNumberInDict)
-                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number6[a6].ToString());
+                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number6[number6Index].ToString());
 
-                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number6[a6].ToString();
-                                a6++;
+                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number6[number6Index].ToString();
+                                number6Index++;
                             }
                         }
                         else if (i == 6)
                         {
-                            if (a7 < number7.Count)
+                            if (number7Index < number7.Count)
                             {
                                 if (addNewNumberInDict)
-                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number7[a7].ToString());
+                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number7[number7Index].ToString());
 
-                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number7[a7].ToString();
-                                a7++;
+                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number7[number7Index].ToString();
+                                number7Index++;
                             }
                         }
                         else if (i == 7)
                         {
-                            if (a8 < number8.Count)
+                            if (number8Index < number8.Count)
                             {
                                 if (addNewNumberInDict)
-                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number8[a8].ToString());
+                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number8[number8Index].ToString());
 
-                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number8[a8].ToString();
-                                a8++;
+                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number8[number8Index].ToString();
+                                number8Index++;
                             }
                         }
                         else if (i == 8)
                         {
-                            if (a9 < number9.Count)
+                            if (number9Index < number9.Count)
                             {
                                 if (addNewNumberInDict)
-                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number9[a9].ToString());
+                                    addTicNUM(this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.name, number9[number9Index].ToString());
 
-                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number9[a9].ToString();
-                                a9++;
+                                this.gameObject.transform.Find("NumbersPanel/Column" + (i + 1)).gameObject.transform.GetChild(j).gameObject.GetComponentInChildren<TextMeshProUGUI>().text = number9[number9Index].ToString();
+                                number9Index++;
                             }
                         }
                     }
@@ -554,120 +554,120 @@ public class TicketNumberGenerator : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds one unique random number to column x's list and re-sorts it. The upper bound of Next is
+    /// Adds one unique random number to the column's list and re-sorts it. The upper bound of Next is
     /// exclusive, so the ranges are 1-9, 10-19 ... 70-79, and 80-90 for the last column. A range
     /// whose numbers are all in TotalBoardNo would keep the loop drawing forever.
     /// </summary>
-    public void GenerateCard(int x)
+    public void GenerateCard(int column)
     {
-        if (x == 0)
+        if (column == 0)
         {
-            no = selectno.Next(1, 10);
+            drawnNumber = random.Next(1, 10);
 
-            while (TotalBoardNo.Contains(no))
+            while (TotalBoardNo.Contains(drawnNumber))
             {
-                no = selectno.Next(1, 10);
+                drawnNumber = random.Next(1, 10);
             }
             // The number is recorded globally before the next draw, so later tickets cannot repeat
             // it.
-            TotalBoardNo.Add(no);
-            number1.Add(no);
+            TotalBoardNo.Add(drawnNumber);
+            number1.Add(drawnNumber);
             number1.Sort();
         }
-        else if (x == 1)
+        else if (column == 1)
         {
-            no = selectno.Next(10, 20);
+            drawnNumber = random.Next(10, 20);
 
-            while (TotalBoardNo.Contains(no))
+            while (TotalBoardNo.Contains(drawnNumber))
             {
-                no = selectno.Next(10, 20);
+                drawnNumber = random.Next(10, 20);
             }
-            TotalBoardNo.Add(no);
-            number2.Add(no);
+            TotalBoardNo.Add(drawnNumber);
+            number2.Add(drawnNumber);
             number2.Sort();
         }
-        else if (x == 2)
+        else if (column == 2)
         {
-            no = selectno.Next(20, 30);
+            drawnNumber = random.Next(20, 30);
 
-            while (TotalBoardNo.Contains(no))
+            while (TotalBoardNo.Contains(drawnNumber))
             {
-                no = selectno.Next(20, 30);
+                drawnNumber = random.Next(20, 30);
             }
-            TotalBoardNo.Add(no);
-            number3.Add(no);
+            TotalBoardNo.Add(drawnNumber);
+            number3.Add(drawnNumber);
             number3.Sort();
         }
-        else if (x == 3)
+        else if (column == 3)
         {
-            no = selectno.Next(30, 40);
+            drawnNumber = random.Next(30, 40);
 
-            while (TotalBoardNo.Contains(no))
+            while (TotalBoardNo.Contains(drawnNumber))
             {
-                no = selectno.Next(30, 40);
+                drawnNumber = random.Next(30, 40);
             }
-            TotalBoardNo.Add(no);
-            number4.Add(no);
+            TotalBoardNo.Add(drawnNumber);
+            number4.Add(drawnNumber);
             number4.Sort();
         }
-        else if (x == 4)
+        else if (column == 4)
         {
-            no = selectno.Next(40, 50);
+            drawnNumber = random.Next(40, 50);
 
 
 
-            while (TotalBoardNo.Contains(no))
+            while (TotalBoardNo.Contains(drawnNumber))
             {
-                no = selectno.Next(40, 50);
+                drawnNumber = random.Next(40, 50);
             }
-            TotalBoardNo.Add(no);
-            number5.Add(no);
+            TotalBoardNo.Add(drawnNumber);
+            number5.Add(drawnNumber);
             number5.Sort();
         }
-        else if (x == 5)
+        else if (column == 5)
         {
-            no = selectno.Next(50, 60);
+            drawnNumber = random.Next(50, 60);
 
-            while (TotalBoardNo.Contains(no))
+            while (TotalBoardNo.Contains(drawnNumber))
             {
-                no = selectno.Next(50, 60);
+                drawnNumber = random.Next(50, 60);
             }
-            TotalBoardNo.Add(no);
-            number6.Add(no);
+            TotalBoardNo.Add(drawnNumber);
+            number6.Add(drawnNumber);
             number6.Sort();
         }
-        else if (x == 6)
+        else if (column == 6)
         {
-            no = selectno.Next(60, 70);
+            drawnNumber = random.Next(60, 70);
 
-            while (TotalBoardNo.Contains(no))
+            while (TotalBoardNo.Contains(drawnNumber))
             {
-                no = selectno.Next(60, 70);
+                drawnNumber = random.Next(60, 70);
             }
-            number7.Add(no);
-            TotalBoardNo.Add(no);
+            number7.Add(drawnNumber);
+            TotalBoardNo.Add(drawnNumber);
             number7.Sort();
         }
-        else if (x == 7)
+        else if (column == 7)
         {
-            no = selectno.Next(70, 80);
-            while (TotalBoardNo.Contains(no))
+            drawnNumber = random.Next(70, 80);
+            while (TotalBoardNo.Contains(drawnNumber))
             {
-                no = selectno.Next(70, 80);
+                drawnNumber = random.Next(70, 80);
             }
-            number8.Add(no);
-            TotalBoardNo.Add(no);
+            number8.Add(drawnNumber);
+            TotalBoardNo.Add(drawnNumber);
             number8.Sort();
         }
-        else if (x == 8)
+        else if (column == 8)
         {
-            no = selectno.Next(80, 91);
-            while (TotalBoardNo.Contains(no))
+            drawnNumber = random.Next(80, 91);
+            while (TotalBoardNo.Contains(drawnNumber))
             {
-                no = selectno.Next(80, 91);
+                drawnNumber = random.Next(80, 91);
             }
-            number9.Add(no);
-            TotalBoardNo.Add(no);
+            number9.Add(drawnNumber);
+            TotalBoardNo.Add(drawnNumber);
             number9.Sort();
         }
         else { }
@@ -678,7 +678,7 @@ public class TicketNumberGenerator : MonoBehaviour
     {
         // Boardobj is in row order. This assumes exactly 5 marked cells per row (15 in total):
         // indexes 0-4 form the top line, 5-9 the middle and 10-14 the bottom.
-        int tOP_NUMBER_ID = 0;
+        int cellIndex = 0;
 
         // add to the tOP_NUMBER,Middle_Line,Bottom_Line,Four_Corner
         for (int i = 0; i < 3; i++)
@@ -690,19 +690,19 @@ public class TicketNumberGenerator : MonoBehaviour
                 {
                     if (i == 0)
                     {
-                        TopNumber.Add(Boardobj[tOP_NUMBER_ID]);
-                        tOP_NUMBER_ID++;
+                        TopNumber.Add(Boardobj[cellIndex]);
+                        cellIndex++;
                     }
                     if (i == 1)
                     {
-                        MiddleLine.Add(Boardobj[tOP_NUMBER_ID]);
-                        tOP_NUMBER_ID++;
+                        MiddleLine.Add(Boardobj[cellIndex]);
+                        cellIndex++;
                     }
 
                     if (i == 2)
                     {
-                        BottomLine.Add(Boardobj[tOP_NUMBER_ID]);
-                        tOP_NUMBER_ID++;
+                        BottomLine.Add(Boardobj[cellIndex]);
+                        cellIndex++;
                     }
                 }
             }
@@ -766,9 +766,9 @@ public class TicketNumberGenerator : MonoBehaviour
     /// Shows the delete panel and wires the delete button to DeleteClaim, passing the number of
     /// sibling tickets. It only acts for a live player with the flag set.
     /// </summary>
-    private void DeleteOldTicket(bool addNewNumberInDict)
+    private void DeleteOldTicket(bool showPanel)
     {
-        if (CreatePartyOption._Instance.LivePlayer && addNewNumberInDict)
+        if (CreatePartyOption._Instance.LivePlayer && showPanel)
         {
             this.gameObject.GetComponent<CardNumberSelected>().DeleteBoardPanel.SetActive(true);
             this.gameObject.GetComponent<CardNumberSelected>().DeleteBtn.onClick.AddListener(() =>
