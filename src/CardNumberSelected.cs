@@ -102,12 +102,12 @@ public class CardNumberSelected : MonoBehaviour
         {
             int total_players = Serversidecoding._Instance.ticket + CreateDummyPlayer._Instance.dummyTicket;
             int ticketCost = CreatePartyOption.TicketCost / CreatePartyOption._Instance.myTotalTicket;
-            CreatePartyOption.EarlyFiveClaimAmount = CoinsManager.SetTicketCost(ticketCost, total_players, "EarlyFive");
-            CreatePartyOption.FourCornersClaimAmount = CoinsManager.SetTicketCost(ticketCost, total_players, "FourCorner");
-            CreatePartyOption.TopLineClaimAmount = CoinsManager.SetTicketCost(ticketCost, total_players, "TopLine");
-            CreatePartyOption.MiddleLineClaimAmount = CoinsManager.SetTicketCost(ticketCost, total_players, "MiddleLine");
-            CreatePartyOption.BottomLineClaimAmount = CoinsManager.SetTicketCost(ticketCost, total_players, "BottomLine");
-            CreatePartyOption.FullHouseClaimAmount = CoinsManager.SetTicketCost(ticketCost, total_players, "FullHouse");
+            CreatePartyOption.EarlyFiveClaimAmount = CoinsManager.GetClaimAmount(ticketCost, total_players, "EarlyFive");
+            CreatePartyOption.FourCornersClaimAmount = CoinsManager.GetClaimAmount(ticketCost, total_players, "FourCorner");
+            CreatePartyOption.TopLineClaimAmount = CoinsManager.GetClaimAmount(ticketCost, total_players, "TopLine");
+            CreatePartyOption.MiddleLineClaimAmount = CoinsManager.GetClaimAmount(ticketCost, total_players, "MiddleLine");
+            CreatePartyOption.BottomLineClaimAmount = CoinsManager.GetClaimAmount(ticketCost, total_players, "BottomLine");
+            CreatePartyOption.FullHouseClaimAmount = CoinsManager.GetClaimAmount(ticketCost, total_players, "FullHouse");
 
             EarlyFiveAmount.text = CreatePartyOption.EarlyFiveClaimAmount.ToString();
             FourCornersAmount.text = CreatePartyOption.FourCornersClaimAmount.ToString();

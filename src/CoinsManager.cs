@@ -41,7 +41,7 @@ public class CoinsManager : MonoBehaviour {
 
 		// Marks the player as initialised in OneScore with 10000, then seeds starting balances of
 		// 1000 golden and 10000 silver.
-		LoadingScript.player.OneScore.Set(10000,delegate(OneScoreValue client) {
+		LoadingScript.player.OneScore.Set(10000,delegate(OneScoreValue score) {
 
             SetPlayerDetails();
 			DialogLoader._Instance.CloseFetchingDataDialog();
@@ -141,24 +141,24 @@ public class CoinsManager : MonoBehaviour {
 
 		string[] keys = new string[]{ LoadingScript.player.ConnectUserId };
 
-        LoadingScript.player.OneScore.Load(keys, delegate (OneScoreValue[] client) {
+        LoadingScript.player.OneScore.Load(keys, delegate (OneScoreValue[] scores) {
 
 			// A score of 0 means a new player who still needs starting chips. A score of 1 means
 			// the balances live in the player record. Any other score is taken as the silver
 			// balance.
-			if(client[0].Score == 0)
+			if(scores[0].Score == 0)
 			{
 				loadInitialChip();
 
 			}
-			else if(client[0].Score == 1)
+			else if(scores[0].Score == 1)
 			{
 				PlayerIO_PlayerInfo._Instance.GetPlayerChips();
 				setChips(GoldenCoins,0);
 			}	
 		else	
 			{
-				setChips(GoldenCoins, (client[0].Score));	
+				setChips(GoldenCoins, (scores[0].Score));	
 				PlayerIO_PlayerInfo._Instance.GetPlayerChips();
 			}
 
@@ -188,9 +188,9 @@ public class CoinsManager : MonoBehaviour {
 	/// Returns one claim's prize: the pattern's share of the pot (ticket cost × tickets) less a 20%
 	/// commission. Example: 100 × 10 tickets on FullHouse gives 300, minus 60, so 240.
 	/// </summary>
-	public static int SetTicketCost(int TicketCost, int TotalTickets, string ClaimName)
+	public static int GetClaimAmount(int TicketCost, int TotalTickets, string ClaimName)
 	{
-		int Totalcost=0;
+		int claimShare=0;
 		// Private and public parties currently use identical rates.
 		if(CreatePartyOption._Instance.isPrivateParty==true)
 		{
@@ -198,48 +198,48 @@ public class CoinsManager : MonoBehaviour {
 			{
 				// The multiplication runs before the integer division to keep precision. Large
 				// costs or ticket counts can overflow int.
-				Totalcost =  TicketCost * TotalTickets * 10 / 100;
+				claimShare =  TicketCost * TotalTickets * 10 / 100;
 			}
 
 			else if(ClaimName == "FourCorner")
 			{
-				Totalcost =  TicketCost * TotalTickets * 12 / 100;
+				claimShare =  TicketCost * TotalTickets * 12 / 100;
 			}
 
 			else if(ClaimName == "TopLine" || ClaimName == "MiddleLine" || ClaimName == "BottomLine")
 			{
-				Totalcost = TicketCost * TotalTickets * 16 / 100;
+				claimShare = TicketCost * TotalTickets * 16 / 100;
 			}
 			else if(ClaimName == "FullHouse")
 			{
 				// An unknown claim name leaves the total at 0, so the prize is 0.
-				Totalcost =  TicketCost * TotalTickets * 30 / 100;
+				claimShare =  TicketCost * TotalTickets * 30 / 100;
 			}
 		}
 		else
 		{
 			if(ClaimName == "EarlyFive")
 			{
-				Totalcost =  TicketCost * TotalTickets * 10 / 100;
+				claimShare =  TicketCost * TotalTickets * 10 / 100;
 			}
 
 			else if(ClaimName == "FourCorner")
 			{
-				Totalcost =  TicketCost * TotalTickets * 12 / 100;
+				claimShare =  TicketCost * TotalTickets * 12 / 100;
 			}
 
 			else if(ClaimName == "TopLine" || ClaimName == "MiddleLine" || ClaimName == "BottomLine")
 			{
-				Totalcost = TicketCost * TotalTickets * 16 / 100;
+				claimShare = TicketCost * TotalTickets * 16 / 100;
 			}
 			else if(ClaimName == "FullHouse")
 			{
-				Totalcost =  TicketCost * TotalTickets * 30 / 100;
+				claimShare =  TicketCost * TotalTickets * 30 / 100;
 			}
 		}
-		int AdminCommission=Totalcost*20/100;
+		int AdminCommission=claimShare*20/100;
 	
-		return (Totalcost-AdminCommission);
+		return (claimShare-AdminCommission);
 	}
 
 	public static void setChips(int goldenChips, int silverChips)

@@ -47,16 +47,16 @@ public class CreateDummyPlayer : MonoBehaviour
         // The row in the friends panel is matched by the same name and removed separately.
         if(GameManager._Instance.FriendPanel != null)
         {
-            GameObject FriendPanel = GameManager._Instance.FriendPanel.transform.Find("Scroll View/Viewport/Content").gameObject;
-            if (FriendPanel != null)
+            GameObject friendPanelContent = GameManager._Instance.FriendPanel.transform.Find("Scroll View/Viewport/Content").gameObject;
+            if (friendPanelContent != null)
             {
-                if (FriendPanel.transform.childCount > 0)
+                if (friendPanelContent.transform.childCount > 0)
                 {
-                    for (int i = 0; i < FriendPanel.transform.childCount; i++)
+                    for (int i = 0; i < friendPanelContent.transform.childCount; i++)
                     {
-                        if (LeftPlayerId == FriendPanel.transform.GetChild(i).name)
+                        if (LeftPlayerId == friendPanelContent.transform.GetChild(i).name)
                         {
-                            Destroy(FriendPanel.transform.GetChild(i).gameObject);
+                            Destroy(friendPanelContent.transform.GetChild(i).gameObject);
                             break;
                         }
                     }
@@ -134,17 +134,17 @@ public class CreateDummyPlayer : MonoBehaviour
     {
         if (!Serversidecoding._Instance.GameStarted)
         {
-            string s=string.Empty;
+            string lastJoinerId=string.Empty;
 
             if (joiningPlayer!=null)
             {
                 // Only the most recently added key is compared with joining_Player, so a refresh
                 // for anyone other than the last joiner adds nothing.
-                s = joiningPlayer.Keys.Last();
+                lastJoinerId = joiningPlayer.Keys.Last();
             }
             else
             {
-                s = partyPlayer.Last();
+                lastJoinerId = partyPlayer.Last();
             }
 
             if (this.gameObject != null)
@@ -153,10 +153,10 @@ public class CreateDummyPlayer : MonoBehaviour
                 {
                     for (int i = 0; i < this.gameObject.transform.childCount; i++)
                     {
-                        // The joining_Player == s test does not depend on i, so this loop either
-                        // adds exactly one entry on its first pass or none at all; it needs at
+                        // The joining_Player == lastJoinerId test does not depend on i, so this loop
+                        // either adds exactly one entry on its first pass or none at all; it needs at
                         // least one existing child to run.
-                        if (this.gameObject.transform.GetChild(i) != null && joining_Player == s)
+                        if (this.gameObject.transform.GetChild(i) != null && joining_Player == lastJoinerId)
                         {
                             if (joiningPlayer != null)
                             {
@@ -181,14 +181,14 @@ public class CreateDummyPlayer : MonoBehaviour
 
             if (GameManager._Instance.FriendPanel != null)
             {
-                GameObject FriendPanel = GameManager._Instance.FriendPanel.transform.Find("Scroll View/Viewport/Content").gameObject;
-                if (FriendPanel != null)
+                GameObject friendPanelContent = GameManager._Instance.FriendPanel.transform.Find("Scroll View/Viewport/Content").gameObject;
+                if (friendPanelContent != null)
                 {
-                    if (FriendPanel.transform.childCount > 0)
+                    if (friendPanelContent.transform.childCount > 0)
                     {
-                        for (int i = 0; i < FriendPanel.transform.childCount; i++)
+                        for (int i = 0; i < friendPanelContent.transform.childCount; i++)
                         {
-                            if (FriendPanel.transform.GetChild(i) != null && joining_Player == s)
+                            if (friendPanelContent.transform.GetChild(i) != null && joining_Player == lastJoinerId)
                             {
                                 if (joiningPlayer != null)
                                 {
@@ -211,14 +211,14 @@ public class CreateDummyPlayer : MonoBehaviour
         yield return null;
     }
 
-    private void PlayerInstantiate(string Name, int j, int ProfilePicNo)
+    private void PlayerInstantiate(string playerTag, int j, int ProfilePicNo)
     {
         // Each player gets a row under this object and, via InstantiateFriendsPanelPlayer, a
         // picture in the friends panel; both are named with the same id.
         GameObject Player = Instantiate(Resources.Load("Prefab/FriendPanel"), this.transform) as GameObject;
         Player.transform.localPosition = Vector3.one;
         Player.transform.localScale = Vector3.one;
-        Player.tag = Name;
+        Player.tag = playerTag;
         if (Player.tag == "RealPlayer")
         {
             SetRealPlayerName(Player, j);
@@ -231,12 +231,12 @@ public class CreateDummyPlayer : MonoBehaviour
             setDummyPlayerTicket(Player, j);
         }
     }
-    private void InstantiateFriendsPanelPlayer(string Name, int j, int ProfilePicNo)
+    private void InstantiateFriendsPanelPlayer(string playerTag, int j, int ProfilePicNo)
     {
         GameObject Player = Instantiate(Resources.Load("Prefab/ProfilePicture"), GameManager._Instance.FriendPanel.transform.Find("Scroll View/Viewport/Content").transform) as GameObject;
         Player.transform.localPosition = Vector3.one;
         Player.transform.localScale = Vector3.one;
-        Player.tag = Name;
+        Player.tag = playerTag;
         if (Player.tag == "RealPlayer")
         {
             SetRealPlayerName(Player, j);
@@ -290,25 +290,25 @@ public class CreateDummyPlayer : MonoBehaviour
             TextFileLines = txtfile.text.Split('\n');
             // DummyPlayers holds line indices into the name file, so each value must be below the
             // number of lines or this throws.
-            string TextFile = TextFileLines[Serversidecoding._Instance.DummyPlayers[i]];
+            string dummyName = TextFileLines[Serversidecoding._Instance.DummyPlayers[i]];
             // Blank lines, or a trailing newline that yields an empty last element, fall back to
             // "Guest"; several guests then share one DummyPlayerInfo key.
-            if (string.IsNullOrEmpty(TextFile))
+            if (string.IsNullOrEmpty(dummyName))
             {
-                TextFile = "Guest";
+                dummyName = "Guest";
             }
             if (D_player.transform.Find("Name") != null)
             {
-                D_player.transform.Find("Name").GetComponent<TextMeshProUGUI>().text = TextFile;
+                D_player.transform.Find("Name").GetComponent<TextMeshProUGUI>().text = dummyName;
 
-                if (!DummyPlayerInfo.ContainsKey(TextFile))
+                if (!DummyPlayerInfo.ContainsKey(dummyName))
                 {
-                    DummyPlayerInfo.Add(TextFile, 0);
+                    DummyPlayerInfo.Add(dummyName, 0);
                 }
             }
             // The row's GameObject name is the lookup key DestroyLeftPlayer matches against, so it
             // must equal the id the server reports when the player leaves.
-            D_player.name = TextFile;
+            D_player.name = dummyName;
 
             #region DummyPlayerProfilePicture
             if (D_player.transform.Find("ProfilePicture") != null)

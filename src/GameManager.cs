@@ -54,7 +54,7 @@ public class GameManager : MonoBehaviour
     }
    
     /// <summary>
-    /// This runs every 5 seconds, starting 1 second after OnEnable. Serversidecoding.IsConnect is
+    /// This runs every 5 seconds, starting 1 second after OnEnable. Serversidecoding.ReconnectPending is
     /// set to true when the connection drops and means a reconnect is still owed. It is cleared
     /// only after ReconnectRoomAsync has been awaited, so the room is rejoined once for each time
     /// the connection is lost.
@@ -67,10 +67,10 @@ public class GameManager : MonoBehaviour
             {
                 DeActiveWifiPanel();
 
-                if (Serversidecoding.IsConnect)
+                if (Serversidecoding.ReconnectPending)
                 {
                     await Serversidecoding._Instance.ReconnectRoomAsync();
-                    Serversidecoding.IsConnect = false;
+                    Serversidecoding.ReconnectPending = false;
                 }
             }
             
@@ -81,7 +81,7 @@ public class GameManager : MonoBehaviour
             // on every 5-second tick.
             if (!WifiConnectionPanel.activeSelf)
             {
-                Serversidecoding.IsConnect = true;
+                Serversidecoding.ReconnectPending = true;
                 WifiConnectionPanel.SetActive(true);
                 WifiConnectionPanel.transform.Find("WifiIcon").gameObject.SetActive(false);
                 WifiConnectionPanel.transform.Find("NotWifiIcon").gameObject.SetActive(true);
@@ -115,10 +115,10 @@ public class GameManager : MonoBehaviour
         {
             DeActiveWifiPanel();
          
-            if (Serversidecoding.IsConnect)
+            if (Serversidecoding.ReconnectPending)
             {
                 await Serversidecoding._Instance.ReconnectRoomAsync();
-                Serversidecoding.IsConnect = false;
+                Serversidecoding.ReconnectPending = false;
             }
         }
     }

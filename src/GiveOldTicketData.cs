@@ -150,27 +150,27 @@ public class GiveOldTicketData : MonoBehaviour
 
                 int PatternCount = 0;
 
-                foreach (string TP in TicketPatternString)
+                foreach (string patternNo in TicketPatternString)
                 {
-                    if (!string.IsNullOrEmpty(TP))
+                    if (!string.IsNullOrEmpty(patternNo))
                     {
                         PatternCount++;
 
                         if (PatternCount == 1)
                         {
-                            Ticket1Pattern = int.Parse(TP);
+                            Ticket1Pattern = int.Parse(patternNo);
                         }
                         else if (PatternCount == 2)
                         {
-                            Ticket2Pattern = int.Parse(TP);
+                            Ticket2Pattern = int.Parse(patternNo);
                         }
                         else if (PatternCount == 3)
                         {
-                            Ticket3Pattern = int.Parse(TP);
+                            Ticket3Pattern = int.Parse(patternNo);
                         }
                         else if (PatternCount == 4)
                         {
-                            Ticket4Pattern = int.Parse(TP);
+                            Ticket4Pattern = int.Parse(patternNo);
                         }
 
                     }

@@ -251,7 +251,7 @@ public class MainCanvas : MonoBehaviour
         {
             if (!WifiConnectionPanel.activeSelf)
             {
-                Serversidecoding.IsConnect = true;
+                Serversidecoding.ReconnectPending = true;
                 WifiConnectionPanel.SetActive(true);
                 WifiConnectionPanel.transform.Find("WifiIcon").gameObject.SetActive(false);
                 WifiConnectionPanel.transform.Find("NotWifiIcon").gameObject.SetActive(true);

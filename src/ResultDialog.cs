@@ -234,21 +234,21 @@ public class ResultDialog : MonoBehaviour
         sendMail = new Thread(SendEmailOfWinPrize);
 
         //this is for rate us dialog function call
-        int dotweenCallNumber = 1;
+        int rateUsRoll = 1;
 
         // The integer Random.Range excludes its upper bound. A player who made a claim gets the
         // rate-us prompt with a 1 in 2 chance (values 1..2). Anyone else gets it with a 1 in 4
         // chance (values 1..4).
         if (Serversidecoding.EventClaimsInfo.ContainsValue(LoadingScript.player.ConnectUserId))
         {
-            dotweenCallNumber = UnityEngine.Random.Range(1, 3);
+            rateUsRoll = UnityEngine.Random.Range(1, 3);
         }
         else
         {
-            dotweenCallNumber = UnityEngine.Random.Range(1, 5);
+            rateUsRoll = UnityEngine.Random.Range(1, 5);
         }
 
-        if (dotweenCallNumber == 1)
+        if (rateUsRoll == 1)
         {
             // The prompt also needs the stored AllowRateUs flag to equal 1.
             if (PlayerPrefs.GetInt("AllowRateUs") == 1)
@@ -342,7 +342,7 @@ public class ResultDialog : MonoBehaviour
     //display result of all players
     private void DisplayPlayerInfo()
     {
-        int no = 0;
+        int rank = 0;
 
         foreach (ResultData resultData in PlayerResultData.PlayerDataList)
         {
@@ -369,7 +369,7 @@ public class ResultDialog : MonoBehaviour
         {
             foreach (ResultData resultData in PlayerResultData.PlayerDataList)
             {
-                no++;
+                rank++;
 
                 GameObject playerInfoPrefab = Instantiate(Resources.Load("Prefab/Result_PlayerCoins")) as GameObject;
 
@@ -378,7 +378,7 @@ public class ResultDialog : MonoBehaviour
                 playerInfoPrefab.name = resultData.PlayerId;
 
                 //for rank of the player
-                playerInfoPrefab.transform.Find("Rank").GetComponent<TextMeshProUGUI>().text = no.ToString();
+                playerInfoPrefab.transform.Find("Rank").GetComponent<TextMeshProUGUI>().text = rank.ToString();
 
                 //for player name 
                 playerInfoPrefab.transform.Find("PlayerName").GetComponent<TextMeshProUGUI>().text = resultData.PlayerName;
@@ -392,7 +392,7 @@ public class ResultDialog : MonoBehaviour
                     playerInfoPrefab.GetComponent<Image>().color = Color.white;
                     playerInfoPrefab.transform.Find("CurrentPlayer").GetComponent<Image>().enabled = true;
                 }
-                else if (no % 2 == 0)
+                else if (rank % 2 == 0)
                 {
                     // This is overwritten by the next line, so even ranks end up tinted.
                     playerInfoPrefab.GetComponent<Image>().color = Color.white;
@@ -694,11 +694,11 @@ public class ResultDialog : MonoBehaviour
             {
                 noClaimCount++;
 
-                string playerName = "NoClaim" + noClaimCount;
+                string noClaimKey = "NoClaim" + noClaimCount;
 
-                if (!Serversidecoding.EventClaimsInfo.ContainsKey(playerName))
+                if (!Serversidecoding.EventClaimsInfo.ContainsKey(noClaimKey))
                 {
-                    Serversidecoding.EventClaimsInfo.Add(playerName, item.Value);
+                    Serversidecoding.EventClaimsInfo.Add(noClaimKey, item.Value);
                 }
             }
         }

@@ -18,7 +18,7 @@ public class Serversidecoding : MonoBehaviour
     public static Connection pioconnection = null;
     public int timer = 30;
     public string PlayerName;
-    public int no;
+    public int drawnNumber;
     public int TotalCurrentPlayer;
     private List<Message> msgList = new List<Message>();
     public Dictionary<string, int> joiningPlayer = new Dictionary<string, int>();
@@ -51,7 +51,7 @@ public class Serversidecoding : MonoBehaviour
     public bool LiveClaim;
     public bool GameStarted;
     public static bool IsGameStarted;
-    public static bool IsConnect;
+    public static bool ReconnectPending;
     public bool self_left;
     public int level;
     RoomInfo rooms;
@@ -127,7 +127,7 @@ public class Serversidecoding : MonoBehaviour
     {
         // No room found then create a room
       
-        int random = 0;
+        int roomIndex = 0;
         if (rooms.Length == 0)
         {
             CreateNewRoomAsync("Zensavik", "Normal");
@@ -135,7 +135,7 @@ public class Serversidecoding : MonoBehaviour
         // Rooms available join the room
         else
         {
-            JoinRoomAsync(rooms[random].Id, "Normal");
+            JoinRoomAsync(rooms[roomIndex].Id, "Normal");
         }
     }
 
@@ -322,15 +322,15 @@ public class Serversidecoding : MonoBehaviour
         }
     }
     //Set Winning Live Event NAme
-    public void SendWinLiveEventName(string str)
+    public void SendWinLiveEventName(string eventName)
     {
-        pioconnection.Send("AutoEventName", str);
+        pioconnection.Send("AutoEventName", eventName);
     }
 
     //Set Live Winning Event Name
-    public void SendLiveWinEventName(string str)
+    public void SendLiveWinEventName(string eventName)
     {
-        pioconnection.Send("ManualEventName", str);
+        pioconnection.Send("ManualEventName", eventName);
     }
 
     public void SendJoiningPlayer(string PlayerId, int ticket, string playerName)
@@ -404,7 +404,7 @@ public class Serversidecoding : MonoBehaviour
         {
             if (!pioconnection.Connected && pioconnection != null)
             {
-                IsConnect = false;
+                ReconnectPending = false;
                 LoadingScript.player.Multiplayer.JoinRoom(CreatePartyOption._Instance.partyname, new Dictionary<string, string> { { "DeviceId", SystemInfo.deviceUniqueIdentifier } }, ReconnectRoom, delegate (PlayerIOError error)
                 {
                     if (!CreatePartyOption._Instance.PartyJoiner && !CreatePartyOption._Instance.PartyCreator && !CreatePartyOption._Instance.LivePlayer)
@@ -440,14 +440,14 @@ public class Serversidecoding : MonoBehaviour
         else
         {
             // Offline: the rejoin is owed; try again in a second, unless the connection check has rejoined by then.
-            IsConnect = true;
+            ReconnectPending = true;
             Invoke(nameof(RetryReconnectRoom), 1f);
         }
     }
 
     void RetryReconnectRoom()
     {
-        if (IsConnect)
+        if (ReconnectPending)
             ReconnectRoomAsync();
     }
     #endregion
@@ -542,20 +542,20 @@ public class Serversidecoding : MonoBehaviour
                     break;
 
                 case "NumberGenerate":
-                    no = m.GetInt(0);
+                    drawnNumber = m.GetInt(0);
                     if (GameManager._Instance != null)
                     {
                         if (!CreatePartyOption.IsGameOver)
-                            GameManager._Instance.GenerateNumberBall(no);
+                            GameManager._Instance.GenerateNumberBall(drawnNumber);
 
                     }
                     break;
                 case "ManualNumberGenerate":
-                    no = m.GetInt(0);
+                    drawnNumber = m.GetInt(0);
                     if (GameManager._Instance != null)
                     {
                         if (!CreatePartyOption.IsGameOver)
-                            GameManager._Instance.GenerateNumberBall(no);
+                            GameManager._Instance.GenerateNumberBall(drawnNumber);
 
                     }
                     break;
@@ -997,14 +997,14 @@ public class Serversidecoding : MonoBehaviour
         if (CreatePartyOption._Instance.LivePlayer)
         {
             int LiveTotalTicket = CreatePartyOption._Instance.LiveTotal_Ticket;
-            int myTicket = (CreatePartyOption.TicketCost / CreatePartyOption._Instance.myTotalTicket);
+            int ticketCost = (CreatePartyOption.TicketCost / CreatePartyOption._Instance.myTotalTicket);
 
-            CreatePartyOption.EarlyFiveClaimAmount = CoinsManager.SetTicketCost(myTicket, LiveTotalTicket, "EarlyFive");
-            CreatePartyOption.FourCornersClaimAmount = CoinsManager.SetTicketCost(myTicket, LiveTotalTicket, "FourCorner");
-            CreatePartyOption.TopLineClaimAmount = CoinsManager.SetTicketCost(myTicket, LiveTotalTicket, "TopLine");
-            CreatePartyOption.MiddleLineClaimAmount = CoinsManager.SetTicketCost(myTicket, LiveTotalTicket, "MiddleLine");
-            CreatePartyOption.BottomLineClaimAmount = CoinsManager.SetTicketCost(myTicket, LiveTotalTicket, "BottomLine");
-            CreatePartyOption.FullHouseClaimAmount = CoinsManager.SetTicketCost(myTicket, LiveTotalTicket, "FullHouse");
+            CreatePartyOption.EarlyFiveClaimAmount = CoinsManager.GetClaimAmount(ticketCost, LiveTotalTicket, "EarlyFive");
+            CreatePartyOption.FourCornersClaimAmount = CoinsManager.GetClaimAmount(ticketCost, LiveTotalTicket, "FourCorner");
+            CreatePartyOption.TopLineClaimAmount = CoinsManager.GetClaimAmount(ticketCost, LiveTotalTicket, "TopLine");
+            CreatePartyOption.MiddleLineClaimAmount = CoinsManager.GetClaimAmount(ticketCost, LiveTotalTicket, "MiddleLine");
+            CreatePartyOption.BottomLineClaimAmount = CoinsManager.GetClaimAmount(ticketCost, LiveTotalTicket, "BottomLine");
+            CreatePartyOption.FullHouseClaimAmount = CoinsManager.GetClaimAmount(ticketCost, LiveTotalTicket, "FullHouse");
         }
     }
 
@@ -1020,19 +1020,19 @@ public class Serversidecoding : MonoBehaviour
     {
         if (LiveClaim && CreatePartyOption._Instance.LivePlayer)
         {
-            SetClaimAmountOne();
+            SetClaimCountsToOne();
             LiveClaim = false;
         }
         else
         {
             if (claim == 6)
             {
-                SetClaimAmountOne();
+                SetClaimCountsToOne();
             }
         }
     }
 
-    void SetClaimAmountOne()
+    void SetClaimCountsToOne()
     {
         CreatePartyOption.EarlyFiveClaimCount = 1;
         CreatePartyOption.FourCornersClaimCount = 1;
@@ -1124,17 +1124,17 @@ public class Serversidecoding : MonoBehaviour
         }
     }
 
-    IEnumerator LerpObject(Vector3 from, Vector3 to, float time, GameObject str)
+    IEnumerator LerpObject(Vector3 from, Vector3 to, float time, GameObject claim)
     {
         var i = 0.0f;
         var rate = 1.0 / time;
         while (i < 1.0)
         {
             i += Time.deltaTime * (float)rate;
-            if (str != null)
+            if (claim != null)
             {
-                str.transform.position = Vector3.Lerp(from, to, i);
-                if (str.transform.position == to)
+                claim.transform.position = Vector3.Lerp(from, to, i);
+                if (claim.transform.position == to)
                     break;
             }
             yield return null;
@@ -1164,10 +1164,10 @@ public class Serversidecoding : MonoBehaviour
         pioconnection.Send("PartyNameTicketPrice", partyname, ticketprice);
     }
 
-    public void SendPartyTicket(string str, int ticket)
+    public void SendPartyTicket(string playerId, int ticket)
     {
         if (pioconnection != null)
-            pioconnection.Send("PartyTicket", str, ticket);
+            pioconnection.Send("PartyTicket", playerId, ticket);
         else
             Debug.Log("pioconnection null : " + pioconnection);
     }
@@ -1290,14 +1290,14 @@ public class Serversidecoding : MonoBehaviour
     }
 
     // Stores the error details in the ErrorLog table of the database
-    public void GetERROR(StringBuilder ErrorMessage, string str)
+    public void SaveErrorLog(StringBuilder ErrorMessage, string errorType)
     {
         string datetime = GetServerTime.GotServerTime() ? string.Empty + GetServerTime.ServerDateTime : string.Empty + DateTime.Now;
         LoadingScript.player.BigDB.Load("ErrorLog", "Logs", delegate (DatabaseObject result)
         {
             if (result != null)
             {
-                result.Set(str + " Reason : " + datetime, ErrorMessage.ToString());
+                result.Set(errorType + " Reason : " + datetime, ErrorMessage.ToString());
                 result.Save();
             }
             else
@@ -1307,16 +1307,16 @@ public class Serversidecoding : MonoBehaviour
         });
     }
 
-    void SetPlayersClaimInfo(string Key_PlayerName, int claimAmount)
+    void SetPlayersClaimInfo(string playerId, int claimAmount)
     {
-        if (!Key_PlayerName.StartsWith("simple") && !Key_PlayerName.StartsWith("fb") )
+        if (!playerId.StartsWith("simple") && !playerId.StartsWith("fb") )
         {
             if (CreateDummyPlayer._Instance != null)
             {
-                if (CreateDummyPlayer._Instance.DummyPlayerInfo.ContainsKey(Key_PlayerName))
+                if (CreateDummyPlayer._Instance.DummyPlayerInfo.ContainsKey(playerId))
                 {
-                    int Amount = CreateDummyPlayer._Instance.DummyPlayerInfo[Key_PlayerName];
-                    CreateDummyPlayer._Instance.DummyPlayerInfo[Key_PlayerName] =
+                    int Amount = CreateDummyPlayer._Instance.DummyPlayerInfo[playerId];
+                    CreateDummyPlayer._Instance.DummyPlayerInfo[playerId] =
                         Amount + claimAmount;
                 }
             }

@@ -256,9 +256,9 @@ public class RoundTests : Play
     public void PrizeIsTheClaimsShareOfThePotLessCommission(string claim, int cost, int tickets, int prize)
     {
         host.Start();
-        Assert.Equal(prize, CoinsManager.SetTicketCost(cost, tickets, claim));
+        Assert.Equal(prize, CoinsManager.GetClaimAmount(cost, tickets, claim));
         CreatePartyOption._Instance.isPrivateParty = true;
-        Assert.Equal(prize, CoinsManager.SetTicketCost(cost, tickets, claim));
+        Assert.Equal(prize, CoinsManager.GetClaimAmount(cost, tickets, claim));
     }
 
     [Fact]

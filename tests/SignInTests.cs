@@ -152,7 +152,7 @@ public class SignInTests : Play
     {
         SignInGuest();
         BigDB.Put("ErrorLog", "Logs", new DatabaseObject());
-        Serversidecoding._Instance.GetERROR(new StringBuilder("room lost"), "Disconnect");
+        Serversidecoding._Instance.SaveErrorLog(new StringBuilder("room lost"), "Disconnect");
         host.Wait(1);
         DatabaseObject logs = BigDB.Get("ErrorLog", "Logs");
         string key = Assert.Single(logs.Properties);
