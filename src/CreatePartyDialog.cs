@@ -18,7 +18,7 @@ public class CreatePartyDialog : MonoBehaviour {
     public GameObject ProcedBtn;
     private int TicketValue;
     public List<int> PartyId = new List<int>();
-    private System.Random selectno = new System.Random();
+    private System.Random random = new System.Random();
     private static readonly RandomNumberGenerator passwordRng = RandomNumberGenerator.Create();
 
     void OnEnable() {
@@ -148,26 +148,26 @@ public class CreatePartyDialog : MonoBehaviour {
     /// this dialog instance and is never cleared.
     /// </summary>
     private void SetPartyId() {
-        int checkno = selectno.Next(10000, 99999);
-        while(PartyId.Contains(checkno)) {
-            checkno = selectno.Next(10000, 99999);
+        int newPartyId = random.Next(10000, 99999);
+        while(PartyId.Contains(newPartyId)) {
+            newPartyId = random.Next(10000, 99999);
         }
 
-        PartyId.Add(checkno);
-        CreatePartyOption._Instance.PartyId = checkno;
+        PartyId.Add(newPartyId);
+        CreatePartyOption._Instance.PartyId = newPartyId;
     }
 
     private void SetPartyPassword() {
         string word = string.Empty;
-        int letters = "abcdefghijklmnopqrstuvwxyz".Length;
+        int letterCount = "abcdefghijklmnopqrstuvwxyz".Length;
         // Rejection sampling: bytes at or above 234 (256 minus 256 mod 26) are redrawn, so each of
         // the 26 letters comes from exactly 9 byte values and is equally likely.
         byte[] buffer = new byte[1];
         for(int i = 0; i < 4; i++) {
             do {
                 passwordRng.GetBytes(buffer);
-            } while(buffer[0] >= 256 - (256 % letters));
-            int randomvalue = buffer[0] % letters;
+            } while(buffer[0] >= 256 - (256 % letterCount));
+            int randomvalue = buffer[0] % letterCount;
             word += "abcdefghijklmnopqrstuvwxyz"[randomvalue];
         }
 

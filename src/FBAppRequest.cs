@@ -72,13 +72,13 @@ public class FBAppRequest : MonoBehaviour
             // Process Result
             if (result.ResultDictionary.ContainsKey("data"))
             {
-                List<object> requestDictionary = (List<object>)result.ResultDictionary["data"];
+                List<object> requestsData = (List<object>)result.ResultDictionary["data"];
 
                 // Both lists are replaced only when the response has a data key. Without that key
                 // they keep their earlier contents.
                 requests = new List<AppRequest>();
                 InvitationRequests = new List<AppRequest>();
-                foreach (object requestInstance in requestDictionary)
+                foreach (object requestInstance in requestsData)
                 {
                     Dictionary<string, object> requestObject = (Dictionary<string, object>)requestInstance;
 

@@ -33,13 +33,13 @@ public class FBMessageDialog : MonoBehaviour
     // cancel message
     public void CancelMessage()
     {
-        GameObject currentMessageObj = EventSystem.current.currentSelectedGameObject;
+        GameObject pressedButton = EventSystem.current.currentSelectedGameObject;
         // The panel's name is its request id, set when it is built, so the pressed button's parent
         // name identifies the request. This relies on the Cancel button being a direct child of
         // the panel.
-        string value = currentMessageObj.transform.parent.name;
-        fbAppRequest.DeleteRequest(value, false); // delete FB Message request
-        Destroy(currentMessageObj.transform.parent.gameObject); // destroy message panel
+        string requestId = pressedButton.transform.parent.name;
+        fbAppRequest.DeleteRequest(requestId, false); // delete FB Message request
+        Destroy(pressedButton.transform.parent.gameObject); // destroy message panel
     }
 
     public void Close()
@@ -157,13 +157,13 @@ public class FBMessageDialog : MonoBehaviour
     #region OnPlus
 
     // for accept send      
-    private void AssignAcceptSendButton(Button AcceptSend, List<string> tmpList, List<string> requestId)
+    private void AssignAcceptSendButton(Button AcceptSend, List<string> friendsToSend, List<string> requestId)
     {
         AcceptSend.onClick.AddListener(() =>
         {
             // Sends a coin gift back with the accept action. This handler leaves the panel in
             // place, while accept-only removes it.
-            fbAppRequest.SendGift(GIFT_TYPE.coins, ACTION_TYPE.accept, tmpList, requestId);
+            fbAppRequest.SendGift(GIFT_TYPE.coins, ACTION_TYPE.accept, friendsToSend, requestId);
         });
 
     }

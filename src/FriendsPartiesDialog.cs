@@ -37,14 +37,14 @@ public class FriendsPartiesDialog : MonoBehaviour
 			}
 			if (result.Length > 0)
 			{
-				foreach (var obj in result)
+				foreach (var record in result)
 				{
-					string FbFriendsId = obj.GetString("UserId");
-					string TicketCost = obj.GetInt("TicketCost").ToString();
-					string PartyName = obj.GetString("PartyName");
-					string IsPartyOwner = obj.GetString("PartyOwner");
-					bool Isstarted = obj.GetBool("IsPartyStarted");
-					if(FB.IsLoggedIn && FbFriendsId.StartsWith("fb") && IsPartyOwner== "PartyCreator" && !Isstarted)
+					string FbFriendsId = record.GetString("UserId");
+					string TicketCost = record.GetInt("TicketCost").ToString();
+					string PartyName = record.GetString("PartyName");
+					string partyOwner = record.GetString("PartyOwner");
+					bool Isstarted = record.GetBool("IsPartyStarted");
+					if(FB.IsLoggedIn && FbFriendsId.StartsWith("fb") && partyOwner== "PartyCreator" && !Isstarted)
 					{
 						if(ProfileManager.FriendsList.Exists(x => x.facebook_user_id == FbFriendsId.Substring(2)))
 						{
@@ -82,9 +82,9 @@ public class FriendsPartiesDialog : MonoBehaviour
 		});
 	}
 
-	void AssignJoinPartyButton(Button JoinParty, string partyName, int TicketCost)
+	void AssignJoinPartyButton(Button joinButton, string partyName, int TicketCost)
 	{
-		JoinParty.onClick.AddListener(()=>JoinFriendsParty(partyName, TicketCost));
+		joinButton.onClick.AddListener(()=>JoinFriendsParty(partyName, TicketCost));
 	}
 
 	public void JoinFriendsParty(string partyName, int TicketCost)

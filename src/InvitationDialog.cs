@@ -97,13 +97,13 @@ public class InvitationDialog : MonoBehaviour
             NoParty.SetActive(true);
         }
     }
-    public void JoinParty(string partyName, int ticketPrice, string RequestId)
+    public void JoinParty(string senderName, int ticketPrice, string RequestId)
     {
-        string[] AllValues = Regex.Split(party , "Ticket Cost:");
-        string allName = AllValues[0].Trim();
-        int allPrice =Int32.Parse(AllValues[1]);
+        string[] parts = Regex.Split(party , "Ticket Cost:");
+        string partyName = parts[0].Trim();
+        int ticketCost =Int32.Parse(parts[1]);
 
-        CreatePartyOption._Instance.JoiningRoom(allPrice, allName, "Home");
+        CreatePartyOption._Instance.JoiningRoom(ticketCost, partyName, "Home");
         fbAppRequest.DeleteInviteRequest(RequestId, null);
         Destroy(this.gameObject);
     }

@@ -74,16 +74,16 @@ public class InviteFriendsDialog : MonoBehaviour
         int count = 0;
         if (ProfileManager.FriendsList.Count > 0)
         {
-            foreach (Facebook_UserData obj in ProfileManager.FriendsList)
+            foreach (Facebook_UserData friend in ProfileManager.FriendsList)
             {
                 GameObject FriendsContent = Instantiate(Resources.Load("Dialogs/InviteFriendsPanel")) as GameObject;
                 FriendsContent.transform.SetParent(Content.transform, false);
-                FriendsContent.name = obj.facebook_user_id;
-                if (obj.UserImage != null)
+                FriendsContent.name = friend.facebook_user_id;
+                if (friend.UserImage != null)
                 {
-                    FriendsContent.transform.Find("ProfilePicture").GetComponent<Image>().sprite = obj.UserImage;
+                    FriendsContent.transform.Find("ProfilePicture").GetComponent<Image>().sprite = friend.UserImage;
                 }
-                FriendsContent.transform.Find("Name").GetComponent<TextMeshProUGUI>().text =""+obj.facebook_name;
+                FriendsContent.transform.Find("Name").GetComponent<TextMeshProUGUI>().text =""+friend.facebook_name;
                 if (count % 2 != 0)
                 {
                     FriendsContent.GetComponent<Image>().color = new Color(1f, 0.86f, 0.69f);

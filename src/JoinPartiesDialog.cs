@@ -63,20 +63,20 @@ public class JoinPartiesDialog : MonoBehaviour
             if (result.Length > 0)
             {
                 DialogLoader._Instance.CloseFetchingDataDialog();
-                foreach (var obj in result)
+                foreach (var record in result)
                 {
-                    if (obj != null && obj.Contains("Id") && obj.Contains("Password") && obj.Contains("IsPartyStarted") && obj.Contains("PartyName") && obj.Contains("TicketCost"))
+                    if (record != null && record.Contains("Id") && record.Contains("Password") && record.Contains("IsPartyStarted") && record.Contains("PartyName") && record.Contains("TicketCost"))
                     {
-                        if (partyId.text == obj.GetString("Id") && PartyPassword.text == obj.GetString("Password"))
+                        if (partyId.text == record.GetString("Id") && PartyPassword.text == record.GetString("Password"))
                         {
                             // A party that has started is not joined.
-                            if (!obj.GetBool("IsPartyStarted"))
+                            if (!record.GetBool("IsPartyStarted"))
                             {
                                 isAuthorized = true;
-                                CreatePartyOption._Instance.PartyId = int.Parse(obj.GetString("Id"));
-                                CreatePartyOption._Instance.Password = obj.GetString("Password");
-                                partyName = obj.GetString("PartyName");
-                                TicketCost = obj.GetInt("TicketCost");
+                                CreatePartyOption._Instance.PartyId = int.Parse(record.GetString("Id"));
+                                CreatePartyOption._Instance.Password = record.GetString("Password");
+                                partyName = record.GetString("PartyName");
+                                TicketCost = record.GetInt("TicketCost");
                             }
                             break;
                         }

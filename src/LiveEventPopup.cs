@@ -53,7 +53,7 @@ public class LiveEventPopup : MonoBehaviour
 		// The "live" check uses the clock value from before this tick's advance, so "Is Live"
 		// shows one tick after the remaining time reaches zero.
 		var current = GetServerTime.DateTimeToUnixTimestamp(CurrentTime);
-		var end = GetServerTime.DateTimeToUnixTimestamp(DisplayTime) - current;
+		var secondsLeft = GetServerTime.DateTimeToUnixTimestamp(DisplayTime) - current;
 		// Subtracting minus one second moves the clock forward; for example 11:59:58 becomes
 		// 11:59:59.
 		CurrentTime = CurrentTime.Subtract(TimeSpan.FromSeconds(-1));
@@ -61,7 +61,7 @@ public class LiveEventPopup : MonoBehaviour
 		// Runs on every tick, so the colour alternates red and grey and the scale pulses between
 		// 1.1 and 1 each second.
 		setTextColor(EventTime);
-		if (end <= 0) {
+		if (secondsLeft <= 0) {
 			EventTime.text = "Is Live";
 			RegisterBtn.text = "Play";
 			EventTime.color = new Color(0.48f, 0.47f, 0.38f);
@@ -143,11 +143,11 @@ public class LiveEventPopup : MonoBehaviour
 	void TimeTickEvent_Pause(float minuseTime)
 	{
 		var current = GetServerTime.DateTimeToUnixTimestamp(CurrentTime);
-		var end = GetServerTime.DateTimeToUnixTimestamp(DisplayTime) - current;
+		var secondsLeft = GetServerTime.DateTimeToUnixTimestamp(DisplayTime) - current;
 		CurrentTime = CurrentTime.Subtract(TimeSpan.FromSeconds(-minuseTime));
 		TimeSpan t = DisplayTime - CurrentTime;
 		setTextColor(EventTime);
-		if (end <= 0) {
+		if (secondsLeft <= 0) {
 			EventTime.text = "Is Live";
 			RegisterBtn.text = "Play";
 			EventTime.color = new Color(0.48f, 0.47f, 0.38f);

@@ -21,7 +21,7 @@ public class PlayGuestPanel : MonoBehaviour
     public RawImage cameraScreen;
 
     private WebCamTexture webCamTexture;
-    WebCamDevice[] device;
+    WebCamDevice[] devices;
 
     public GameObject btnSelfy, btnCapture;
 
@@ -122,12 +122,12 @@ public class PlayGuestPanel : MonoBehaviour
         // the result comes back through OnImage.
         if (Application.platform == RuntimePlatform.Android) //UNITY_ANDROID
         {
-            device = WebCamTexture.devices;
+            devices = WebCamTexture.devices;
 
-            if (device.Length > 0)
+            if (devices.Length > 0)
             {
                 webCamTexture = new WebCamTexture();
-                webCamTexture.deviceName = device[0].name;
+                webCamTexture.deviceName = devices[0].name;
                 cameraPanel.SetActive(true);
                 cameraScreen.transform.localScale = new Vector3(1, 1, 1);
                 cameraScreen.texture = webCamTexture;
@@ -144,15 +144,15 @@ public class PlayGuestPanel : MonoBehaviour
     {
         // This toggles between the first two devices only, so with a single camera the preview
         // goes on as it is. It needs a prior TakeImageFromCamera call.
-        if (device.Length < 2)
+        if (devices.Length < 2)
         {
             return;
         }
         webCamTexture.Stop();
 
-        webCamTexture.deviceName = webCamTexture.deviceName == device[0].name ? device[1].name : device[0].name;
+        webCamTexture.deviceName = webCamTexture.deviceName == devices[0].name ? devices[1].name : devices[0].name;
 
-        if (webCamTexture.deviceName == device[0].name)
+        if (webCamTexture.deviceName == devices[0].name)
         {
             cameraScreen.transform.localScale = new Vector3(1, 1, 1);
         }

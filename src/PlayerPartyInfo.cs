@@ -138,12 +138,12 @@ public class PlayerPartyInfo : MonoBehaviour
             // range get no row.
             LoadingScript.player.BigDB.LoadRange("PartyPlayer", "DateTimeCreated", null,null,null, 750, delegate (DatabaseObject[] result)
             {
-                foreach (DatabaseObject Playerlist in result)
+                foreach (DatabaseObject playerRecord in result)
                 {
-                    string userId = Playerlist.GetString("UserId");
-                    string partyOwner = Playerlist.GetString("PartyOwner");
-                    string playerName = Playerlist.GetString("PlayerName");
-                    string playerImage = Playerlist.GetString("PlayerImage");
+                    string userId = playerRecord.GetString("UserId");
+                    string partyOwner = playerRecord.GetString("PartyOwner");
+                    string playerName = playerRecord.GetString("PlayerName");
+                    string playerImage = playerRecord.GetString("PlayerImage");
                     
                     if (Serversidecoding._Instance.joiningParty.Contains(userId))
                     {
@@ -207,14 +207,14 @@ public class PlayerPartyInfo : MonoBehaviour
                                         else
                                         {
                                             {
-                                                ProfileManager.LoadImgFromId(playerPartyPanel.name.Substring(2), (pictureTexture) => 
+                                                ProfileManager.LoadImgFromId(playerPartyPanel.name.Substring(2), (pictureSprite) => 
                                                 {
                                                     // The callback may arrive after the panel was
                                                     // destroyed, so the row and its picture child are
                                                     // checked again.
-                                                    if (pictureTexture != null && playerPartyPanel !=null &&playerPartyPanel.transform.Find("ProfilePicture") != null)
+                                                    if (pictureSprite != null && playerPartyPanel !=null &&playerPartyPanel.transform.Find("ProfilePicture") != null)
                                                     {
-                                                        playerPartyPanel.transform.Find("ProfilePicture").GetComponent<Image>().sprite = pictureTexture;
+                                                        playerPartyPanel.transform.Find("ProfilePicture").GetComponent<Image>().sprite = pictureSprite;
                                                     }
                                                     else
                                                     {

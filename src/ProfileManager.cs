@@ -164,7 +164,7 @@ public class ProfileManager : MonoBehaviour
             if (result.ResultDictionary.ContainsKey("data"))
             {
 
-                List<object> friendsDictionary = (List<object>)result.ResultDictionary["data"];
+                List<object> friendsData = (List<object>)result.ResultDictionary["data"];
 
                 // Each fetch replaces the list. It stays null until the first response with a data
                 // key arrives.
@@ -172,7 +172,7 @@ public class ProfileManager : MonoBehaviour
 
 
 
-                foreach (object friendInstance in friendsDictionary)
+                foreach (object friendInstance in friendsData)
                 {
                     Facebook_UserData frnd = new Facebook_UserData();
 
@@ -195,11 +195,11 @@ public class ProfileManager : MonoBehaviour
                         // Pictures arrive later, so friends are added and the fetched flag is set
                         // while UserImage may still be unset. A failed load never calls the
                         // callback, so that friend's image stays unset.
-                        LoadImgFromId(frnd.facebook_user_id, (Sprite pictureTexture) =>
+                        LoadImgFromId(frnd.facebook_user_id, (Sprite pictureSprite) =>
                         {
-                            if (pictureTexture != null)
+                            if (pictureSprite != null)
                             {
-                                frnd.UserImage = pictureTexture;
+                                frnd.UserImage = pictureSprite;
                             }
                             else
                             {

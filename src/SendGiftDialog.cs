@@ -33,7 +33,7 @@ public class SendGiftDialog : MonoBehaviour
 
     private void GenerateFriendsPanel()
     {
-        int no = 0;
+        int count = 0;
 
         if (ProfileManager.FriendsList.Count > 0)
         {
@@ -41,9 +41,9 @@ public class SendGiftDialog : MonoBehaviour
 
             foreach (Facebook_UserData user in ProfileManager.FriendsList)
             {
-                GameObject SendGiftPrefab = Instantiate(Resources.Load("Dialogs/SendGiftFriendsPanel")) as GameObject;
-                SendGiftPrefab.transform.SetParent(Content.transform, false);
-                SendGiftPrefab.name = user.facebook_user_id;
+                GameObject friendRow = Instantiate(Resources.Load("Dialogs/SendGiftFriendsPanel")) as GameObject;
+                friendRow.transform.SetParent(Content.transform, false);
+                friendRow.name = user.facebook_user_id;
 
                 // Every friend is queued for a gift. Distinct drops repeated ids, so a duplicate
                 // friend is sent only one gift.
@@ -52,18 +52,18 @@ public class SendGiftDialog : MonoBehaviour
 
                 if (user.UserImage != null)
                 {
-                    SendGiftPrefab.transform.Find("ProfilePicture").GetComponent<Image>().sprite = user.UserImage;
+                    friendRow.transform.Find("ProfilePicture").GetComponent<Image>().sprite = user.UserImage;
                 }
 
-                SendGiftPrefab.transform.Find("Name").GetComponent<TextMeshProUGUI>().text = string.Empty + user.facebook_name;
+                friendRow.transform.Find("Name").GetComponent<TextMeshProUGUI>().text = string.Empty + user.facebook_name;
 
                 // Tints rows at odd indexes, that is the second, fourth and so on.
-                if (no % 2 != 0)
+                if (count % 2 != 0)
                 {
-                    SendGiftPrefab.GetComponent<Image>().color = new Color(1, 0.86f, 0.69f);
+                    friendRow.GetComponent<Image>().color = new Color(1, 0.86f, 0.69f);
                 }
 
-                no++;
+                count++;
             }
         }
     }

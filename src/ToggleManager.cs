@@ -26,13 +26,13 @@ public class ToggleManager : MonoBehaviour
     /// Copies the select-all state to every toggle and updates the gift list by each toggle's
     /// parent name.
     /// </summary>
-    public void ChangeToggleState(Toggle tglVal)
+    public void ChangeToggleState(Toggle selectAll)
     {
         foreach (Toggle toggle in allToggles)
         {
             // Changing isOn may raise each row's own handler, which updates the lists again;
             // Distinct and Remove keep the result the same.
-            toggle.isOn = tglVal.isOn;
+            toggle.isOn = selectAll.isOn;
 
 
             if (toggle.isOn)
@@ -55,11 +55,11 @@ public class ToggleManager : MonoBehaviour
     /// <summary>
     /// Invite version of ChangeToggleState, filling the invite list.
     /// </summary>
-    public void ChangeToggleState_Invite(Toggle tglVal)
+    public void ChangeToggleState_Invite(Toggle selectAll)
     {
         foreach (Toggle toggle in allToggles)
         {
-            toggle.isOn = tglVal.isOn;
+            toggle.isOn = selectAll.isOn;
 
 
             if (toggle.isOn)

@@ -33,9 +33,9 @@ public class ViewPricePanel : MonoBehaviour
                                                 // loading dialog is still closed below.
                                                 if (this && result.Length > 0)
                                                 {
-                                                    foreach(DatabaseObject _eachEvent in result)
+                                                    foreach(DatabaseObject partyRecord in result)
                                                     {
-                                                        string partyName = _eachEvent.GetString("PartyName");
+                                                        string partyName = partyRecord.GetString("PartyName");
 
                                                         // The name is compared again, so only exact matches
                                                         // fill the panel; if several records match, the last
@@ -43,172 +43,172 @@ public class ViewPricePanel : MonoBehaviour
                                                         if (partyName == gameObject.transform.Find("panel/EventName").GetComponent<TextMeshProUGUI>().text)
                                                         {
                                                             Texture2D textureObject;
-                                                            Sprite convertToImage;
+                                                            Sprite sprite;
 
                                                             // A category is filled only when its object has a
                                                             // Cost; without one, its logo and picture are
                                                             // skipped as well.
-                                                            if (_eachEvent.GetObject("EarlyFive").Contains("Cost"))
+                                                            if (partyRecord.GetObject("EarlyFive").Contains("Cost"))
                                                             {
                                                                 // The first child of each category object must be
                                                                 // the cost label.
-                                                                EarlyFive.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = _eachEvent.GetObject("EarlyFive").GetString("Cost");
+                                                                EarlyFive.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = partyRecord.GetObject("EarlyFive").GetString("Cost");
 
                                                                 // An empty byte array means no image was stored, so
                                                                 // the existing sprite is kept.
-                                                                if (_eachEvent.GetObject("EarlyFive").GetBytes("BrandLogo").Length > 0)
+                                                                if (partyRecord.GetObject("EarlyFive").GetBytes("BrandLogo").Length > 0)
                                                                 {
                                                                    // The 100 by 100 size is only a starting size;
                                                                    // LoadImage resizes the texture to the decoded
                                                                    // image, so the sprite rect uses the final width and
                                                                    // height.
                                                                    textureObject = new Texture2D(100, 100);
-                                                                    ImageConversion.LoadImage(textureObject, _eachEvent.GetObject("EarlyFive").GetBytes("BrandLogo"));
+                                                                    ImageConversion.LoadImage(textureObject, partyRecord.GetObject("EarlyFive").GetBytes("BrandLogo"));
                                                                     // Pivot 0.5, 0.5 centres the sprite. A new texture
                                                                     // and sprite are created on every load.
-                                                                    convertToImage = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
+                                                                    sprite = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
 
-                                                                    EarlyFive.transform.Find("BrandLogo").GetComponent<UnityEngine.UI.Image>().sprite = convertToImage;
+                                                                    EarlyFive.transform.Find("BrandLogo").GetComponent<UnityEngine.UI.Image>().sprite = sprite;
 
                                                                 }
 
-                                                                if (_eachEvent.GetObject("EarlyFive").GetBytes("Picture").Length > 0)
+                                                                if (partyRecord.GetObject("EarlyFive").GetBytes("Picture").Length > 0)
                                                                 {
                                                                     textureObject = new Texture2D(100, 100);
-                                                                    ImageConversion.LoadImage(textureObject, _eachEvent.GetObject("EarlyFive").GetBytes("Picture"));
-                                                                    convertToImage = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
+                                                                    ImageConversion.LoadImage(textureObject, partyRecord.GetObject("EarlyFive").GetBytes("Picture"));
+                                                                    sprite = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
 
-                                                                    EarlyFive.transform.Find("Picture").GetComponent<UnityEngine.UI.Image>().sprite = convertToImage;
+                                                                    EarlyFive.transform.Find("Picture").GetComponent<UnityEngine.UI.Image>().sprite = sprite;
 
                                                                 }
                                                             }
 
                                                             // Same steps as the first category, for TopLine.
-                                                            if (_eachEvent.GetObject("TopLine").Contains("Cost"))
+                                                            if (partyRecord.GetObject("TopLine").Contains("Cost"))
                                                             {
-                                                                TopLine.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = _eachEvent.GetObject("TopLine").GetString("Cost");
+                                                                TopLine.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = partyRecord.GetObject("TopLine").GetString("Cost");
 
-                                                                if (_eachEvent.GetObject("TopLine").GetBytes("BrandLogo").Length > 0)
+                                                                if (partyRecord.GetObject("TopLine").GetBytes("BrandLogo").Length > 0)
                                                                 {
                                                                     textureObject = new Texture2D(100, 100);
-                                                                    ImageConversion.LoadImage(textureObject, _eachEvent.GetObject("TopLine").GetBytes("BrandLogo"));
-                                                                    convertToImage = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
+                                                                    ImageConversion.LoadImage(textureObject, partyRecord.GetObject("TopLine").GetBytes("BrandLogo"));
+                                                                    sprite = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
 
-                                                                    TopLine.transform.Find("BrandLogo").GetComponent<UnityEngine.UI.Image>().sprite = convertToImage;
+                                                                    TopLine.transform.Find("BrandLogo").GetComponent<UnityEngine.UI.Image>().sprite = sprite;
 
                                                                 }
 
-                                                                if (_eachEvent.GetObject("TopLine").GetBytes("Picture").Length > 0)
+                                                                if (partyRecord.GetObject("TopLine").GetBytes("Picture").Length > 0)
                                                                 {
                                                                     textureObject = new Texture2D(100, 100);
-                                                                    ImageConversion.LoadImage(textureObject, _eachEvent.GetObject("TopLine").GetBytes("Picture"));
-                                                                    convertToImage = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
+                                                                    ImageConversion.LoadImage(textureObject, partyRecord.GetObject("TopLine").GetBytes("Picture"));
+                                                                    sprite = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
 
-                                                                    TopLine.transform.Find("Picture").GetComponent<UnityEngine.UI.Image>().sprite = convertToImage;
+                                                                    TopLine.transform.Find("Picture").GetComponent<UnityEngine.UI.Image>().sprite = sprite;
 
                                                                 }
                                                             }
 
                                                             // Same steps for MiddleLine.
-                                                            if (_eachEvent.GetObject("MiddleLine").Contains("Cost"))
+                                                            if (partyRecord.GetObject("MiddleLine").Contains("Cost"))
                                                             {
-                                                                MiddleLine.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = _eachEvent.GetObject("MiddleLine").GetString("Cost");
+                                                                MiddleLine.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = partyRecord.GetObject("MiddleLine").GetString("Cost");
 
-                                                                if (_eachEvent.GetObject("MiddleLine").GetBytes("BrandLogo").Length > 0)
+                                                                if (partyRecord.GetObject("MiddleLine").GetBytes("BrandLogo").Length > 0)
                                                                 {
                                                                     textureObject = new Texture2D(100, 100);
-                                                                    ImageConversion.LoadImage(textureObject, _eachEvent.GetObject("MiddleLine").GetBytes("BrandLogo"));
-                                                                    convertToImage = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
+                                                                    ImageConversion.LoadImage(textureObject, partyRecord.GetObject("MiddleLine").GetBytes("BrandLogo"));
+                                                                    sprite = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
 
-                                                                    MiddleLine.transform.Find("BrandLogo").GetComponent<UnityEngine.UI.Image>().sprite = convertToImage;
+                                                                    MiddleLine.transform.Find("BrandLogo").GetComponent<UnityEngine.UI.Image>().sprite = sprite;
 
                                                                 }
 
-                                                                if (_eachEvent.GetObject("MiddleLine").GetBytes("Picture").Length > 0)
+                                                                if (partyRecord.GetObject("MiddleLine").GetBytes("Picture").Length > 0)
                                                                 {
                                                                     textureObject = new Texture2D(100, 100);
-                                                                    ImageConversion.LoadImage(textureObject, _eachEvent.GetObject("MiddleLine").GetBytes("Picture"));
-                                                                    convertToImage = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
+                                                                    ImageConversion.LoadImage(textureObject, partyRecord.GetObject("MiddleLine").GetBytes("Picture"));
+                                                                    sprite = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
 
-                                                                    MiddleLine.transform.Find("Picture").GetComponent<UnityEngine.UI.Image>().sprite = convertToImage;
+                                                                    MiddleLine.transform.Find("Picture").GetComponent<UnityEngine.UI.Image>().sprite = sprite;
 
                                                                 }
                                                             }
 
                                                             // Same steps for BottomLine.
-                                                            if (_eachEvent.GetObject("BottomLine").Contains("Cost"))
+                                                            if (partyRecord.GetObject("BottomLine").Contains("Cost"))
                                                             {
-                                                                BottomLine.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = _eachEvent.GetObject("BottomLine").GetString("Cost");
+                                                                BottomLine.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = partyRecord.GetObject("BottomLine").GetString("Cost");
 
-                                                                if (_eachEvent.GetObject("BottomLine").GetBytes("BrandLogo").Length > 0)
+                                                                if (partyRecord.GetObject("BottomLine").GetBytes("BrandLogo").Length > 0)
                                                                 {
                                                                     textureObject = new Texture2D(100, 100);
-                                                                    ImageConversion.LoadImage(textureObject, _eachEvent.GetObject("BottomLine").GetBytes("BrandLogo"));
-                                                                    convertToImage = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
+                                                                    ImageConversion.LoadImage(textureObject, partyRecord.GetObject("BottomLine").GetBytes("BrandLogo"));
+                                                                    sprite = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
 
-                                                                    BottomLine.transform.Find("BrandLogo").GetComponent<UnityEngine.UI.Image>().sprite = convertToImage;
+                                                                    BottomLine.transform.Find("BrandLogo").GetComponent<UnityEngine.UI.Image>().sprite = sprite;
 
                                                                 }
 
-                                                                if (_eachEvent.GetObject("BottomLine").GetBytes("Picture").Length > 0)
+                                                                if (partyRecord.GetObject("BottomLine").GetBytes("Picture").Length > 0)
                                                                 {
                                                                     textureObject = new Texture2D(100, 100);
-                                                                    ImageConversion.LoadImage(textureObject, _eachEvent.GetObject("BottomLine").GetBytes("Picture"));
-                                                                    convertToImage = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
+                                                                    ImageConversion.LoadImage(textureObject, partyRecord.GetObject("BottomLine").GetBytes("Picture"));
+                                                                    sprite = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
 
-                                                                    BottomLine.transform.Find("Picture").GetComponent<UnityEngine.UI.Image>().sprite = convertToImage;
+                                                                    BottomLine.transform.Find("Picture").GetComponent<UnityEngine.UI.Image>().sprite = sprite;
 
                                                                 }
                                                             }
 
                                                             // Same steps for FourCorner.
-                                                            if (_eachEvent.GetObject("FourCorner").Contains("Cost"))
+                                                            if (partyRecord.GetObject("FourCorner").Contains("Cost"))
                                                             {
-                                                                FourCorner.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = _eachEvent.GetObject("FourCorner").GetString("Cost");
+                                                                FourCorner.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = partyRecord.GetObject("FourCorner").GetString("Cost");
 
-                                                                if (_eachEvent.GetObject("FourCorner").GetBytes("BrandLogo").Length > 0)
+                                                                if (partyRecord.GetObject("FourCorner").GetBytes("BrandLogo").Length > 0)
                                                                 {
                                                                     textureObject = new Texture2D(100, 100);
-                                                                    ImageConversion.LoadImage(textureObject, _eachEvent.GetObject("FourCorner").GetBytes("BrandLogo"));
-                                                                    convertToImage = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
+                                                                    ImageConversion.LoadImage(textureObject, partyRecord.GetObject("FourCorner").GetBytes("BrandLogo"));
+                                                                    sprite = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
 
-                                                                    FourCorner.transform.Find("BrandLogo").GetComponent<UnityEngine.UI.Image>().sprite = convertToImage;
+                                                                    FourCorner.transform.Find("BrandLogo").GetComponent<UnityEngine.UI.Image>().sprite = sprite;
 
                                                                 }
 
-                                                                if (_eachEvent.GetObject("FourCorner").GetBytes("Picture").Length > 0)
+                                                                if (partyRecord.GetObject("FourCorner").GetBytes("Picture").Length > 0)
                                                                 {
                                                                     textureObject = new Texture2D(100, 100);
-                                                                    ImageConversion.LoadImage(textureObject, _eachEvent.GetObject("FourCorner").GetBytes("Picture"));
-                                                                    convertToImage = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
+                                                                    ImageConversion.LoadImage(textureObject, partyRecord.GetObject("FourCorner").GetBytes("Picture"));
+                                                                    sprite = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
 
-                                                                    FourCorner.transform.Find("Picture").GetComponent<UnityEngine.UI.Image>().sprite = convertToImage;
+                                                                    FourCorner.transform.Find("Picture").GetComponent<UnityEngine.UI.Image>().sprite = sprite;
 
                                                                 }
                                                             }
 
                                                             // Same steps for FullHouse.
-                                                            if (_eachEvent.GetObject("FullHouse").Contains("Cost"))
+                                                            if (partyRecord.GetObject("FullHouse").Contains("Cost"))
                                                             {
-                                                                FullHouse.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = _eachEvent.GetObject("FullHouse").GetString("Cost");
+                                                                FullHouse.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = partyRecord.GetObject("FullHouse").GetString("Cost");
 
-                                                                if (_eachEvent.GetObject("FullHouse").GetBytes("BrandLogo").Length > 0)
+                                                                if (partyRecord.GetObject("FullHouse").GetBytes("BrandLogo").Length > 0)
                                                                 {
                                                                     textureObject = new Texture2D(100, 100);
-                                                                    ImageConversion.LoadImage(textureObject, _eachEvent.GetObject("FullHouse").GetBytes("BrandLogo"));
-                                                                    convertToImage = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
+                                                                    ImageConversion.LoadImage(textureObject, partyRecord.GetObject("FullHouse").GetBytes("BrandLogo"));
+                                                                    sprite = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
 
-                                                                    FullHouse.transform.Find("BrandLogo").GetComponent<UnityEngine.UI.Image>().sprite = convertToImage;
+                                                                    FullHouse.transform.Find("BrandLogo").GetComponent<UnityEngine.UI.Image>().sprite = sprite;
 
                                                                 }
 
-                                                                if (_eachEvent.GetObject("FullHouse").GetBytes("Picture").Length > 0)
+                                                                if (partyRecord.GetObject("FullHouse").GetBytes("Picture").Length > 0)
                                                                 {
                                                                     textureObject = new Texture2D(100, 100);
-                                                                    ImageConversion.LoadImage(textureObject, _eachEvent.GetObject("FullHouse").GetBytes("Picture"));
-                                                                    convertToImage = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
+                                                                    ImageConversion.LoadImage(textureObject, partyRecord.GetObject("FullHouse").GetBytes("Picture"));
+                                                                    sprite = Sprite.Create(textureObject, new Rect(0, 0, textureObject.width, textureObject.height), new Vector2(0.5f, 0.5f));
 
-                                                                    FullHouse.transform.Find("Picture").GetComponent<UnityEngine.UI.Image>().sprite = convertToImage;
+                                                                    FullHouse.transform.Find("Picture").GetComponent<UnityEngine.UI.Image>().sprite = sprite;
 
                                                                 }
                                                             }
