@@ -350,13 +350,13 @@ public class MainCanvas : MonoBehaviour
         }
     }
 
-    public void moveMiddlePanel(bool val)
+    public void moveMiddlePanel(bool show)
     {
         if ((ADMediationSDK._Instance != null) && (!CreatePartyOption._Instance.PartyCreator && !CreatePartyOption._Instance.PartyJoiner))
         {
             ADMediationSDK._Instance.ShowBannerAd();
         }
-        if (val == true)
+        if (show == true)
         {
             middlePanel.transform.DOLocalMoveX(0, 0.7f);
         }
@@ -367,9 +367,9 @@ public class MainCanvas : MonoBehaviour
 
     }
 
-    public IEnumerator moveLivePanel(bool val)
+    public IEnumerator moveLivePanel(bool show)
     {
-        if (val == true)
+        if (show == true)
         {
             LiveZensavikPanel.SetActive(true);
             LiveZensavikMiddlePanel.transform.DOLocalMoveX(0, 0.7f);
@@ -666,9 +666,9 @@ public class MainCanvas : MonoBehaviour
         StartCoroutine(CheckConnection());
     }
 
-    public void Ticket1(GameObject obj)
+    public void Ticket1(GameObject ticketButton)
     {
-        int PartyTicketCost = (int.Parse(obj.transform.Find("TicketPrice").GetComponent<TextMeshProUGUI>().text));
+        int PartyTicketCost = (int.Parse(ticketButton.transform.Find("TicketPrice").GetComponent<TextMeshProUGUI>().text));
         if (CoinsManager.GetSilverChips() >= PartyTicketCost)
         {
             CreatePartyOption.TicketCost = PartyTicketCost;
@@ -697,9 +697,9 @@ public class MainCanvas : MonoBehaviour
         }
     }
 
-    public void Ticket2(GameObject obj)
+    public void Ticket2(GameObject ticketButton)
     {
-        int PartyTicketCost = (int.Parse(obj.transform.Find("TicketPrice").GetComponent<TextMeshProUGUI>().text));
+        int PartyTicketCost = (int.Parse(ticketButton.transform.Find("TicketPrice").GetComponent<TextMeshProUGUI>().text));
         if (CoinsManager.GetSilverChips() >= PartyTicketCost)
         {
             CreatePartyOption.TicketCost = PartyTicketCost;
@@ -727,9 +727,9 @@ public class MainCanvas : MonoBehaviour
         }
     }
 
-    public void Ticket3(GameObject obj)
+    public void Ticket3(GameObject ticketButton)
     {
-        int PartyTicketCost = (int.Parse(obj.transform.Find("TicketPrice").GetComponent<TextMeshProUGUI>().text));
+        int PartyTicketCost = (int.Parse(ticketButton.transform.Find("TicketPrice").GetComponent<TextMeshProUGUI>().text));
         if (CoinsManager.GetSilverChips() >= PartyTicketCost)
         {
             CreatePartyOption.TicketCost = PartyTicketCost;
@@ -757,9 +757,9 @@ public class MainCanvas : MonoBehaviour
         }
     }
 
-    public void Ticket4(GameObject obj)
+    public void Ticket4(GameObject ticketButton)
     {
-        int PartyTicketCost = (int.Parse(obj.transform.Find("TicketPrice").GetComponent<TextMeshProUGUI>().text));
+        int PartyTicketCost = (int.Parse(ticketButton.transform.Find("TicketPrice").GetComponent<TextMeshProUGUI>().text));
         if (CoinsManager.GetSilverChips() >= PartyTicketCost)
         {
             CreatePartyOption.TicketCost = PartyTicketCost;

@@ -39,9 +39,9 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
             result.Set("IsPartyStarted", isPartyStarted);
             result.Set("DateTimeCreated", GetServerTime.DateTimeToUnixTimestamp(DateTime.UtcNow));
 
-            result.Save(true, null, delegate (PlayerIOError value)
+            result.Save(true, null, delegate (PlayerIOError error)
             {
-                if (value.ErrorCode == ErrorCode.StaleVersion)
+                if (error.ErrorCode == ErrorCode.StaleVersion)
                 {
                     this.SetPartyPlayerInfo(playerName, partyName, playerImage, userId, id, password, partyOwner, ticketCost, isPartyStarted);
                 }
@@ -62,9 +62,9 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
             result.Set("PlayerSilverChips", playerSilverChips);
             result.Set("DateTime", "NoDate");
 
-            result.Save(true, null, delegate (PlayerIOError value)
+            result.Save(true, null, delegate (PlayerIOError error)
             {
-                if (value.ErrorCode == ErrorCode.StaleVersion)
+                if (error.ErrorCode == ErrorCode.StaleVersion)
                 {
                     this.SetInitialPlayerChips(playerGoldChips, playerSilverChips, PlayerName, Email, Mobile);
                 }
@@ -94,9 +94,9 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
                 {
                     result.Set("PlayerImage", PlayerImage);
                 }
-                result.Save(true, null, delegate (PlayerIOError value)
+                result.Save(true, null, delegate (PlayerIOError error)
                 {
-                    if (value.ErrorCode == ErrorCode.StaleVersion)
+                    if (error.ErrorCode == ErrorCode.StaleVersion)
                     {
                         this.UpdatePlayerImage(PlayerImage, PlayerName);
                     }
@@ -125,9 +125,9 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
             }
             
             DialogLoader._Instance.CloseFetchingDataDialog();
-        }, delegate (PlayerIOError value)
+        }, delegate (PlayerIOError error)
         {
-            Debug.Log("LoadOrCreate Error : " + value.Message);
+            Debug.Log("LoadOrCreate Error : " + error.Message);
         });
     }
 
@@ -170,13 +170,13 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
         }
     }
 
-    public void SetPlayerAddCoins(int coins, string str)
+    public void SetPlayerAddCoins(int coins, string coinType)
     {
         if (LoadingScript.player != null)
         {
             LoadingScript.player.BigDB.Load("PlayerChips", LoadingScript.player.ConnectUserId, delegate (DatabaseObject result)
             {
-                if (str == "Golden")
+                if (coinType == "Golden")
                 {
                     if (result.Contains("PlayerGoldChips"))
                     {
@@ -186,7 +186,7 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
                         result.Set("PlayerGoldChips", GoldenChips);
                     }
                 }
-                else if (str == "Silver")
+                else if (coinType == "Silver")
                 {
                     if (result.Contains("PlayerSilverChips"))
                     {
@@ -200,7 +200,7 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
                 {
                     if (error.ErrorCode == ErrorCode.StaleVersion)
                     {
-                        this.SetPlayerAddCoins(coins, str);
+                        this.SetPlayerAddCoins(coins, coinType);
                     }
                 });
                 if (MainCanvas._Instance != null && MainCanvas._Instance.GoldenChips != null && MainCanvas._Instance.SilverChips != null)
@@ -217,13 +217,13 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
         }
     }
 
-    public void SetPlayerMinusCoins(int coins, string str)
+    public void SetPlayerMinusCoins(int coins, string coinType)
     {
         if (LoadingScript.player != null)
         {
             LoadingScript.player.BigDB.Load("PlayerChips", LoadingScript.player.ConnectUserId, delegate (DatabaseObject result)
             {
-                if (str == "Golden")
+                if (coinType == "Golden")
                 {
                     if (result.Contains("PlayerGoldChips"))
                     {
@@ -241,7 +241,7 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
                         }
                     }
                 }
-                else if (str == "Silver")
+                else if (coinType == "Silver")
                 {
                     if (result.Contains("PlayerSilverChips"))
                     {
@@ -264,7 +264,7 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
                 {
                     if (error.ErrorCode == ErrorCode.StaleVersion)
                     {
-                        this.SetPlayerMinusCoins(coins, str);
+                        this.SetPlayerMinusCoins(coins, coinType);
                     }
                 });
                 if (MainCanvas._Instance != null && MainCanvas._Instance.GoldenChips != null )
@@ -320,8 +320,8 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
                             {
                                 var _MobileNumber = Logs.GetObject(i).GetString("MobileNumber");
                                 var _SendGiftDateTime = Logs.GetObject(i).GetString("SendGiftDateTime");
-                                DateTime _Data = Convert.ToDateTime(_SendGiftDateTime);
-                                Double _TimeDifference = (_CurrentTime - _Data).TotalHours;
+                                DateTime _SendGiftDate = Convert.ToDateTime(_SendGiftDateTime);
+                                Double _TimeDifference = (_CurrentTime - _SendGiftDate).TotalHours;
 
                                 if (_TimeDifference >= 24)
                                 {
@@ -350,30 +350,30 @@ public class PlayerIO_PlayerInfo : MonoBehaviour
                     }
                     else
                     {
-                        LoadingScript.player.BigDB.Load("PlayerChips", LoadingScript.player.ConnectUserId, delegate (DatabaseObject result1)
+                        LoadingScript.player.BigDB.Load("PlayerChips", LoadingScript.player.ConnectUserId, delegate (DatabaseObject playerRecord)
                         {
-                            if (result1 != null)
+                            if (playerRecord != null)
                             {
-                                if (result1.Contains("DateTime"))
+                                if (playerRecord.Contains("DateTime"))
                                 {
-                                    String dateTime1 = result1.GetString("DateTime");
-                                    if (dateTime1 == "NoDate")
+                                    String lastGiftDateTime = playerRecord.GetString("DateTime");
+                                    if (lastGiftDateTime == "NoDate")
                                     {
-                                        result1.Set("DateTime", dateTime);
-                                        result1.Save();
+                                        playerRecord.Set("DateTime", dateTime);
+                                        playerRecord.Save();
                                         GivePlayerBonus(SilverCoins, GoldenCoins);
                                     }
-                                    else if (dateTime1 != dateTime)
+                                    else if (lastGiftDateTime != dateTime)
                                     {
-                                        result1.Set("DateTime", dateTime);
-                                        result1.Save();
+                                        playerRecord.Set("DateTime", dateTime);
+                                        playerRecord.Save();
                                         GivePlayerBonus(SilverCoins, GoldenCoins);
                                     }
                                 }
                                 else
                                 {
-                                    result1.Set("DateTime", dateTime);
-                                    result1.Save();
+                                    playerRecord.Set("DateTime", dateTime);
+                                    playerRecord.Save();
                                     GivePlayerBonus(SilverCoins, GoldenCoins);
                                 }
                             }

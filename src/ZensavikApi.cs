@@ -29,10 +29,10 @@ public class ZensavikApi
             Encoding enc = WEBresp.CharacterSet == string.Empty ? Encoding.UTF8 : Encoding.GetEncoding(WEBresp.CharacterSet);
             using (Stream stream = WEBresp.GetResponseStream())
             {
-                StreamReader mStream = new StreamReader(stream, enc);
-                string retString = mStream.ReadToEnd();
+                StreamReader reader = new StreamReader(stream, enc);
+                string reply = reader.ReadToEnd();
                 // Success is judged only by the reply containing the word "success".
-                if (retString.Contains("success"))
+                if (reply.Contains("success"))
                 {
                     Debug.Log("Send player data success");
                 }
