@@ -117,11 +117,11 @@ namespace PlayerIOClient
             return v == null ? "null" : Str(v);
         }
 
-        static bool Num(object v) { return v is int || v is long || v is double || v is float || v is uint || v is short || v is byte || v is decimal || v is ulong; }
+        static bool IsNumber(object v) { return v is int || v is long || v is double || v is float || v is uint || v is short || v is byte || v is decimal || v is ulong; }
 
         public static int Compare(object a, object b)
         {
-            if (Num(a) && Num(b)) return Convert.ToDouble(a, CultureInfo.InvariantCulture).CompareTo(Convert.ToDouble(b, CultureInfo.InvariantCulture));
+            if (IsNumber(a) && IsNumber(b)) return Convert.ToDouble(a, CultureInfo.InvariantCulture).CompareTo(Convert.ToDouble(b, CultureInfo.InvariantCulture));
             return string.CompareOrdinal(Str(a), Str(b));
         }
     }

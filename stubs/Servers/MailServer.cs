@@ -71,7 +71,7 @@ namespace StandIn.Servers
             return arg.Substring(c + 1).Trim().Split(' ')[0];
         }
 
-        static string B64(string s) { return Encoding.UTF8.GetString(Convert.FromBase64String(s.Trim())); }
+        static string DecodeBase64(string s) { return Encoding.UTF8.GetString(Convert.FromBase64String(s.Trim())); }
 
         protected override void Serve(NetworkStream ns)
         {
@@ -110,7 +110,7 @@ namespace StandIn.Servers
                             {
                                 if (init == null) { Send(s, "334 VXNlcm5hbWU6"); init = ReadLine(s); }
                                 if (init == "*") { Send(s, "501 cancelled"); break; }
-                                string name = B64(init);
+                                string name = DecodeBase64(init);
                                 Send(s, "334 UGFzc3dvcmQ6");
                                 if (ReadLine(s) == "*") { Send(s, "501 cancelled"); break; }
                                 user = name;
@@ -119,7 +119,7 @@ namespace StandIn.Servers
                             {
                                 if (init == null) { Send(s, "334 "); init = ReadLine(s); }
                                 if (init == "*") { Send(s, "501 cancelled"); break; }
-                                string[] p = B64(init).Split('\0');
+                                string[] p = DecodeBase64(init).Split('\0');
                                 user = p.Length > 1 ? p[1] : p[0];
                             }
                             else { Send(s, "504 unrecognized authentication type"); break; }
@@ -168,7 +168,7 @@ namespace StandIn.Servers
             string cte = m.Headers.TryGetValue("Content-Transfer-Encoding", out v) ? v.ToLowerInvariant() : "";
             body = body.TrimEnd('\r', '\n');
             if (cte == "base64") m.Body = enc.GetString(Convert.FromBase64String(Regex.Replace(body, "\\s", "")));
-            else if (cte == "quoted-printable") m.Body = enc.GetString(Qp(body, false));
+            else if (cte == "quoted-printable") m.Body = enc.GetString(DecodeQuotedPrintable(body, false));
             else m.Body = body;
             return m;
         }
@@ -187,11 +187,11 @@ namespace StandIn.Servers
             {
                 Encoding enc = Charset("charset=" + w.Groups[1].Value);
                 string t = w.Groups[3].Value;
-                return enc.GetString(w.Groups[2].Value.ToUpperInvariant() == "B" ? Convert.FromBase64String(t) : Qp(t, true));
+                return enc.GetString(w.Groups[2].Value.ToUpperInvariant() == "B" ? Convert.FromBase64String(t) : DecodeQuotedPrintable(t, true));
             });
         }
 
-        static byte[] Qp(string t, bool underscore)
+        static byte[] DecodeQuotedPrintable(string t, bool underscore)
         {
             MemoryStream o = new MemoryStream();
             t = t.Replace("=\r\n", "");

@@ -244,8 +244,8 @@ namespace UnityEngine
             string arg = null;
             int open = s.IndexOf('(');
             if (open >= 0) { arg = s.Substring(open + 1, s.LastIndexOf(')') - open - 1); s = s.Substring(0, open); }
-            int d2 = s.LastIndexOf('.'), d1 = s.LastIndexOf('.', d2 - 1);
-            string path = s.Substring(0, d1), comp = s.Substring(d1 + 1, d2 - d1 - 1), method = s.Substring(d2 + 1);
+            int methodDot = s.LastIndexOf('.'), componentDot = s.LastIndexOf('.', methodDot - 1);
+            string path = s.Substring(0, componentDot), comp = s.Substring(componentDot + 1, methodDot - componentDot - 1), method = s.Substring(methodDot + 1);
             Transform at = path == "" ? root.transform : root.transform.Find(path);
             Component target = at == null ? null : at.go.GetComponent(comp);
             if (target == null) { Debug.LogError(file + ": no " + comp + " at path '" + path + "' for " + v.GetString()); return; }
