@@ -116,7 +116,6 @@ public class PartyTests : Play
         Assert.Equal($"ID : {id} Password : {password}", AndroidSocialGate.Shared.Last().Message);
     }
 
-
     [Fact]
     public void PartyTiersDoubleEveryTenthOfTheSliderAndNeedEnoughGoldenChips()
     {
